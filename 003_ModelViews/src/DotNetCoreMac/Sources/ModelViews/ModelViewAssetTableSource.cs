@@ -1,0 +1,100 @@
+using Galvira.Forms;
+using Galvira.BankingForms;
+using Galvira.BankingViews;
+using Galvira.FinModel;
+
+namespace Galvira.MacBackingShared
+{
+    public class ModelViewAssetTableSource : BankingModelViewTableSource, IContextMenuTableActions
+    {
+        private AcctAssetsView m_aAcctAssetsView;
+
+        private AcctAsset[] m_vAcctAsset;
+
+        public ModelViewAssetTableSource(AcctAssetsView aAcctAssetsView, IMainWindow aMainWindow)
+            : base(aAcctAssetsView, aMainWindow)
+        {
+            m_aAcctAssetsView = aAcctAssetsView;
+            ReloadCache();
+        }
+
+        public override int RowHeightInTextLines()
+        {
+            return 2;
+        }
+
+        #region ImodelObjectTableSourceInterface
+
+        public override void ReloadCache()
+        {
+            m_vAcctAsset = m_aAcctAssetsView.GetObjects();
+        }
+
+        public override object GetValue(ModelTableView tableView, string sIdentifer, int fRow)
+        {
+            AcctAsset aAcctAsset = m_vAcctAsset[fRow];
+
+            if (TableIconHelper.IsIcon(sIdentifer))
+            {
+                return TableIconHelper.GetIcon(sIdentifer, aAcctAsset);
+            }
+            return aAcctAsset.GetTableValue(sIdentifer);
+        }
+
+
+        public override ModelObject GetObject(int nRow)
+        {
+            return m_vAcctAsset[nRow];
+        }
+
+        public override ModelObject[]  GetAllObjects()
+        {
+            return m_vAcctAsset;
+        }
+
+        public override int GetRowCount()
+        {
+            return m_vAcctAsset.Length;
+        }
+
+        public override string GetStatusValueColumnTag()
+        {
+            return "Value";
+        }
+        #endregion
+
+        #region ITableActionInterface
+
+        public override void DoubleClick(ModelTableView sortableTableView)
+        {
+            AcctAsset aAcctAsset = sortableTableView.GetFirstSelectedObject() as AcctAsset;
+            ShowAsset(aAcctAsset, false);
+        }
+
+        public override void SpaceBarPressed(ModelTableView aTable)
+        {
+            AcctAsset aAcctAsset = aTable.GetFirstSelectedObject() as AcctAsset;
+            ShowAsset(aAcctAsset, false);
+        }
+
+        public void EditMenuItem_Click(ModelTableView sortableTableView)
+        {
+            AcctAsset aAcctAsset = sortableTableView.GetFirstSelectedObject() as AcctAsset;
+            ShowAsset(aAcctAsset, true);
+        }
+
+        private void ShowAsset(AcctAsset aAsset, bool fEdit)
+        {
+            if (aAsset != null)
+            {
+                FormMode nMode = fEdit ? FormMode.Edit : FormMode.View;
+                if (aAsset.Acct.IsOnlineAccount)
+                {
+                    nMode = FormMode.Read;
+                }
+                Payments.ShowAsset(aAsset, nMode);
+            }
+        }
+        #endregion
+    }
+}

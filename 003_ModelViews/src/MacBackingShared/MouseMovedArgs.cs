@@ -1,0 +1,10 @@
+using CoreGraphics;
+
+namespace Galvira.MacBackingShared
+{
+	public class MouseMovedArgs
+	{
+		public int Index;
+		public CGPoint Point;
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Galvira.StartForms
+{
+   public interface IStartUpdate
+   {
+      void UpdateNow(String sUpdateURL);
+   }
+}
