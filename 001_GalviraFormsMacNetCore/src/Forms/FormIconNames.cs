@@ -7,7 +7,8 @@ public enum FormMessageStyle
     Success,
     Info,
     Warn,
-    Error
+    Error,
+    Tool
 }
 
 public enum FormAccessory
@@ -20,7 +21,8 @@ public enum FormAccessory
     Random,
     Calendar,
     Menu,
-    Edit
+    Edit,
+    Folder
 }
 
 public enum FormWizardButton

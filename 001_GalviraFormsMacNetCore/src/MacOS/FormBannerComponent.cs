@@ -61,13 +61,13 @@ namespace Galvira.Forms
 		{
 			base.OnIconColorNameChanged(e);
 			
-			m_aBannerView.IconColor = (String.IsNullOrEmpty(IconColorName) ? null : AppTheme.GetColorByName(IconColorName));	
+			m_aBannerView.IconColor = (String.IsNullOrEmpty(IconColorName) ? null : AppTheme.Singleton.GetColorByName(IconColorName));	
 		}
 		
 
 		protected override void OnBackgroundColorNameChanged(EventArgs e)
 		{
-			m_aBannerView.BackgroundColor = (String.IsNullOrEmpty(BackgroundColorName) ? AppTheme.ShinyColorBackgroundPanel : AppTheme.GetColorByName(BackgroundColorName));
+			m_aBannerView.BackgroundColor = (String.IsNullOrEmpty(BackgroundColorName) ? AppTheme.Singleton.ShinyColorBackgroundPanel : AppTheme.Singleton.GetColorByName(BackgroundColorName));
 			
 			base.OnBackgroundColorNameChanged(e);
 		}
@@ -82,7 +82,7 @@ namespace Galvira.Forms
 
 		protected override void OnTitleColorNameChanged(EventArgs e)
 		{
-			m_aBannerView.TitleColor = ( String.IsNullOrEmpty(TitleColorName) ? AppTheme.ShinyColorTextPrimary : AppTheme.GetColorByName(TitleColorName));
+			m_aBannerView.TitleColor = ( String.IsNullOrEmpty(TitleColorName) ? AppTheme.Singleton.ShinyColorTextPrimary : AppTheme.Singleton.GetColorByName(TitleColorName));
 			
 			base.OnTitleColorNameChanged(e);
 		}
@@ -97,7 +97,7 @@ namespace Galvira.Forms
 
 		protected override void OnTextColorNameChanged(EventArgs e)
 		{
-			m_aBannerView.TextColor = (String.IsNullOrEmpty(TextColorName) ? AppTheme.ShinyColorTextSecondary : AppTheme.GetColorByName(TextColorName));
+			m_aBannerView.TextColor = (String.IsNullOrEmpty(TextColorName) ? AppTheme.Singleton.ShinyColorTextSecondary : AppTheme.Singleton.GetColorByName(TextColorName));
 			
 			base.OnTextColorNameChanged(e);
 		}

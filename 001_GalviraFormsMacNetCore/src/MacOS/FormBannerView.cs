@@ -34,13 +34,13 @@ namespace Galvira.Forms
 
 		public FormBannerView()
 		{
-			m_aTitleFont = AppTheme.GetFont(AppThemeFonts.MediumHeader);
-			m_aSubTitleFont = AppTheme.GetFont(AppThemeFonts.Small);
+			m_aTitleFont = AppTheme.Singleton.GetFont(AppThemeFonts.MediumHeader);
+			m_aSubTitleFont = AppTheme.Singleton.GetFont(AppThemeFonts.Small);
 			
-			m_aTextColor = AppTheme.ShinyColorTextSecondary;
-			m_aTitleColor = AppTheme.ShinyColorTextPrimary;
+			m_aTextColor = AppTheme.Singleton.ShinyColorTextSecondary;
+			m_aTitleColor = AppTheme.Singleton.ShinyColorTextPrimary;
 			
-			m_aBackgroundColor = AppTheme.ShinyColorBackgroundPanel;
+			m_aBackgroundColor = AppTheme.Singleton.ShinyColorBackgroundPanel;
 			
 			m_aIconColor = null;
 			
@@ -210,7 +210,7 @@ namespace Galvira.Forms
 			get { return m_aTextColor; }
 			set 
 			{ 
-				m_aTextColor = value ?? AppTheme.ShinyColorTextSecondary;
+				m_aTextColor = value ?? AppTheme.Singleton.ShinyColorTextSecondary;
 		
 				SetNeedsDisplayInRect(Bounds);
 			}
@@ -221,7 +221,7 @@ namespace Galvira.Forms
 			get { return m_aTitleColor; }
 			set 
 			{ 
-				m_aTitleColor = value ?? AppTheme.ShinyColorTextPrimary;
+				m_aTitleColor = value ?? AppTheme.Singleton.ShinyColorTextPrimary;
 		
 				SetNeedsDisplayInRect(Bounds);
 			}
@@ -244,7 +244,7 @@ namespace Galvira.Forms
 			get { return m_aBackgroundColor; }
 			set 
 			{ 
-				m_aBackgroundColor = value ?? AppTheme.ShinyColorBackgroundPanel; 
+				m_aBackgroundColor = value ?? AppTheme.Singleton.ShinyColorBackgroundPanel; 
 				DrawBackground();
 				SetNeedsDisplayInRect(Bounds);
 			}

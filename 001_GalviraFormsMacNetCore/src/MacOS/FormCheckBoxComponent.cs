@@ -20,7 +20,7 @@ namespace Galvira.Forms
 		{
 			m_aCheckBox = FormComponentFactoryImpl.CreateCheckBoxButton(sCheckBoxLabel);
 			m_aCheckBox.Cell = new FormCheckBoxCell();
-			m_aCheckBox.Font = AppTheme.GetFont(AppThemeFonts.Small);
+			m_aCheckBox.Font = AppTheme.Singleton.GetFont(AppThemeFonts.Small);
 			m_aCheckBox.Title = sCheckBoxLabel;
 			m_aCheckBox.SetButtonType(NSButtonType.Switch);
 			m_aCheckBox.AllowsMixedState = false;
@@ -94,7 +94,7 @@ namespace Galvira.Forms
 		protected override void OnIconNameChanged(EventArgs e)
 		{
 			NSImage aImage = Form.GetImage(IconName);
-			aImage = Image.TintImage(aImage, AppTheme.ShinyColorTextSecondary);
+			aImage = Image.TintImage(aImage, AppTheme.Singleton.ShinyColorTextSecondary);
 			
 			FormCheckBoxCell aCheckBoxCell = m_aCheckBox.Cell as FormCheckBoxCell;
 			

@@ -1,6 +1,7 @@
 using System;
 using AppKit;
 using CoreGraphics;
+using Foundation;
 using Galvira.AppBase;
 using Galvira.Mac;
 
@@ -178,8 +179,8 @@ namespace Galvira.Forms
 
             public ButtonCell() : base()
             {
-                m_aDropDownEnabled = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.ArrowRight, AppThemeImplBase<NSColor>.Singleton.ShinyColorBrandingAccent).Resize(new CGSize(18, 18));
-                m_aDropDownDisabled = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.ArrowRight, AppThemeImplBase<NSColor>.Singleton.ShinyColorTextSecondary).Resize(new CGSize(18, 18));
+                m_aDropDownEnabled = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.DropDown, AppThemeImplBase<NSColor>.Singleton.ShinyColorBrandingAccent).Resize(new CGSize(18, 18));
+                m_aDropDownDisabled = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.DropDown, AppThemeImplBase<NSColor>.Singleton.ShinyColorTextSecondary).Resize(new CGSize(18, 18));
             }
 
             #endregion

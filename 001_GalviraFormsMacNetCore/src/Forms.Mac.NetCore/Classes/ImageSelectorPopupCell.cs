@@ -162,6 +162,6 @@ namespace Galvira.Forms
 		
 		private NSFont m_aPrimaryFont = AppThemeImplBase<NSColor>.Singleton.GetFont( AppThemeFonts.PRIMARY );
 		
-		private NSImage? m_aDropDownImage		= FormIconsSourceCollection.Singleton.GetImage( FormAccessory.StandardDropDown ).Resize( new CGSize( 18, 18 ) );
+		private NSImage? m_aDropDownImage		= FormIconsSourceCollection.Singleton.GetImage( FormAccessory.DropDown ).Resize( new CGSize( 18, 18 ) );
 	}
 }

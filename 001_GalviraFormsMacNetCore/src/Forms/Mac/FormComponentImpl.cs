@@ -163,7 +163,7 @@ namespace Galvira.Forms
 					{
 					switch (this.LayoutStyle)
 						{
-						case FormComponentLayoutStyle.NormalStack:
+						case FormComponentLayoutStyle.Default:
 							if (sLabel[sLabel.Length - 1] != ':')
 								aLabel.StringValue = sLabel + ":";
 							else

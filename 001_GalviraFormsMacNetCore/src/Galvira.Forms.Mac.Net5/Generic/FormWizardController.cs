@@ -135,9 +135,9 @@ namespace Galvira.Forms
 		void _UpdateButtons()
 		{
 			m_aCancelButton.Title = _GetButtonText(m_aCurrentPanel.FormWizardLeftButton);
-			m_aCancelButton.Hidden = (m_aCurrentPanel.FormWizardLeftButton == FormWizardButton.None);
+			m_aCancelButton.Hidden = (m_aCurrentPanel.FormWizardLeftButton == FormWizardButton.Null);
 			m_aOKButton.Title = _GetButtonText(m_aCurrentPanel.FormWizardRightButton);
-			m_aOKButton.Hidden = (m_aCurrentPanel.FormWizardRightButton == FormWizardButton.None);
+			m_aOKButton.Hidden = (m_aCurrentPanel.FormWizardRightButton == FormWizardButton.Null);
 			m_aOKButton.Enabled = m_aCurrentPanel.FormAcceptable;
 		}
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using AppKit;
 using CoreGraphics;
 using Galvira.AppBase;
-using Galvira.AppTheme;
 using Galvira.Forms.Elements;
 
 namespace Galvira.Forms
@@ -22,7 +21,7 @@ namespace Galvira.Forms
 		public FormDateComponentView()
 		{
 			m_aReadOnlyField = ElementFactory.CreateLabel(string.Empty, true);
-			m_aReadOnlyField.TextColor = AppTheme.AppTheme.Singleton.ShinyColorTextPrimary;
+			m_aReadOnlyField.TextColor = AppTheme.Singleton.ShinyColorTextPrimary;
 			m_aReadOnlyField.Alignment = NSTextAlignment.Left;
 			m_aReadOnlyField.Hidden = true;
 			m_aReadOnlyField.Editable = false;
@@ -31,7 +30,7 @@ namespace Galvira.Forms
 			AddSubview(m_aReadOnlyField);
 
 			m_aDateField = new DatePicker();
-			m_aDateField.Font = AppTheme.AppTheme.Singleton.GetFont(AppThemeFonts._3);
+			m_aDateField.Font = AppTheme.Singleton.GetFont(AppThemeFonts._3);
 			AddSubview(m_aDateField);
 		}
 

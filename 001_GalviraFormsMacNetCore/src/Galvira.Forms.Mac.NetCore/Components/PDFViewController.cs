@@ -32,13 +32,13 @@ namespace Galvira.Forms
 			this.View.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
 			m_aPDFView = new PdfView ();
 			if(MacVersion.IsMojaveOrHigher())
-				m_aPDFView.Appearance = AppTheme.AppTheme.Singleton.IsLightTheme?
+				m_aPDFView.Appearance = AppTheme.Singleton.IsLightTheme?
 					NSAppearance.GetAppearance(NSAppearance.NameAqua):
 				    NSAppearance.GetAppearance(NSAppearance.NameVibrantDark);
 
-			if(!AppTheme.AppTheme.Singleton.IsLightTheme) 
+			if(!AppTheme.Singleton.IsLightTheme) 
 				m_aPDFView.Appearance = NSAppearance.GetAppearance(NSAppearance.NameVibrantDark);
-			m_aPDFView.BackgroundColor = AppTheme.AppTheme.Singleton.ShinyColorBackground;
+			m_aPDFView.BackgroundColor = AppTheme.Singleton.ShinyColorBackground;
 			m_aPDFView.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
 			this.View.AddSubview(m_aPDFView);
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Diagnostics.CodeAnalysis;
 using Galvira.Printing;
 using AppKit;
-using Galvira.AppTheme;
 using CoreGraphics;
 using QuickLook;
 

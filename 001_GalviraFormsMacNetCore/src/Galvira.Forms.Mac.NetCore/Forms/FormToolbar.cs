@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using AppKit;
 using CoreGraphics;
 using Galvira.AppBase;
-using Galvira.AppTheme;
 
 namespace Galvira.Forms
 {

@@ -309,7 +309,7 @@ namespace Galvira.Forms
         /// </summary>
         public void AddString(string sText)
         {
-            AddItem(FormSelectorComponent.CreateItem(sText, null));
+            AddItem(FormSelectorComponent.CreateItem(null, sText));
         }
 
         /// <summary>

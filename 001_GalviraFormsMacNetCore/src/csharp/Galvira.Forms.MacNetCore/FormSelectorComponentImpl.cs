@@ -208,7 +208,7 @@ internal class FormSelectorComponentImpl : FormSelectorComponent
 
     void _AddNullChoice()
     {
-        FormSelectorItem aItem = new FormSelectorItem(NullChoiceText ?? String.Empty, null, null, null, null, FormSelectorItemFlags.Default);
+        FormSelectorItem aItem = new FormSelectorItem(null, NullChoiceText ?? String.Empty, null, null, null, FormSelectorItemFlags.Default);
 
         NSMenuItem aNSTestItem = _CreateMenuItem(aItem, false, false, false);
         m_aCombo.Menu.AddItem(aNSTestItem);

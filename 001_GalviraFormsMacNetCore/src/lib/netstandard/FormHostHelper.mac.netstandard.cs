@@ -119,7 +119,7 @@ namespace Galvira.Forms {
 			} catch (Exception) {
             }
 
-            if (string.IsNullOrEmpty(sPath) && fnCancel != null) fnCancel ();
+            if (string.IsNullOrEmpty(sPath)) { fnCancel?.Invoke (); return; }
             fnFileSelected?.Invoke (sPath);
         }
 

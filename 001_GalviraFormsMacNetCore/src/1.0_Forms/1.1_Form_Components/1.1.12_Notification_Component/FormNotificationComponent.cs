@@ -34,21 +34,21 @@ namespace Galvira.Forms
 			{
 				string sIconName = m_sIconName;
 				
-				if (m_nStyle != FormMessageStyle.Default && string.IsNullOrEmpty(sIconName))
+				if (m_nStyle != FormMessageStyle.None && string.IsNullOrEmpty(sIconName))
 				{
 					switch (m_nStyle)
 					{
 						case FormMessageStyle.Success:
-							sIconName = "StatusSuccess";
+							sIconName = FormIconNames.STATUS_SUCCESS;
 							break;
 						case FormMessageStyle.Info:
-							sIconName = "StatusInfo";
+							sIconName = FormIconNames.STATUS_INFO;
 							break;
 						case FormMessageStyle.Warn:
-							sIconName = "StatusWarn";
+							sIconName = FormIconNames.STATUS_WARN;
 							break;
-						case FormMessageStyle.Fail:
-							sIconName = "StatusFail";
+						case FormMessageStyle.Error:
+							sIconName = FormIconNames.STATUS_FAIL;
 							break;
 					}
 				}

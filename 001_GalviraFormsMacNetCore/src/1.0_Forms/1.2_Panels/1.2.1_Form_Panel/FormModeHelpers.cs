@@ -14,7 +14,7 @@ namespace Galvira.Forms
 		{
 			switch (nMode)
 			{
-				case FormMode.ReadOnly:
+				case FormMode.OkCancel:
 				case FormMode.Done:
 				case FormMode.EditOkCancel:
 				case FormMode.New:

@@ -70,12 +70,12 @@ namespace Galvira.Forms
                     m_aTextColor = m_aTheme.ShinyMessageInfoTextColor;
                     break;
 
-                case FormMessageStyle.MessageNone:
+                case FormMessageStyle.None:
                     m_aIconColor = m_aTheme.ShinyMessageNoneIconColor;
                     m_aTextColor = m_aTheme.ShinyMessageNoneTextColor;
                     break;
 
-                case FormMessageStyle.Warning:
+                case FormMessageStyle.Warn:
                     m_aIconColor = m_aTheme.ShinyMessageWarnIconColor;
                     m_aBackColor = m_aTheme.ShinyMessageWarnBackColor;
                     m_aTextColor = m_aTheme.ShinyMessageWarnTextColor;

@@ -23,7 +23,7 @@ namespace Galvira.Forms
       PreferredEdge = NSRectEdge.MinYEdge;
       m_aFormSelectorComponent = aComp;
 
-      m_aDropDownImage = Image.Resize(FormIconsSourceCollection.Singleton.GetImage(FormAccessory.DownArrow), new CGSize(18, 18));
+      m_aDropDownImage = Galvira.Mac.Image.Resize(FormIconsSourceCollection.Singleton.GetImage(FormAccessory.DropDown), new CGSize(18, 18));
     }
 
     private NSFont g_aFont = AppThemeImplBase<NSColor>.Singleton.GetFont(AppThemeFonts.MediumText);

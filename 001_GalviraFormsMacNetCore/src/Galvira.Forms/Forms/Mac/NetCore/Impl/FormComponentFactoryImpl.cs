@@ -477,6 +477,18 @@ namespace Galvira.Forms
             return oPasswordComponent;
         }
 
+        public virtual FormPasswordRevealerComponent AddPasswordRevealerComponent(FormPanel aPanel, String sLabel, FormAccessory nAccessory = FormAccessory.None)
+        {
+            FormPanelImpl oPanel = aPanel as FormPanelImpl;
+
+            FormPasswordRevealerComponentImpl oPasswordComponent = new FormPasswordRevealerComponentImpl(nAccessory, oPanel);
+            oPasswordComponent.Label = sLabel;
+
+            oPanel.AddComponent(oPasswordComponent);
+
+            return oPasswordComponent;
+        }
+
         public virtual FormComponent AddHeader(FormPanel aPanel, String sLabel)
         {
             FormPanelImpl oPanel = aPanel as FormPanelImpl;

@@ -64,7 +64,7 @@ namespace Galvira.Forms
 
         public void SetComponentFrame(CGRect aRect)
         {
-            m_aCollectionView.Frame = new CGRect(m_aPanel.GetControlXPosition(), aRect.Y, aRect.Width, aRect.Height);
+            m_aCollectionView.Frame = new CGRect(m_aPanel.GetControlXPosition(true), aRect.Y, aRect.Width, aRect.Height);
 
             NFloat nXPos = 0;
             NFloat nYPos = m_aCollectionView.Frame.Height - MARGINBOTTOM - FormCheckBoxComponentImpl.Height;

@@ -1,0 +1,127 @@
+// Stand-in for Apple's AppKit framework (BankingZV runs on Linux): only the members the program calls.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>A popover shows its controller's view in a small panel (a PopoverWindow) over the positioning view's window.</summary>
+	public partial class NSPopover : NSResponder
+	{
+		PopoverWindow m_aWindow;
+
+		public NSPopover() { }
+		protected internal NSPopover(NativeHandle handle) : base(handle) { }
+
+		public virtual NSViewController ContentViewController { get; set; }
+		public virtual NSPopoverBehavior Behavior { get; set; } = NSPopoverBehavior.ApplicationDefined;
+		public virtual CGSize ContentSize { get; set; }
+		public virtual NSAppearance Appearance { get; set; }
+		public virtual bool Animates { get; set; } = true;
+		public virtual bool Shown { get; private set; }
+		public virtual CGRect PositioningRect { get; set; }
+		public virtual NSObject WeakDelegate { get; set; }
+
+		public event EventHandler WillShow;
+		public event EventHandler DidShow;
+		public event EventHandler WillClose;
+		public event EventHandler DidClose;
+
+		/// <summary>Shows the content view next to the view: WillShow, the panel is shown, then DidShow.</summary>
+		public virtual void Show(CGRect relativeToRect, NSView positioningView, NSRectEdge preferredEdge)
+		{
+			if (ContentViewController == null)
+				throw new InvalidOperationException("NSPopover needs a ContentViewController before it is shown");
+			if (positioningView?.Window == null)
+				throw new InvalidOperationException("NSPopover: the positioning view must be in a window");
+			if (Shown)
+				return;
+			PositioningRect = relativeToRect;
+			WillShow?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSPopoverWillShowNotification", this)));
+			NSView aContent = ContentViewController.View;
+			CGSize aSize = ContentSize.Width > 0 && ContentSize.Height > 0 ? ContentSize : aContent.Frame.Size;
+			m_aWindow = new PopoverWindow(this, aSize) { Appearance = Appearance };
+			m_aWindow.ContentView = aContent;
+			m_aWindow.AddToParent(positioningView.Window);
+			Shown = true;
+			m_aWindow.MakeKeyAndOrderFront(this);
+			DidShow?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSPopoverDidShowNotification", this)));
+		}
+
+		/// <summary>Closes the popover: WillClose, the panel goes, then DidClose.</summary>
+		public virtual void Close()
+		{
+			if (!Shown)
+				return;
+			WillClose?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSPopoverWillCloseNotification", this)));
+			Shown = false;
+			PopoverWindow aWindow = m_aWindow;
+			m_aWindow = null;
+			aWindow.ContentView = null;
+			aWindow.RemoveFromParent();
+			aWindow.OrderOut(this);
+			DidClose?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSPopoverDidCloseNotification", this)));
+		}
+
+		public virtual void PerformClose(NSObject sender) => Close();
+
+		/// <summary>The panel that shows a popover (the host closes a transient one when the user clicks elsewhere).</summary>
+		internal sealed class PopoverWindow : NSPanel
+		{
+			NSWindow m_aParent;
+
+			public PopoverWindow(NSPopover aPopover, CGSize aSize)
+				: base(new CGRect(CGPoint.Empty, aSize), NSWindowStyle.Borderless, NSBackingStore.Buffered, false)
+			{
+				Popover = aPopover;
+				Title = "popover";
+			}
+
+			public NSPopover Popover { get; }
+			public void AddToParent(NSWindow aParent) { m_aParent = aParent; aParent.AddChildWindow(this, NSWindowOrderingMode.Above); }
+			public void RemoveFromParent() { m_aParent?.RemoveChildWindow(this); m_aParent = null; }
+		}
+	}
+
+	public class NSToolbarItem : NSObject
+	{
+		public NSToolbarItem(string itemIdentifier) { Identifier = itemIdentifier; }
+		public virtual string Identifier { get; }
+		public virtual string Label { get; set; } = "";
+		public virtual string ToolTip { get; set; }
+		public virtual NSImage Image { get; set; }
+		public virtual NSView View { get; set; }
+		public virtual bool Enabled { get; set; } = true;
+		public event EventHandler Activated;
+		internal void Activate() => Activated?.Invoke(this, EventArgs.Empty);
+	}
+
+	public class NSToolbar : NSObject
+	{
+		readonly System.Collections.Generic.List<NSToolbarItem> m_aItems = new System.Collections.Generic.List<NSToolbarItem>();
+
+		public NSToolbar(string identifier) { Identifier = identifier; }
+
+		public static string NSToolbarPrintItemIdentifier => "NSToolbarPrintItem";
+		public static string NSToolbarFlexibleSpaceItemIdentifier => "NSToolbarFlexibleSpaceItem";
+		public static string NSToolbarSpaceItemIdentifier => "NSToolbarSpaceItem";
+
+		public virtual string Identifier { get; }
+		public virtual NSToolbarDisplayMode DisplayMode { get; set; }
+		public virtual bool Visible { get; set; } = true;
+		public virtual bool AllowsUserCustomization { get; set; }
+		public virtual bool ShowsBaselineSeparator { get; set; } = true;
+		public virtual NSToolbarItem[] Items => m_aItems.ToArray();
+		public virtual NSToolbarItem[] VisibleItems => m_aItems.ToArray();
+
+		public virtual void InsertItem(string itemIdentifier, nint index)
+		{
+			var aItem = new NSToolbarItem(itemIdentifier);
+			if (itemIdentifier == NSToolbarPrintItemIdentifier)
+				aItem.Label = "Print";
+			m_aItems.Insert((int)Math.Min(Math.Max(index, 0), (nint)m_aItems.Count), aItem);
+		}
+		public virtual void RemoveItem(nint index) => m_aItems.RemoveAt((int)index);
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using AppKit;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BankingZV.Tests
+{
+	/// <summary>
+	/// Runs the program's code on the stand-in's console host: a fresh host, the user's answers as console lines,
+	/// and the app's data and settings in a temporary folder.
+	/// </summary>
+	public static class TestHost
+	{
+		static TestHost()
+		{
+			string sRoot = Path.Combine(Path.GetTempPath(), "BankingZV.Tests." + Environment.ProcessId);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(sRoot, "data"));
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(sRoot, "config"));
+		}
+
+		/// <summary>Starts a fresh host on this thread that reads the given console lines; returns what the console prints.</summary>
+		public static StringWriter Start(params string[] vsCommands)
+		{
+			NSApplication.ResetHost();
+			var aOutput = new StringWriter();
+			NSApplication.ConsoleInput = new StringReader(string.Join("\n", vsCommands) + "\n");
+			NSApplication.ConsoleOutput = aOutput;
+			return aOutput;
+		}
+	}
+}
