@@ -1,7 +1,10 @@
+using System;
+using System.IO;
+
 namespace Galvira.AppBase
 	{
 	/// <summary>
-	/// An e-mail that the app hands to the mail program (IFormSendMailHost.SendEMail).
+	/// An e-mail that the app hands to the mail program (IFormSendMailHost.SendEMail, App.LaunchEMail).
 	/// </summary>
 	public class AppEmail
 		{
@@ -16,5 +19,34 @@ namespace Galvira.AppBase
 
 		/// <summary>Path of a file to attach, or null.</summary>
 		public string AttachmentPath { get; set; }
+
+		/// <summary>
+		/// A mail to the manifest's support address: the body, then the app's and the system's versions;
+		/// with the log file attached when asked and it exists. Null when the manifest has no support address.
+		/// </summary>
+		public static AppEmail CreateSupportEmail(string sBody, bool fAttachLogFile)
+			{
+			App aApp = App.Singleton;
+			string sRecipient = aApp.Manifest.AppSupportEMail;
+			if (string.IsNullOrEmpty(sRecipient))
+				{
+				return null;
+				}
+
+			AppEmail aEmail = new AppEmail
+				{
+				Recipient = sRecipient,
+				Subject = aApp.Manifest.AppFullName + " " + aApp.AppBuild,
+				Body = (sBody ?? string.Empty) + Environment.NewLine + Environment.NewLine
+					+ aApp.Manifest.AppFullName + " " + aApp.AppBuild + ", " + aApp.PlatformName + " " + aApp.PlatformVersion,
+				};
+
+			string sLogFile = aApp.Logging.FileName;
+			if (fAttachLogFile && File.Exists(sLogFile))
+				{
+				aEmail.AttachmentPath = sLogFile;
+				}
+			return aEmail;
+			}
 		}
 	}

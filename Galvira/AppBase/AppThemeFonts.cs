@@ -42,5 +42,27 @@ namespace Galvira.AppBase
 		TextBig,
 		/// <summary>Medium header (15 pt).</summary>
 		MediumHeader,
+		/// <summary>Tool tip (11 pt).</summary>
+		ToolTip,
+		/// <summary>Second line of a list item (11 pt).</summary>
+		ListSubtitle,
+		/// <summary>Small label (11 pt).</summary>
+		Label2,
+		/// <summary>Between small and normal (12 pt).</summary>
+		MediumSmall,
+		/// <summary>Text of a text field (13 pt).</summary>
+		TextField,
+		/// <summary>First line of a list item (13 pt).</summary>
+		ListTitle,
+		/// <summary>Normal size (13 pt).</summary>
+		NormalSize,
+		/// <summary>Header (15 pt, bold).</summary>
+		Header,
+		/// <summary>Heading (15 pt, bold).</summary>
+		Heading,
+		/// <summary>Big text (17 pt).</summary>
+		Big,
+		/// <summary>Big bold text (17 pt, bold).</summary>
+		BigBold,
 		}
 	}

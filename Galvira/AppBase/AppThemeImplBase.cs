@@ -13,7 +13,9 @@ namespace Galvira.AppBase
 		private static AppThemeImplBase<TColor> g_aSingleton;
 
 		/// <summary>
-		/// The theme of the app. The only colour type here is NSColor, whose theme is <see cref="AppTheme"/>.
+		/// The theme of the app. The only colour type here is NSColor, whose theme is <see cref="AppTheme"/>
+		/// (made with the theme and font scale of the settings). The theme factory loads another theme into this same object;
+		/// setting it (as the start window does with the factory's result) keeps that one object.
 		/// </summary>
 		public static AppThemeImplBase<TColor> Singleton
 			{
@@ -25,7 +27,16 @@ namespace Galvira.AppBase
 					}
 				return g_aSingleton;
 				}
+			set
+				{
+				g_aSingleton = value;
+				}
 			}
+
+		/// <summary>
+		/// The name of the loaded theme (an <see cref="AppThemeChoice.AssetName"/>).
+		/// </summary>
+		public string AssetName { get; protected set; }
 
 		/// <summary>
 		/// Factor by which fonts and font-dependent sizes grow (1 = normal size).
@@ -51,6 +62,22 @@ namespace Galvira.AppBase
 		public abstract NSFont GetFont(AppThemeFonts nFont);
 
 		/// <summary>
+		/// The font of the given kind in the given weight (an NSFontWeight value).
+		/// </summary>
+		public NSFont GetFont(AppThemeFonts nFont, nfloat nWeight)
+			{
+			return NSFont.SystemFontOfSize(GetFont(nFont).PointSize, nWeight);
+			}
+
+		/// <summary>
+		/// The height of a line of text in the font, in whole points.
+		/// </summary>
+		public int GetLineHeight(NSFont aFont)
+			{
+			return (int)Math.Ceiling((double)(aFont.Ascender - aFont.Descender + aFont.Leading));
+			}
+
+		/// <summary>
 		/// The colour held by the property of this name (e.g. "ShinyColorDivider"); default when there is none.
 		/// </summary>
 		public TColor GetColorByName(string sName)
@@ -63,6 +90,20 @@ namespace Galvira.AppBase
 			return (TColor)aProperty.GetValue(this);
 			}
 
+		/// <summary>
+		/// The colour held by the property of this name; the given colour when the theme has none of that name.
+		/// </summary>
+		public TColor GetColorByName(string sName, TColor aDefault)
+			{
+			PropertyInfo aProperty = string.IsNullOrEmpty(sName) ? null : GetType().GetProperty(sName, typeof(TColor));
+			if (aProperty == null)
+				{
+				return aDefault;
+				}
+			TColor aColor = (TColor)aProperty.GetValue(this);
+			return aColor == null ? aDefault : aColor;
+			}
+
 		/// <summary>Primary text.</summary>
 		public TColor ShinyColorTextPrimary { get; protected set; }
 		/// <summary>Secondary text.</summary>
@@ -71,6 +112,22 @@ namespace Galvira.AppBase
 		public TColor ShinyColorDivider { get; protected set; }
 		/// <summary>Window background.</summary>
 		public TColor ShinyColorBackground { get; protected set; }
+		/// <summary>Background of an empty area (behind lists and cards).</summary>
+		public TColor ShinyColorBackgroundEmpty { get; protected set; }
+		/// <summary>Background of a card (a list's cell).</summary>
+		public TColor ShinyColorBackgroundCard { get; protected set; }
+		/// <summary>The colour opposite to the background (borders drawn against it).</summary>
+		public TColor ShinyColorInverseBackground { get; protected set; }
+		/// <summary>Background of every other row.</summary>
+		public TColor ShinyColorAlternateRow { get; protected set; }
+		/// <summary>Selection in the navigation sidebar.</summary>
+		public TColor ShinyColorMacNavigationSelection { get; protected set; }
+		/// <summary>A positive amount.</summary>
+		public TColor ShinyColorTextPlusAmount { get; protected set; }
+		/// <summary>A negative amount.</summary>
+		public TColor ShinyColorTextMinusAmount { get; protected set; }
+		/// <summary>Text on the accent colour.</summary>
+		public TColor ShinyColorBrandingAccentText { get; protected set; }
 		/// <summary>Background of panels and banners.</summary>
 		public TColor ShinyColorBackgroundPanel { get; protected set; }
 		/// <summary>Background of a selected row.</summary>

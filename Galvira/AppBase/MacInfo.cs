@@ -13,6 +13,14 @@ namespace Galvira.AppBase
 		public const int PATCH = 0;
 
 		/// <summary>
+		/// The macOS version.
+		/// </summary>
+		public static System.Version SystemVersion
+			{
+			get { return new System.Version(MAJOR, MINOR, PATCH); }
+			}
+
+		/// <summary>
 		/// True when the system is exactly this version.
 		/// </summary>
 		public static bool IsVersion(int nMajor, int nMinor, int nPatch)

@@ -11,6 +11,9 @@ namespace Galvira.Forms
         None = 0, // all flags OFF
         Selectable = 1,
         Removable = 2,
+        Bold = 4,
+        IsDefault = 8,
+        IsOriginalLanguage = 16,
 
         Default = Selectable + Removable,
     }
@@ -36,6 +39,7 @@ namespace Galvira.Forms
 
         WithDeletionButton = 512,
         WithCreationButton = 1024,
+        AllowDeselect = 2048,
     }
 
     /// <summary>

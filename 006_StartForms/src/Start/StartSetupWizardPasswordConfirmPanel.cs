@@ -11,7 +11,7 @@ namespace Galvira.StartForms
         {
             get
             {
-                return FormWizardButton.OK;
+                return FormWizardButton.Next;
             }
         }
 

@@ -92,7 +92,7 @@ namespace Galvira.StartForms
                var aPanel = CloudFactory.CreatePanel(sCloudServiceName, m_aWalletManager);
                if (aPanel != null)
                {
-                  m_aFormHost.ShowForm(aPanel, aService, FormMode.ModalDialog);
+                  m_aFormHost.ShowForm(aPanel, aService, FormMode.OkCancel);
                }
                else
                {
@@ -201,7 +201,7 @@ namespace Galvira.StartForms
          if (aWalletInfo != null)
          {
             FormPanel aPanel = new StartRenamePanel(m_aWalletManager);
-            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.ModalDialog);
+            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.OkCancel);
          }
       }
 
@@ -215,7 +215,7 @@ namespace Galvira.StartForms
          if (aWalletInfo != null)
          {
             FormPanel aPanel = new StartChangePasswordPanel(m_aWalletManager);
-            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.ModalDialog);
+            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.OkCancel);
          }
       }
 
@@ -246,7 +246,7 @@ namespace Galvira.StartForms
          if (aWalletInfo != null)
          {
             FormPanel aPanel = new StartDeletePanel();
-            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.ModalDialog);
+            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.OkCancel);
          }
       }
 
@@ -278,7 +278,7 @@ namespace Galvira.StartForms
          if (aWalletInfo != null)
          {
             StartBackupInfoPanel aPanel = new StartBackupInfoPanel();
-            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.ModalDialog);
+            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.OkCancel);
          }
       }
 
@@ -295,7 +295,7 @@ namespace Galvira.StartForms
          if (aWalletInfo != null)
          {
             StartBiometryPanel aPanel = new StartBiometryPanel();
-            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.ModalDialog);
+            m_aFormHost.ShowForm(aPanel, aWalletInfo, FormMode.OkCancel);
          }
       }
 
@@ -316,7 +316,7 @@ namespace Galvira.StartForms
       public virtual void ImportWallet(bool fReplaceDefaultFile)
       {
          FormPanel aPanel = new StartImportWalletPanel(fReplaceDefaultFile);
-         m_aFormHost.ShowForm(aPanel, null, FormMode.ModalDialog);
+         m_aFormHost.ShowForm(aPanel, null, FormMode.OkCancel);
       }
 
       private void WalletManager_AsyncCompleted(object sender, AsyncCompletedEventArgs e)

@@ -61,6 +61,8 @@ namespace AppKit
 		public virtual NSApplicationTerminateReply ApplicationShouldTerminate(NSApplication sender) => NSApplicationTerminateReply.Now;
 		public virtual bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender) => false;
 		public virtual bool ApplicationShouldHandleReopen(NSApplication sender, bool hasVisibleWindows) => true;
+		/// <summary>application:openFile: (a file opened from the Finder or the Dock; the console has no such event).</summary>
+		public virtual bool OpenFile(NSApplication sender, string filename) => false;
 	}
 
 	/// <summary>The delegate's optional methods on the protocol (as Xamarin's extension class).</summary>

@@ -66,8 +66,11 @@ namespace AppKit
 		public virtual bool UsesSingleLineMode { get; set; }
 		public virtual bool Wraps { get; set; }
 		public virtual bool Scrollable { get; set; }
-		public virtual bool Editable { get; set; }
-		public virtual bool Selectable { get; set; }
+		bool m_fEditable, m_fSelectable;
+		/// <summary>Editable (as AppKit: an editable cell is also selectable).</summary>
+		public virtual bool Editable { get => m_fEditable; set { m_fEditable = value; if (value) m_fSelectable = true; } }
+		/// <summary>Selectable (as AppKit: a cell that isn't selectable isn't editable either).</summary>
+		public virtual bool Selectable { get => m_fSelectable; set { m_fSelectable = value; if (!value) m_fEditable = false; } }
 		public virtual bool Bezeled { get; set; }
 		public virtual bool Bordered { get; set; }
 		public virtual bool AllowsMixedState { get; set; }

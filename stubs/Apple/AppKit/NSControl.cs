@@ -84,6 +84,8 @@ namespace AppKit
 			Activated?.Invoke(this, EventArgs.Empty);
 			if (Action != null && Target != null)
 				SendAction(Action, Target);
+			else if (Action != null)
+				NSApplication.SharedApplication.SendAction(Action, null, this);   // no target: the responder chain
 		}
 
 		/// <summary>Calls the target's method exported under the selector (or of that name), with this control as sender.</summary>

@@ -203,6 +203,8 @@ namespace AppKit
 			Activated?.Invoke(this, EventArgs.Empty);
 			if (Action != null && Target != null)
 				NSControl.FindActionMethod(Target.GetType(), Action.Name)?.Invoke(Target, new object[] { this });
+			else if (Action != null)
+				NSApplication.SharedApplication.SendAction(Action, null, this);   // no target: the responder chain
 		}
 
 		/// <summary>Menu validation: a separator, a submenu or an item with no action stays as is; ValidateHandler or the target's ValidateMenuItem decides.</summary>
@@ -231,11 +233,22 @@ namespace AppKit
 				m_fEnabled = Menu != null && Menu.IsPopUpMenu;
 				return;
 			}
-			if (Target != null)
+			NSObject aTarget = Target;
+			if (aTarget == null && !(Menu != null && Menu.IsPopUpMenu))
 			{
-				var aValidate = Target.GetType().GetMethod("ValidateMenuItem", new[] { typeof(NSMenuItem) });
-				m_fEnabled = NSControl.FindActionMethod(Target.GetType(), Action.Name) != null
-					&& (aValidate == null || (bool)aValidate.Invoke(Target, new object[] { this }));
+				// no target (a nib's First Responder): the responder chain's object that takes the action, none: disabled
+				aTarget = NSApplication.SharedApplication.TargetForAction(Action);
+				if (aTarget == null)
+				{
+					m_fEnabled = false;
+					return;
+				}
+			}
+			if (aTarget != null)
+			{
+				var aValidate = aTarget.GetType().GetMethod("ValidateMenuItem", new[] { typeof(NSMenuItem) });
+				m_fEnabled = NSControl.FindActionMethod(aTarget.GetType(), Action.Name) != null
+					&& (aValidate == null || (bool)aValidate.Invoke(aTarget, new object[] { this }));
 			}
 		}
 

@@ -32,6 +32,14 @@ namespace AppKit
 		public virtual void FlagsChanged(NSEvent theEvent) => NextResponder?.FlagsChanged(theEvent);
 		public virtual void ScrollWheel(NSEvent theEvent) => NextResponder?.ScrollWheel(theEvent);
 		public virtual void CancelOperation(NSObject sender) { }
+
+		/// <summary>Shows the error in a modal alert (the console answers it, as any alert); returns false (no recovery).</summary>
+		public virtual bool PresentError(NSError error)
+		{
+			var aAlert = new NSAlert { MessageText = error?.LocalizedDescription ?? string.Empty, AlertStyle = NSAlertStyle.Critical };
+			aAlert.RunModal();
+			return false;
+		}
 		public virtual void InterpretKeyEvents(NSEvent[] eventArray) { }
 	}
 

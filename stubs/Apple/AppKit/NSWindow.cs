@@ -26,6 +26,8 @@ namespace AppKit
 			m_aFrame = FrameRectFor(contentRect);
 			ContentView = new NSView(new CGRect(CGPoint.Empty, contentRect.Size)) { AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable };
 		}
+		/// <summary>initWithCoder: (no archives here: as the (NativeHandle) constructor).</summary>
+		public NSWindow(NSCoder coder) : this(NativeHandle.Zero) { }
 		protected internal NSWindow(NativeHandle handle) : base(handle)
 		{
 			StyleMask = NSWindowStyle.Titled;
@@ -250,6 +252,8 @@ namespace AppKit
 		public NSWindowController(string windowNibName) { WindowNibName = windowNibName; }
 		public NSWindowController(string windowNibName, NSObject owner) { WindowNibName = windowNibName; Owner = owner; }
 		protected internal NSWindowController(NativeHandle handle) : base(handle) { }
+		/// <summary>initWithCoder: (no archives here).</summary>
+		public NSWindowController(NSCoder coder) : this(NativeHandle.Zero) { }
 
 		public virtual string WindowNibName { get; }
 		public virtual NSObject Owner { get; }
@@ -292,8 +296,8 @@ namespace AppKit
 		public virtual void WindowWillLoad() { }
 		public virtual void WindowDidLoad() { }
 
-		/// <summary>Set by the host: loads "name.xib" with the controller as File's Owner.</summary>
-		internal static Action<NSObject, string> NibLoader { get; set; }
+		/// <summary>The host's nib loader (Host/NibLoader.cs): loads "name.xib" with the controller as File's Owner.</summary>
+		internal static Action<NSObject, string> NibLoader { get; set; } = AppKit.NibLoader.LoadForOwner;
 
 		public virtual NSViewController ContentViewController { get => Window?.ContentViewController; set { if (Window != null) Window.ContentViewController = value; } }
 	}

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace Foundation
 {
-	public class NSUrl : NSObject
+	public partial class NSUrl : NSObject
 	{
 		public NSUrl(string urlString)
 		{
@@ -49,6 +49,16 @@ namespace Foundation
 		public NSUrl BundleUrl => NSUrl.FromFilename(BundlePath);
 		public NSDictionary InfoDictionary { get; } = new NSDictionary();
 		public string BundleIdentifier => "BankingZV";
+
+		/// <summary>Loads "nibName.xib" from the program's folder with the owner as File's Owner (the host's nib loader); false when there is no such file.</summary>
+		public static bool LoadNib(string nibName, NSObject owner)
+		{
+			string sPath = AppKit.NibLoader.FindNib(nibName);
+			if (sPath == null)
+				return false;
+			AppKit.NibLoader.Load(sPath, owner);
+			return true;
+		}
 
 		public string PathForResource(string name, string ofType)
 		{

@@ -71,6 +71,39 @@ namespace AppKit
 
 		static double _Now() => Environment.TickCount64 / 1000.0;
 
+		/// <summary>
+		/// A user's command is an event for the front window: click, select, open and pick pass a left mouse-down,
+		/// rightclick a right mouse-down, type a key-down through the window's SendEvent (where the program watches
+		/// for activity, e.g. to keep an open wallet alive). `key` sends its own event.
+		/// </summary>
+		static void SendUserEvent(string sCommand)
+		{
+			NSEventType nType;
+			switch (sCommand)
+			{
+				case "click": case "select": case "open": case "pick": nType = NSEventType.LeftMouseDown; break;
+				case "rightclick": nType = NSEventType.RightMouseDown; break;
+				case "type": nType = NSEventType.KeyDown; break;
+				default: return;
+			}
+			NSWindow aWindow = FrontWindow();
+			if (aWindow == null) {
+				return;
+			}
+			NSEvent aEvent = nType == NSEventType.KeyDown
+				? NSEvent.KeyEvent(nType, CGPoint.Empty, 0, _Now(), aWindow.WindowNumber, null, string.Empty, string.Empty, false, 0)
+				: NSEvent.MouseEvent(nType, CGPoint.Empty, 0, _Now(), aWindow.WindowNumber, null, 0, 1, 1);
+			aEvent.Window = aWindow;
+			try {
+				aWindow.SendEvent(aEvent);
+			}
+			catch (Exception ex) {
+				// the program's SendEvent failed: say so, the command still runs
+				WriteLine("! " + ex.GetType().Name + ": " + ex.Message);
+				Console.Error.WriteLine(ex);
+			}
+		}
+
 		// ---- type ----
 
 		static void TypeText(string sRest)
@@ -83,6 +116,10 @@ namespace AppKit
 			NSView aView = FindView(sWhat);
 			if (aView == null) {
 				return;
+			}
+			if (aView is NSTextField aLabel && !aLabel.Editable && !Unquote(sWhat).StartsWith("#", StringComparison.Ordinal)) {
+				// a label's text names the editable field that follows it (as `show` lists them)
+				aView = _EditableAfter(aLabel) ?? aView;
 			}
 			sText = Unquote(sText);
 			switch (aView)
@@ -116,6 +153,23 @@ namespace AppKit
 					return;
 			}
 			Complain("not a text field: " + sWhat);
+		}
+
+		/// <summary>The first enabled editable text field or text view after the view in the front window's `show` order, or null.</summary>
+		static NSView _EditableAfter(NSView aView)
+		{
+			List<ScreenEntry> vEntries = Entries(FrontWindow());
+			int nIndex = vEntries.FindIndex(e => e.View == aView);
+			for (int i = nIndex + 1; nIndex >= 0 && i < vEntries.Count; i++) {
+				switch (vEntries[i].View)
+				{
+					case NSTextField aField when aField.Editable && aField.Enabled:
+						return aField;
+					case NSTextView aText when aText.Editable:
+						return aText;
+				}
+			}
+			return null;
 		}
 
 		// ---- select / open ----

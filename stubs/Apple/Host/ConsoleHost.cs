@@ -195,6 +195,7 @@ namespace AppKit
 			string sRest = nSpace < 0 ? string.Empty : sTrim.Substring(nSpace + 1).Trim();
 			try
 			{
+				SendUserEvent(sCommand);
 				switch (sCommand)
 				{
 					case "show": Show(); break;

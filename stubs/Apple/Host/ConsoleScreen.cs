@@ -192,6 +192,19 @@ namespace AppKit
 						vTexts.Add(string.Join(" ", vCell));
 					}
 				}
+				if (vTexts.Count == 0) {
+					// a drawn row: its accessibility text or tooltip, else the data source's object values
+					string sRowText = _AccessibleText(aView) ?? aView.ToolTip;
+					if (string.IsNullOrEmpty(sRowText)) {
+						sRowText = (aView.Subviews ?? new NSView[0]).Select(v => _AccessibleText(v) ?? v.ToolTip).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+					}
+					if (!string.IsNullOrEmpty(sRowText)) {
+						vTexts.Add(sRowText.Replace("\n", " "));
+					}
+					else {
+						vTexts.AddRange(aRowTable.HostObjectValueTexts(nRow));
+					}
+				}
 				sb.Append("row ").Append(nRow.ToString(CultureInfo.InvariantCulture)).Append(": ").Append(string.Join(" | ", vTexts));
 				if (aRowTable.IsRowSelected(nRow)) {
 					sb.Append(" [selected]");
@@ -286,6 +299,7 @@ namespace AppKit
 			if (aView == null || aView.Hidden) {
 				return;
 			}
+			int nBefore = vTexts.Count;
 			string sText = ViewText(aView, out bool fPlaceholder);
 			if (!string.IsNullOrEmpty(sText) && !fPlaceholder) {
 				vTexts.Add(sText.Replace("\n", " "));
@@ -296,6 +310,22 @@ namespace AppKit
 			foreach (NSView aSub in aView.Subviews ?? new NSView[0]) {
 				_CollectTexts(aSub, vTexts);
 			}
+			if (vTexts.Count == nBefore && _AccessibleText(aView) is string sAccessible) {
+				// a view that draws its texts: what it tells accessibility
+				vTexts.Add(sAccessible.Replace("\n", " "));
+			}
+		}
+
+		/// <summary>The view's accessibility label or title, null when it has none.</summary>
+		static string _AccessibleText(NSView aView)
+		{
+			if (!string.IsNullOrWhiteSpace(aView.AccessibilityLabel)) {
+				return aView.AccessibilityLabel.Trim();
+			}
+			if (!string.IsNullOrWhiteSpace(aView.AccessibilityTitle)) {
+				return aView.AccessibilityTitle.Trim();
+			}
+			return null;
 		}
 
 		// ---- finding a view ----

@@ -57,6 +57,7 @@ namespace AppKit
 			s_aKeyWindow = null;
 			ConsoleTouchAnswer = null;
 			NSAlert.HostReset();
+			NSWorkspace.StandInRemoveObservers();
 			if (s_aShared != null) {
 				s_aShared.MainMenu = null;
 			}
@@ -95,17 +96,17 @@ namespace AppKit
 		}
 
 		/// <summary>
-		/// The place where the main nib "MainMenu.xib" (next to the program) will be loaded: its objects created,
-		/// the application's delegate connected and AwakeFromNib run. The nib reader comes with a later issue;
-		/// until then this returns when no MainMenu.xib exists (and also when one does).
+		/// Loads the main nib "MainMenu.xib" (next to the program) with the application as File's Owner: its objects
+		/// are created, outlets and actions connected (the application's `delegate` outlet sets Delegate, a
+		/// `systemMenu="main"` menu becomes MainMenu), then AwakeFromNib runs. Without a MainMenu.xib nothing is loaded.
 		/// </summary>
 		static void LoadMainNib()
 		{
-			string sPath = Path.Combine(AppContext.BaseDirectory, "MainMenu.xib");
-			if (!File.Exists(sPath)) {
+			string sPath = NibLoader.FindNib("MainMenu");
+			if (sPath == null) {
 				return;
 			}
-			// the xib reader comes with the issue that ships MainMenu.xib
+			NibLoader.Load(sPath, SharedApplication);
 		}
 
 		/// <summary>Ends Main's loop (and every modal loop); WillTerminate follows when Main returns.</summary>

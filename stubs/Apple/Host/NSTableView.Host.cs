@@ -11,5 +11,19 @@ namespace AppKit
 			ClickedRow = nRow;
 			ClickedColumn = nRow >= 0 ? 0 : -1;
 		}
+
+		/// <summary>The data source's object values of the row, one per visible column (the console's text for a drawn row).</summary>
+		internal System.Collections.Generic.List<string> HostObjectValueTexts(nint nRow)
+		{
+			var vTexts = new System.Collections.Generic.List<string>();
+			NSTableColumn[] vColumns = m_aColumns.Count > 0 ? m_aColumns.FindAll(c => !c.Hidden).ToArray() : new NSTableColumn[] { null };
+			foreach (NSTableColumn aColumn in vColumns) {
+				string sText = AskObjectValue(aColumn, nRow)?.Description;
+				if (!string.IsNullOrEmpty(sText)) {
+					vTexts.Add(sText.Replace("\n", " "));
+				}
+			}
+			return vTexts;
+		}
 	}
 }

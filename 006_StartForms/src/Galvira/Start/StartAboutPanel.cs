@@ -14,7 +14,7 @@ namespace Galvira.StartForms
         protected override void OnFormCreate()
         {
             m_aAppHeading = AddActionButtonComponent();
-            m_aAppHeading.Style = FormMessageStyle.Emphasized;
+            m_aAppHeading.Style = FormMessageStyle.Branding;
             m_aAppHeading.Click += AppHeading_Click;
 
             m_aAppAbout = AddSmallText(String.Empty);

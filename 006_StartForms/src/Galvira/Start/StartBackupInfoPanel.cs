@@ -41,7 +41,7 @@ namespace Galvira.StartForms
 
             m_aWalletBackListBox = AddListBoxComponent(Txt.Get("StartBackupInfoPanel_BackupFilesLabel"));
             m_aWalletBackListBox.RemoveItemText = Txt.Get("StartBackupInfoPanel_RemoveBackupText");
-            m_aWalletBackListBox.Flags = FormSelectorComponentFlags.RemoveItem | FormSelectorComponentFlags.AllowDeselect;
+            m_aWalletBackListBox.Flags = FormSelectorComponentFlags.WithDeletion | FormSelectorComponentFlags.AllowDeselect;
             m_aWalletBackListBox.MaxVisibleItems = 3;
 
             m_aWalletBackListBox.ItemRemoved += WalletBackListBox_ItemRemoved;
@@ -113,7 +113,7 @@ namespace Galvira.StartForms
             {
                 FormSelectorItem aItem = new FormSelectorItem(aBackupInfo, aBackupInfo.ToString(),
                     Path.GetFileName(aBackupInfo.BackupFilePath), null, null,
-                    FormSelectorItemFlags.Bold | FormSelectorItemFlags.Remove);
+                    FormSelectorItemFlags.Bold | FormSelectorItemFlags.Default);
 
                 aBackupItems.Add(aItem);
             }

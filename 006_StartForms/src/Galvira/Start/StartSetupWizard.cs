@@ -146,7 +146,7 @@ namespace Galvira.StartForms
             if (TouchKey.HasBiometricAuthentication && m_fBiometricLogin)
             {
                 var aResult = m_aWallet.ActivateTouchID(m_sPassword);
-                if (aResult != SubFileSystem.SubFileResult.NoError)
+                if (aResult != SubFileSystem.SubFileResult.OK)
                 {
                     sError = m_aWallet.GetErrorMessage(aResult);
                 }

@@ -13,7 +13,7 @@ namespace Galvira.StartForms
         {
             get
             {
-                return FormWizardButton.OK;
+                return FormWizardButton.Next;
             }
         }
 
@@ -24,7 +24,7 @@ namespace Galvira.StartForms
 
             String aLabel;
 
-            if (TouchKey.BiometricType == BiometricType.Face)
+            if (TouchKey.BiometricType == BiometricType.FaceID)
             {
                 aLabel = Txt.Get("StartSetupWizardBiometricPanel_FaceSwitchLabel");
             }

@@ -15,7 +15,7 @@ namespace Galvira.StartForms
         {
             get
             {
-                return FormWizardButton.OK;
+                return FormWizardButton.Next;
             }
         }
         

@@ -49,7 +49,7 @@ namespace Galvira.StartForms
         /// <param name="aFormHost"></param>
 		public static void ShowSettings(IFormHost aFormHost)
         {
-            aFormHost.ShowSettings(GetSettingsPanels(aFormHost), Txt.Get("StartSettings_Caption"));
+            aFormHost.ShowSettings(GetSettingsPanels(aFormHost), Txt.Get("StartSettings_Caption"), null, FormMode.Settings);
         }
 
         /// <summary>
@@ -756,7 +756,7 @@ namespace Galvira.StartForms
 
             m_aHttpPortTextBox = AddTextComponent(
                 Txt.Get("StartSettingsProxyPanel_HttpPortLabel"), 
-                FormTextInputMode.NumbersOnly);
+                FormTextInputMode.Digits);
 
             m_aHttpPortTextBox.Charset = "0123456789";
             m_aHttpPortTextBox.Mandatory = true;
@@ -991,7 +991,7 @@ namespace Galvira.StartForms
         {
 			IconName = "ToolShop";
 			Name = Txt.Get("CommandAppLicense_Caption");
-			ShortcutKeys = CommandShortcutKey.L | CommandShortcutKey.Command | CommandShortcutKey.Shift;
+			ShortcutKeys = CommandShortcutKey.L | CommandShortcutKey.Control | CommandShortcutKey.Shift;
         }
 
         public override void Execute()
@@ -999,7 +999,7 @@ namespace Galvira.StartForms
 			if (App.Singleton.License.LicenseOwnerKeyRequired)
 			{
 	            var aPanel = new StartLicensePanel(null, null);
-                OwnerFormHost.ShowForm(aPanel);
+                OwnerFormHost.ShowForm(aPanel, null, FormMode.OkCancel);
             }
         }
     }

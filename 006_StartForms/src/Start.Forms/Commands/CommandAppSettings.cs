@@ -16,8 +16,8 @@ namespace Galvira.StartForms
 			IconName = "ToolSettings";
 			Name = Txt.Get("CommandAppSettings_Caption");
 			ShortcutKeys = App.Singleton.IsPlatform(AppPlatform.Mac)
-				? CommandShortcutKey.KEY_MAC_SETTINGS
-				: CommandShortcutKey.KEY_F12;
+				? CommandShortcutKey.OemComma
+				: CommandShortcutKey.F12;
 		}
 
 		public override void Execute()

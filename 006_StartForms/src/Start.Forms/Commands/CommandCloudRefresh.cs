@@ -13,7 +13,7 @@ namespace Galvira.StartForms
 			: base(COMMANDID, aSwatManager.FormHost)
 		{
 			CaptionAccessText = Txt.Get("CommandCloudRefresh_Caption");
-			ShortcutKeys = CommandShortcutKey.KEY_F5;
+			ShortcutKeys = CommandShortcutKey.F5;
 
 			m_aSwatManager = aSwatManager;
 		}

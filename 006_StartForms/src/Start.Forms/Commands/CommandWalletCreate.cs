@@ -17,7 +17,7 @@ namespace Galvira.StartForms
 			IconName = "FormAdd";
 			CaptionAccessText = Txt.Get("CommandWalletCreate_Caption");
 			Description = Txt.Get("CommandWalletCreate_Description");
-			ShortcutKeys = CommandShortcutKey.KEY_CTRL_N;
+			ShortcutKeys = CommandShortcutKey.Control | CommandShortcutKey.N;
 			OpensDialog = true;
 
 			m_aSwatManager = aSwatManager;

@@ -14,7 +14,7 @@ namespace Galvira.StartForms
 			: base(COMMANDID, aSwatManager.FormHost)
 		{
 			CaptionAccessText = Txt.Get("CommandWalletRename_Caption");
-			ShortcutKeys = CommandShortcutKey.KEY_F2;
+			ShortcutKeys = CommandShortcutKey.F2;
 			OpensDialog = true;
 
 			m_aSwatManager = aSwatManager;

@@ -773,7 +773,7 @@ namespace Galvira.Forms
 			return g_aComponentFactory.AddBannerComponent(this);
 		}
 
-		protected FormStaticComponent AddStaticComponent(string sLabel, string sText)
+		protected FormStaticComponent AddStaticComponent(string sLabel = null, string sText = null)
 		{
 			return g_aComponentFactory.AddStaticComponent(this, sLabel, sText);
 		}
@@ -818,7 +818,7 @@ namespace Galvira.Forms
 			return g_aComponentFactory.AddDatePickerComponent(this, sLabel);
 		}
 
-		protected FormSelectorComponent AddSelectorComponent(string sLabel)
+		protected FormSelectorComponent AddSelectorComponent(string sLabel = null)
 		{
 			return g_aComponentFactory.AddSelectorComponent(this, sLabel);
 		}
@@ -843,7 +843,7 @@ namespace Galvira.Forms
 			return g_aComponentFactory.AddNotificationComponent(this);
 		}
 
-		protected FormSeekBarComponent AddSeekBarComponent(string sLabel)
+		protected FormSeekBarComponent AddSeekBarComponent(string sLabel = null)
 		{
 			return g_aComponentFactory.AddSeekBarComponent(this, sLabel);
 		}
@@ -853,7 +853,7 @@ namespace Galvira.Forms
 			return g_aComponentFactory.AddFilePickerComponent(this, sLabel);
 		}
 
-		protected FormFolderPickerComponent AddFolderPickerComponent(string sLabel)
+		protected FormFolderPickerComponent AddFolderPickerComponent(string sLabel = null)
 		{
 			return g_aComponentFactory.AddFolderPickerComponent(this, sLabel);
 		}

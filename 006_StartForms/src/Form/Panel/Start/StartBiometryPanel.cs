@@ -66,7 +66,7 @@ namespace Galvira.StartForms
                     case BiometricType.Fingerprint:
                         sInstruction = m_fActivate ? Txt.Get("StartBiometryPanel_ActivateFingerprintInstruction") : Txt.Get("StartBiometryPanel_DeactivateFingerprintInstruction");
                         break;
-                    case BiometricType.Face:
+                    case BiometricType.FaceID:
                         sInstruction = m_fActivate ? Txt.Get("StartBiometryPanel_ActivateFaceInstruction") : Txt.Get("StartBiometryPanel_DeactivateFaceInstruction");
                         break;
                     default:
@@ -87,8 +87,8 @@ namespace Galvira.StartForms
             string sPassword = m_aPasswordTextField.Text;
             m_aPasswordTextField.Text = null;
 
-            FormSubmitError nSubmitError = m_fActivate ? aWalletInfo.ActivateTouchID(sPassword) : aWalletInfo.RevokeTouchID(sPassword);
-            string sMessage = WalletManager.GetErrorMessage(nSubmitError);
+            var nSubmitError = m_fActivate ? aWalletInfo.ActivateTouchID(sPassword) : aWalletInfo.RevokeTouchID(sPassword);
+            string sMessage = aWalletInfo.GetErrorMessage(nSubmitError);
             if (sMessage != null)
             {
                 ShowAlert(null, sMessage, null);

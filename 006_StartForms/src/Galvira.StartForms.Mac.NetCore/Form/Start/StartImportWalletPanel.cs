@@ -46,7 +46,7 @@ namespace Galvira.StartForms
             // test access to file (e.g iCloud files need to be downloaded)
             using (SubFile aSubFile = new SubFile())
             {
-                if (aSubFile.Select(sFilePath, false) !=  SubFileResult.Okay)
+                if (aSubFile.Select(sFilePath, false) !=  SubFileResult.OK)
                 {
                     return Txt.Get("StartImportWalletPanel_ErrorFileNotSelectable");
                 }

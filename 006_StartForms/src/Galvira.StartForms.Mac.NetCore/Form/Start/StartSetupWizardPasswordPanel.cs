@@ -9,7 +9,7 @@ namespace Galvira.StartForms
     {
         public override FormWizardButton FormWizardRightButton
         {
-            get { return FormWizardButton.NextButton; }  // this is a dynamic button, but next shows better in the center of the wizard pages
+            get { return FormWizardButton.Next; }  // this is a dynamic button, but next shows better in the center of the wizard pages
         }
 
         private FormComponent m_aCreatePromptText;

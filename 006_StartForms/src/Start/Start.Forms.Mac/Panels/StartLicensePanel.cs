@@ -141,6 +141,8 @@ namespace Galvira.StartForms
 				m_aRefreshOnlineLicenseButton.Click -= RefreshOnlineLicense_Click;
 				m_aRefreshOnlineLicenseButton = null;
 			}
+
+			base.OnFormDestroy();
 		}
 
 		protected override bool OnFormAcceptable()

@@ -13,7 +13,7 @@ namespace Galvira.StartForms
 
         /// <summary>Constructor</summary>
         /// <param name="aShareFileHost">Form host that can share files</param>
-        public CommandHelpLoggingFile(IFormShareFileHost aShareFileHost) : base(COMMANDID, aShareFileHost)
+        public CommandHelpLoggingFile(IFormShareFileHost aShareFileHost) : base(COMMANDID, aShareFileHost as IFormHost)
         {
             this.IconName = "HelpDebug";
             this.Name = Txt.Get("CommandHelpLoggingFile_Name");

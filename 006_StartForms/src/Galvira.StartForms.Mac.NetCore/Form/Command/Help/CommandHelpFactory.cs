@@ -86,7 +86,13 @@ namespace Galvira.StartForms
 
         public static CommandInfo ProduceCommand(CommandCollection vOwnerCollection, IFormHost aFormHost, string sCommandId)
         {
-            return vOwnerCollection.Get(sCommandId) ?? g_aCommandFactory?.CreateCommand(aFormHost, sCommandId) ?? CreateCommand(aFormHost, sCommandId);
+            CommandInfo aCommand = vOwnerCollection.Get(sCommandId);
+            if (aCommand == null)
+            {
+                aCommand = g_aCommandFactory?.CreateCommand(aFormHost, sCommandId) ?? CreateCommand(aFormHost, sCommandId);
+                vOwnerCollection.Add(aCommand);
+            }
+            return aCommand;
         }
 
 

@@ -180,7 +180,7 @@ namespace Galvira.StartForms
                 string sAdvise;
                 WalletPasswordRating aRating = WalletManager.GetPasswordRating(sPassword, out sAdvise, out sError);
 
-                if (aRating == WalletPasswordRating.Invalid)
+                if (aRating == WalletPasswordRating.Bad)
                 {
                     m_aPasswordComp.Text = null;
                     m_aRepeatPasswordComp.Text = null;
@@ -223,7 +223,7 @@ namespace Galvira.StartForms
                     break;
                 }
 
-                case WalletPasswordRating.Week:
+                case WalletPasswordRating.Acceptable:
                 {
                     // Show confirmation alert
                     this.ShowConfirm(Txt.Get("StartBasePanel_SecurityTitle"), sError, () =>
@@ -235,7 +235,7 @@ namespace Galvira.StartForms
                     break;
                 }
 
-                case WalletPasswordRating.Invalid:
+                case WalletPasswordRating.Bad:
                 {
                     // Show an alert and wait for user to click the OK button
                     this.ShowInfo(Txt.Get("StartBasePanel_SecurityTitle"), sError, null);
@@ -271,13 +271,13 @@ namespace Galvira.StartForms
 
             switch (aRating)
             {
-                case WalletPasswordRating.Invalid:
+                case WalletPasswordRating.Bad:
                 {
                     m_aPasswordStaticComp.IconName = "status_fail";
                     break;
                 }
 
-                case WalletPasswordRating.Week:
+                case WalletPasswordRating.Acceptable:
                 {
                     m_aPasswordStaticComp.IconName = "status_info";
                     break;

@@ -137,7 +137,7 @@ namespace Galvira.StartForms
             // Open with the old password and create a new crypto key from the new password
             SubFileResult aResult = aWalletInfo.Open(sOldPassword);
 
-            if (aResult != SubFileResult.Success)
+            if (aResult != SubFileResult.OK)
             {
                 m_aOldPasswordComp.Select();
 
