@@ -5,7 +5,7 @@ using AppKit;
 namespace Galvira.Mac
 	{
 	/// <summary>
-	/// Colour helpers: colours from hex text and the disabled look of a colour.
+	/// Colour helpers: colours from hex text (the disabled looks are in <see cref="NSColorExtentions"/>).
 	/// </summary>
 	public static class Color
 		{
@@ -37,14 +37,6 @@ namespace Galvira.Mac
 				(nfloat)((nValue >> 16) & 0xFF) / 255,
 				(nfloat)((nValue >> 8) & 0xFF) / 255,
 				(nfloat)(nValue & 0xFF) / 255);
-			}
-
-		/// <summary>
-		/// The colour as a disabled control shows it (half transparent).
-		/// </summary>
-		public static NSColor ThemeDisabled(this NSColor aColor)
-			{
-			return aColor?.ColorWithAlphaComponent((nfloat)DISABLEDALPHA);
 			}
 		}
 	}

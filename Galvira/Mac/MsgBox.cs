@@ -20,5 +20,21 @@ namespace Galvira.Mac
 			aAlert.AddButton(Txt.Get("OK"));
 			aAlert.RunModal();
 			}
+
+		/// <summary>
+		/// Asks a question in a modal alert with OK and Cancel; true when the user answers OK.
+		/// </summary>
+		public static bool ShowQuestion(string sTitle, string sMessage)
+			{
+			var aAlert = new NSAlert
+				{
+				AlertStyle = NSAlertStyle.Informational,
+				MessageText = sTitle ?? string.Empty,
+				InformativeText = sMessage ?? string.Empty,
+				};
+			aAlert.AddButton(Txt.Get("OK"));
+			aAlert.AddButton(Txt.Get("Cancel"));
+			return aAlert.RunModal() == 1000;	// NSAlertFirstButtonReturn
+			}
 		}
 	}

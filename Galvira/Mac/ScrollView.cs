@@ -1,4 +1,5 @@
 using AppKit;
+using CoreGraphics;
 
 namespace Galvira.Mac
 	{
@@ -11,6 +12,13 @@ namespace Galvira.Mac
 		/// Creates the scroll view.
 		/// </summary>
 		public ScrollView()
+			{
+			}
+
+		/// <summary>
+		/// Creates the scroll view with its frame.
+		/// </summary>
+		public ScrollView(CGRect aFrame) : base(aFrame)
 			{
 			}
 

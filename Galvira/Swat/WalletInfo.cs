@@ -241,7 +241,7 @@ namespace Galvira.Swat
 		}
 
 
-		/// <summary>The style of the sync message line.</summary>
+		/// <summary>The style of the sync message line (Info while there is no message).</summary>
 		public FormMessageStyle SyncMessageStyle
 		{
 			get
@@ -257,7 +257,7 @@ namespace Galvira.Swat
 					case WalletSyncState.PulledFromCloud: // drop-thru
 					case WalletSyncState.UpdatedFromCloud: return FormMessageStyle.Success;
 				}
-				return FormMessageStyle.None;
+				return FormMessageStyle.Info;	// no message (the line is hidden): a style with colours, which the start window's row sets up front
 			}
 		}
 
@@ -322,12 +322,16 @@ namespace Galvira.Swat
 		}
 
 
-		/// <summary>Closes the wallet: forgets its key and data.</summary>
+		/// <summary>Closes the wallet: forgets its key and data; when it was open, the list is read again (its file has changed), which raises WalletListChanged.</summary>
 		public void Close()
 		{
 			SubFile aSubFile = m_aWalletFile;
 			m_aWalletFile = null;
-			aSubFile?.Dispose();
+			if (aSubFile != null)
+			{
+				aSubFile.Dispose();
+				m_aManager.RefreshWalletList();
+			}
 		}
 
 

@@ -20,6 +20,15 @@ namespace BankingZV.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(sRoot, "config"));
 		}
 
+		static int g_nFolder;
+
+		/// <summary>A new empty folder for one test.</summary>
+		public static string NewFolder()
+		{
+			string sFolder = Path.Combine(Path.GetTempPath(), "BankingZV.Tests." + Environment.ProcessId, "t" + (++g_nFolder));
+			return Directory.CreateDirectory(sFolder).FullName;
+		}
+
 		/// <summary>Starts a fresh host on this thread that reads the given console lines; returns what the console prints.</summary>
 		public static StringWriter Start(params string[] vsCommands)
 		{

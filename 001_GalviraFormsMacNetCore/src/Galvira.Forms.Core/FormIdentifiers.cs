@@ -81,6 +81,7 @@ namespace Galvira.Forms
         // For wizards and continuous panel flow
         WizardPage,
         Immediate,
+        Easy,               // a form in a window of its own beside the host window (the start window's ShowForm)
     }
     public enum FormComponentValidation
     {

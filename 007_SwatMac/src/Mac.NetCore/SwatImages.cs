@@ -67,7 +67,7 @@ namespace Galvira.SuperWallet
 		{
 			get
 			{
-				return FormIconsSourceCollection.Singleton.GetImage(FormAccessory.Information, AppTheme.Singleton.ShinyColorTextPrimary);
+				return FormIconsSourceCollection.Singleton.GetImage(FormAccessory.Info, AppTheme.Singleton.ShinyColorTextPrimary);
 			}
 		}
 		/// <summary>

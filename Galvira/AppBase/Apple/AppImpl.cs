@@ -1,6 +1,7 @@
 using System;
 using AppKit;
 using Foundation;
+using Galvira.InAppPurchase;
 
 namespace Galvira.AppBase.Apple
 	{
@@ -10,10 +11,15 @@ namespace Galvira.AppBase.Apple
 	public class AppImpl : App
 		{
 		/// <summary>
-		/// Creates the Mac app.
+		/// Creates the Mac app. The sandboxed App Store build (setting <see cref="App.AppSandboxed"/>) gets the App Store (<see cref="InAppStore"/>).
 		/// </summary>
 		public AppImpl()
 			{
+			if (AppSandboxed)
+				{
+				SetAppSingleton(this, null);	// the store reads the manifest through App.Singleton: this is the running app from here on
+				InAppStore.Singleton = new InAppPurchaseStoreImpl();
+				}
 			}
 
 		/// <summary>

@@ -14,6 +14,8 @@ namespace AppKit
 		public static NSApplication SharedApplication => s_aShared ??= new NSApplication();
 
 		public virtual NSMenu MainMenu { get; set; }
+		/// <summary>The application's menu is its main menu (the menu bar).</summary>
+		public override NSMenu Menu { get => MainMenu; set => MainMenu = value; }
 		public virtual NSMenu WindowsMenu { get; set; }
 		public virtual NSMenu ServicesMenu { get; set; }
 		public virtual NSMenu HelpMenu { get; set; }

@@ -33,6 +33,14 @@ namespace AppKit
 		public static nfloat SystemFontSize => 13;
 		public static nfloat SmallSystemFontSize => 11;
 		public static nfloat LabelFontSize => 10;
+		/// <summary>The system font size of a control size (regular 13, small 11, mini 9, large 15, as AppKit's).</summary>
+		public static nfloat SystemFontSizeForControlSize(NSControlSize controlSize) => controlSize switch
+		{
+			NSControlSize.Small => 11,
+			NSControlSize.Mini => 9,
+			NSControlSize.Large => 15,
+			_ => 13,
+		};
 
 		public static NSFont FromFontName(string fontName, nfloat fontSize) => string.IsNullOrEmpty(fontName) ? null : new NSFont(fontName, fontSize,
 			fontName.Contains("Bold", StringComparison.OrdinalIgnoreCase) ? NSFontTraitMask.Bold : 0);

@@ -17,6 +17,8 @@ namespace AppKit
 		protected internal NSMenu(NativeHandle handle) : base(handle) { }
 
 		public virtual string Title { get; set; } = "";
+		/// <summary>Whether the menu bar is shown (the console's `menus` prints it either way).</summary>
+		public static bool MenuBarVisible { get; set; } = true;
 		public virtual NSMenuItem[] Items { get => m_aItems.ToArray(); set { RemoveAllItems(); foreach (var i in value ?? new NSMenuItem[0]) AddItem(i); } }
 		public virtual nint Count => m_aItems.Count;
 		public virtual NSMenu Supermenu { get; internal set; }

@@ -342,6 +342,8 @@ namespace AppKit
 		public virtual bool NeedsDisplay { get; set; }
 		public virtual void SetNeedsDisplayInRect(CGRect invalidRect) => NeedsDisplay = true;
 		public virtual void Display() => NeedsDisplay = false;
+		/// <summary>Scrolls the enclosing scroll view to the point. Nothing is drawn here and the console prints every visible view, so nothing changes.</summary>
+		public virtual void ScrollPoint(CGPoint aPoint) { }
 		public virtual void DisplayIfNeeded() => NeedsDisplay = false;
 		public virtual void DrawRect(CGRect dirtyRect) { }
 		public virtual nfloat AlphaValue { get; set; } = 1;

@@ -53,7 +53,7 @@ namespace AppKit
 		public virtual CGSize ContentMinSize { get; set; }
 		public virtual CGSize ContentMaxSize { get; set; }
 		public virtual NSToolbar Toolbar { get; set; }
-		public virtual NSWindowController WindowController { get; internal set; }
+		public virtual NSWindowController WindowController { get; set; }
 		public virtual NSButton DefaultButtonCell { get; set; }
 		public virtual nint WindowNumber => (nint)(IntPtr)Handle;
 		public virtual void InvalidateShadow() { }
@@ -75,11 +75,29 @@ namespace AppKit
 			m_aFrame = frameRect;
 			m_aContentView?.SetFrameSize(ContentRectFor(frameRect).Size);
 			var aNotification = new NSNotification("NSWindowDidResizeNotification", this);
-			DidResize?.Invoke(this, new NSNotificationEventArgs(aNotification));
+			DidResize?.Invoke(aNotification, new NSNotificationEventArgs(aNotification));
 			(WeakDelegate as NSWindowDelegate)?.DidResize(aNotification);
 		}
 		public virtual void SetFrame(CGRect frameRect, bool display, bool animate) => SetFrame(frameRect, display);
 		public virtual void SetFrameOrigin(CGPoint aPoint) => m_aFrame.Location = aPoint;
+
+		/// <summary>The frame as text ("x y width height" of the window, then of the 1440 x 900 screen), as SetFrameFrom reads it.</summary>
+		public virtual string StringWithSavedFrame() => FormattableString.Invariant($"{(double)m_aFrame.X} {(double)m_aFrame.Y} {(double)m_aFrame.Width} {(double)m_aFrame.Height} 0 0 1440 900");
+
+		/// <summary>Sets the frame from a text that StringWithSavedFrame made; other texts are ignored.</summary>
+		public virtual void SetFrameFrom(string str)
+		{
+			string[] vParts = (str ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			double[] vValues = new double[4];
+			if (vParts.Length < 4)
+				return;
+			for (int i = 0; i < 4; i++)
+			{
+				if (!double.TryParse(vParts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out vValues[i]))
+					return;
+			}
+			SetFrame(new CGRect(vValues[0], vValues[1], vValues[2], vValues[3]), true);
+		}
 		public virtual void SetFrameTopLeftPoint(CGPoint aPoint) => m_aFrame.Location = new CGPoint(aPoint.X, aPoint.Y - m_aFrame.Height);
 
 		/// <summary>Resizes the window so that its content area has the size (the top edge stays put).</summary>
@@ -199,6 +217,7 @@ namespace AppKit
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual INSWindowDelegate Delegate { get => WeakDelegate as INSWindowDelegate; set => WeakDelegate = value as NSObject; }
 
+		// As in Xamarin.Mac, the notification events pass the NSNotification as sender (its Object is the window).
 		public event EventHandler WillClose;
 		public event EventHandler DidBecomeKey;
 		public event EventHandler DidResignKey;
@@ -207,7 +226,7 @@ namespace AppKit
 		/// <summary>WillClose: the event, then the delegate's WillClose.</summary>
 		internal void HostRaiseWillClose(NSNotification aNotification)
 		{
-			WillClose?.Invoke(this, new NSNotificationEventArgs(aNotification));
+			WillClose?.Invoke(aNotification, new NSNotificationEventArgs(aNotification));
 			(WeakDelegate as NSWindowDelegate)?.WillClose(aNotification);
 		}
 
@@ -258,6 +277,7 @@ namespace AppKit
 		public virtual string WindowNibName { get; }
 		public virtual NSObject Owner { get; }
 		public virtual bool IsWindowLoaded => m_aWindow != null;
+		public virtual bool ShouldCascadeWindows { get; set; } = true;
 
 		/// <summary>The window (a nib name loads it through LoadWindow on first use).</summary>
 		public virtual NSWindow Window

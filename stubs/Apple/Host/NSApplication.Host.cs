@@ -213,6 +213,19 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>Hides the application: the console prints "hide" (a host effect; the windows keep their state, as the Dock would bring them back).</summary>
+		public virtual void Hide(NSObject sender) => ConsoleHost.WriteLine("hide");
+
+		/// <summary>Puts every visible window in the Dock.</summary>
+		public virtual void MiniaturizeAll(NSObject sender)
+		{
+			foreach (NSWindow aWindow in s_vWindows.ToArray()) {
+				if (aWindow.IsVisible && !aWindow.IsSheet) {
+					aWindow.Miniaturize(sender);
+				}
+			}
+		}
+
 		// ---- modal loops ----
 
 		/// <summary>Shows the window as the modal window and runs the console until StopModal, StopModalWithCode or AbortModal; returns the code.</summary>

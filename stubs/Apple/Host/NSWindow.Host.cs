@@ -1,6 +1,7 @@
 // Stand-in for Apple's AppKit framework (BankingZV runs on Linux): a window's host side: showing, key window, closing, sheets, layout when shown.
 using System;
 using System.Collections.Generic;
+using CoreGraphics;
 using Foundation;
 
 namespace AppKit
@@ -73,10 +74,60 @@ namespace AppKit
 			Close();
 		}
 
+		// ---- main window, miniaturize, full screen ----
+
+		CGRect m_aHostFrameBeforeFullScreen;
+
+		/// <summary>Whether the window can be the main window: a visible titled window that is not a sheet.</summary>
+		public virtual bool CanBecomeMainWindow => m_fHostVisible && !IsSheet && (StyleMask & NSWindowStyle.Titled) != 0;
+
+		/// <summary>Makes the window the main window (here: the key window, from which the main window is found).</summary>
+		public virtual void MakeMainWindow()
+		{
+			if (m_fHostVisible && !IsKeyWindow) {
+				NSApplication.HostMakeKey(this);
+			}
+		}
+
+		/// <summary>True while the window is in the Dock (Miniaturize); showing it again brings it back.</summary>
+		public virtual bool IsMiniaturized { get; private set; }
+
+		/// <summary>Puts the window in the Dock: it is hidden until it is shown again (Deminiaturize, MakeKeyAndOrderFront, OrderFront).</summary>
+		public virtual void Miniaturize(NSObject sender)
+		{
+			if (!m_fHostVisible) {
+				return;
+			}
+			IsMiniaturized = true;
+			OrderOut(sender);
+		}
+
+		/// <summary>Brings a window back from the Dock as the key window.</summary>
+		public virtual void Deminiaturize(NSObject sender)
+		{
+			if (IsMiniaturized) {
+				HostShow(true);
+			}
+		}
+
+		/// <summary>Enters full screen (the frame becomes the 1440 x 900 screen, the style gets FullScreenWindow) or leaves it (the frame comes back).</summary>
+		public virtual void ToggleFullScreen(NSObject sender)
+		{
+			if ((StyleMask & NSWindowStyle.FullScreenWindow) == 0) {
+				m_aHostFrameBeforeFullScreen = Frame;
+				StyleMask |= NSWindowStyle.FullScreenWindow;
+				SetFrame(new CGRect(0, 0, 1440, 900), true);
+			} else {
+				StyleMask &= ~NSWindowStyle.FullScreenWindow;
+				SetFrame(m_aHostFrameBeforeFullScreen, true);
+			}
+		}
+
 		/// <summary>Shows the window: into the window list, visible, key when asked, laid out the first time.</summary>
 		internal void HostShow(bool fMakeKey)
 		{
 			MainQueue.ClaimMainThread(false);
+			IsMiniaturized = false;
 			bool fWasVisible = m_fHostVisible;
 			m_fHostVisible = true;
 			NSApplication.HostOrderFront(this);
@@ -119,14 +170,14 @@ namespace AppKit
 		internal void HostBecomeKey()
 		{
 			var aNotification = new NSNotification("NSWindowDidBecomeKeyNotification", this);
-			DidBecomeKey?.Invoke(this, new NSNotificationEventArgs(aNotification));
+			DidBecomeKey?.Invoke(aNotification, new NSNotificationEventArgs(aNotification));
 			(WeakDelegate as NSWindowDelegate)?.DidBecomeKey(aNotification);
 		}
 
 		internal void HostResignKey()
 		{
 			var aNotification = new NSNotification("NSWindowDidResignKeyNotification", this);
-			DidResignKey?.Invoke(this, new NSNotificationEventArgs(aNotification));
+			DidResignKey?.Invoke(aNotification, new NSNotificationEventArgs(aNotification));
 			(WeakDelegate as NSWindowDelegate)?.DidResignKey(aNotification);
 		}
 
@@ -172,7 +223,8 @@ namespace AppKit
 				m_vHostQueuedSheets.Add((aSheet, fnEnded));
 				return;
 			}
-			WillBeginSheet?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSWindowWillBeginSheetNotification", this)));
+			var aWillBegin = new NSNotification("NSWindowWillBeginSheetNotification", this);
+			WillBeginSheet?.Invoke(aWillBegin, new NSNotificationEventArgs(aWillBegin));
 			m_aHostSheet = aSheet;
 			m_fnHostSheetEnded = fnEnded;
 			aSheet.m_aHostSheetParent = this;
@@ -204,7 +256,8 @@ namespace AppKit
 				NSApplication.HostMakeKey(this);
 			}
 			fnEnded?.Invoke(nCode);
-			DidEndSheet?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSWindowDidEndSheetNotification", this)));
+			var aDidEnd = new NSNotification("NSWindowDidEndSheetNotification", this);
+			DidEndSheet?.Invoke(aDidEnd, new NSNotificationEventArgs(aDidEnd));
 			if (m_aHostSheet == null && m_vHostQueuedSheets.Count > 0) {
 				var aNext = m_vHostQueuedSheets[0];
 				m_vHostQueuedSheets.RemoveAt(0);

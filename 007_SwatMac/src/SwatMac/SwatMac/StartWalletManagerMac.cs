@@ -4,7 +4,7 @@ using AppKit;
 using Foundation;
 
 using Galvira.AppBase;
-using Galvira.SubFS;
+using Galvira.SubFileSystem;
 using Galvira.Swat;
 using Galvira.Forms;
 using Galvira.Utilities;

@@ -7,7 +7,7 @@ using ObjCRuntime;
 using Galvira.AppBase;
 using Galvira.Cloud;
 using Galvira.Printing;
-using Galvira.SubFS;
+using Galvira.SubFileSystem;
 using Galvira.Biometric;
 using Galvira.Forms;
 using Galvira.StartForms;

@@ -7,7 +7,7 @@ using Galvira.AppBase;
 using Galvira.Forms;
 using Galvira.Swat;
 
-using Galvira.SubFS;
+using Galvira.SubFileSystem;
 
 /// \namespace SuperWallet
 /// Contains controllers, etc. for SuperWallet Cocoa UI

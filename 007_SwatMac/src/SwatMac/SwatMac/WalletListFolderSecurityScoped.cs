@@ -38,8 +38,8 @@ namespace Galvira.SuperWallet
 				null,
 				out aError);
 			if (aError == null) {
-				// Store the bookmark data in the user defaults, keyed by the path.
-				NSUserDefaults.StandardUserDefaults.SetValueForKey (aBookmarkData, new NSString(sPath));
+				// Store the bookmark data in the user defaults, keyed as GrantAccess and RemoveAccess read it.
+				NSUserDefaults.StandardUserDefaults.SetValueForKey (aBookmarkData, new NSString(sKey));
 
 				// Start accessing the security-scoped resource.
 				bool fBookmarkDataIsStale;

@@ -99,12 +99,12 @@ namespace Galvira.InAppPurchase
 		{
 			var		aSB = new StringBuilder();
 
-			aSB.AppendLine("AppleReceipt/r/n{");
+			aSB.AppendLine("AppleReceipt\r\n{");
 			if(m_aPayloadTree != null)
 			{
 				aSB.AppendLine(m_aPayloadTree.ToString());
 			}
-			aSB.AppendLine("/r/n}");
+			aSB.AppendLine("\r\n}");
 			return aSB.ToString();
 		}
 	}// class AppleReceipt

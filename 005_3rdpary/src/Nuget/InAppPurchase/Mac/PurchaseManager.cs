@@ -148,6 +148,7 @@ namespace Galvira.InAppPurchase
 		/// <summary>
 		/// Called when the product data request has failed to get the products.
 		/// </summary>
+		[Export("request:didFailWithError:")]
 		public void		ProductDataRequestFailed(SKRequest aRequest, NSError aError)
 		{
 			var		sError			= aError?.LocalizedDescription ?? string.Empty;

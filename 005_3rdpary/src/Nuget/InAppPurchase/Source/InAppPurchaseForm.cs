@@ -121,6 +121,7 @@ namespace Galvira.InAppPurchase
 		{
 			// Events
 			m_aStore.Changed		-= Store_Changed;
+			base.OnFormDestroy();
 		}
 
 		/// <summary>

@@ -299,7 +299,7 @@ namespace Galvira.SuperWallet
             }
             if (m_aPasswordField != null)
             {
-                m_aPasswordField.Activated -= new EventHandler(PasswordField_Changed);
+                m_aPasswordField.Changed -= new EventHandler(PasswordField_Changed);
                 m_aPasswordField.RemoveFromSuperview();
                 m_aPasswordField = null!;
             }
@@ -593,14 +593,14 @@ namespace Galvira.SuperWallet
             switch (nSyncState)
             {
                 case WalletSyncState.LocalOnly:
-                case WalletSyncState.Download:
+                case WalletSyncState.CloudNewer:
                     {
                         m_aSyncButton.AccessibilityTitle = Txt.Format("SwatWalletCell_AccessibilityTitleUploadMenuItem", sWalletName);
                         break;
                     }
 
-                case WalletSyncState.Upload:
-                case WalletSyncState.LoginAndDownload:
+                case WalletSyncState.LocalNewer:
+                case WalletSyncState.CloudOnly:
                     {
                         m_aSyncButton.AccessibilityTitle = Txt.Format("SwatWalletCell_AccessibilityTitleDownloadMenuItem", sWalletName);
                         break;
@@ -613,9 +613,9 @@ namespace Galvira.SuperWallet
             switch (aWalletInfo.SyncState)
             {
                 case WalletSyncState.LocalOnly:
-                case WalletSyncState.Upload:
-                case WalletSyncState.Download:
-                case WalletSyncState.LoginAndDownload:
+                case WalletSyncState.LocalNewer:
+                case WalletSyncState.CloudNewer:
+                case WalletSyncState.CloudOnly:
                     return true;
 
                 default:
@@ -636,7 +636,7 @@ namespace Galvira.SuperWallet
             {
                 switch (nSync)
                 {
-                    case WalletSyncState.InSync:
+                    case WalletSyncState.SyncedWithCloud:
                         {
                             image = SwatImages.CloudOkStateImage;
                             break;
@@ -646,18 +646,18 @@ namespace Galvira.SuperWallet
                             image = SwatImages.CloudAddStateImage;
                             break;
                         }
-                    case WalletSyncState.Download:
-                    case WalletSyncState.LoginAndDownload:
+                    case WalletSyncState.CloudNewer:
+                    case WalletSyncState.CloudOnly:
                         {
                             image = SwatImages.CloudDownloadStateImage;
                             break;
                         }
-                    case WalletSyncState.Upload:
+                    case WalletSyncState.LocalNewer:
                         {
                             image = SwatImages.CloudUploadStateImage;
                             break;
                         }
-                    case WalletSyncState.LoginAndUpload:
+                    case WalletSyncState.Unknown:
                         {
                             image = SwatImages.CloudUnknown;
                             break;

@@ -213,10 +213,10 @@ namespace Galvira.SuperWallet
                 m_aTableView.SelectView(aSelectedWallet);
             }
 
-            bool fTouchIDAvailable = Biometric.TouchKey.BiometricType != Biometric.Biometry.BIOMETRY_TYPE.NONE;
-            bool fTouchIDValidState = aSelectedWallet.SyncState == Swat.WalletSyncState.Unknown ||
-                                 aSelectedWallet.SyncState == Swat.WalletSyncState.CloudIsNewer ||
-                                 aSelectedWallet.SyncState == Swat.WalletSyncState.WeAreNewer;
+            bool fTouchIDAvailable = Biometric.TouchKey.BiometricType != Biometric.BiometricType.None;
+            bool fTouchIDValidState = aSelectedWallet?.SyncState == Swat.WalletSyncState.Unknown ||
+                                 aSelectedWallet?.SyncState == Swat.WalletSyncState.CloudNewer ||
+                                 aSelectedWallet?.SyncState == Swat.WalletSyncState.LocalNewer;
 
             if (aSelectedWallet != null && fTouchIDValidState && fTouchIDAvailable && aSelectedWallet.CanOpenTouchID() && fTryFingerPrintLogin)
             {
@@ -360,7 +360,7 @@ namespace Galvira.SuperWallet
             }
 
             m_aTableViewSource.Sort();
-            m_aTableView.ReloadData(fFullReload: false);
+            m_aTableView.ReloadData(fForceNewCells: false);
             if (m_aTableView.SelectedRowCount == 0)
             {
                 Swat.WalletInfo aSelectView = m_aWalletManager.GetDefaultWallet();
@@ -387,7 +387,7 @@ namespace Galvira.SuperWallet
                 // Otherwise, selected the top item available
                 if (m_aTableView.RowCount > 0)
                 {
-                    m_aTableView.SelectRow(0);
+                    m_aTableView.SelectRow(0, false);
                 }
             }
         }

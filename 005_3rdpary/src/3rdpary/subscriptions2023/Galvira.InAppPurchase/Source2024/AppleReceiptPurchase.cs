@@ -120,7 +120,7 @@ namespace  Galvira.InAppPurchase
     				m_sProductIdentifier = GetOctectString(aAppleASN1Set);
     			break;
     			case QUANTITYTAG:
-    				m_nQuantity = aAppleASN1Set.CryDataObject.GetIntegerValue();
+    				m_nQuantity = CryDataObject.Parse(aAppleASN1Set.Value).GetIntegerValue();
     			break;
     			case TRANSACTIONIDENTIFIERTAG:
     				m_sTrasactionIdentifier = GetOctectString(aAppleASN1Set);
@@ -135,13 +135,13 @@ namespace  Galvira.InAppPurchase
     				m_tSubscriptionExpirationDate = GetOctectDateTime(aAppleASN1Set);
     			break;
     			case SUBSCRIPTIONINTRODUCTORYPRICEPERIOD:	
-    				m_tSubscriptionIntroductoryPricePeriod = aAppleASN1Set.CryDataObject.GetIntegerValue();
+    				m_tSubscriptionIntroductoryPricePeriod = CryDataObject.Parse(aAppleASN1Set.Value).GetIntegerValue();
     			break;
     			case CANCELLATIONDATE:
     				m_tCancellationDate = GetOctectDateTime(aAppleASN1Set);
     			break;
    				case WEBORDERLINEITEMID:
-    				m_nWebOrderLineItemID = aAppleASN1Set.CryDataObject.GetIntegerValue();
+    				m_nWebOrderLineItemID = CryDataObject.Parse(aAppleASN1Set.Value).GetIntegerValue();
     			break;
     		}
     	}
@@ -150,7 +150,7 @@ namespace  Galvira.InAppPurchase
 	public override string ToString()
 	{
 		StringBuilder aBuilder = new StringBuilder();
-		aBuilder.AppendLine("AppleInAppPurcase/r/n{");
+		aBuilder.AppendLine("AppleInAppPurcase\r\n{");
     	aBuilder.AppendLine("ProductIdentifier " + ProductIdentifier);
     	aBuilder.AppendLine("SubscriptionExpirationDate " + SubscriptionExpirationDate.ToString());
     	aBuilder.AppendLine("CancellationDate " + CancellationDate.ToString());
@@ -159,7 +159,7 @@ namespace  Galvira.InAppPurchase
     	aBuilder.AppendLine("OriginalIdentifier " + OriginalIdentifier);
     	aBuilder.AppendLine("OriginalPurchaseDate " + OriginalPurchaseDate.ToString());
     	aBuilder.AppendLine("TrasactionIdentifier " + TrasactionIdentifier);
-		aBuilder.AppendLine("/r/n}");
+		aBuilder.AppendLine("\r\n}");
  	    return aBuilder.ToString();
 	}
 	
@@ -274,13 +274,13 @@ namespace  Galvira.InAppPurchase
 	public override string ToString()
 	{
 		StringBuilder aBuilder = new StringBuilder();
-		aBuilder.AppendLine("AppleReceiptPayload/r/n{");
+		aBuilder.AppendLine("AppleReceiptPayload\r\n{");
     	foreach (AppleReceiptPurchase aAppleInAppPurcase in vInAppPurcases)
     	{
       		aBuilder.AppendLine(aAppleInAppPurcase.ToString());
-      		aBuilder.AppendLine("/r/n");
+      		aBuilder.AppendLine("\r\n");
       	}
-		aBuilder.AppendLine("/r/n}");
+		aBuilder.AppendLine("\r\n}");
  	    return aBuilder.ToString();
 	}
   }

@@ -44,7 +44,7 @@ namespace Galvira.InAppPurchase
         private void PurchaseManager_ErrorEvent(object sender, string sErrorMessage)
         {
             if (!String.IsNullOrEmpty(sErrorMessage))
-                MsgBox.ShowError(sErrorMessage);
+                Galvira.Mac.MsgBox.ShowError(sErrorMessage);
         }
 
         public void RequestProductData()

@@ -54,7 +54,7 @@ namespace Galvira.InAppPurchase
 					aForm.FormDestroyed		+= fnOnStoreClosed;
 				}
 
-				aFormHost.ShowForm(aForm, null, FormMode.Modeless);
+				aFormHost.ShowForm(aForm, null, FormMode.Done);
 			}
 		}
 

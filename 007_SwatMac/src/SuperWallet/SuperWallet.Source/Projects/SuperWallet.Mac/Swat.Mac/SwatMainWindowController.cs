@@ -10,6 +10,7 @@ using Galvira.AppBase;
 using Galvira.Forms;
 using Galvira.Printing;
 using Galvira.Swat;
+using Galvira.Mac;
 using Galvira.StartForms;
 
 
@@ -308,7 +309,7 @@ namespace Galvira.SuperWallet
 			if (aImportedWallet!=null) {
 				RefreshWalletList ();
 				WalletListFolderSecurityScoped.RegisterUrl(sFilePath, aImportedWallet.FileName);
-				Window.SelectWallet (aImportedWallet);
+				Window.SelectWallet (aImportedWallet, false);
 			}
 		}
 		
@@ -407,7 +408,7 @@ namespace Galvira.SuperWallet
 		public void ShowForm(FormPanel aFormPanel, object aFormObject, FormMode nFormMode)
 		{
 			if (nFormMode==FormMode.Easy) {
-				FormController.ShowWindow(Window, nFormMode, aFormPanel, new CGRect (CGPoint.Empty, new CGSize(600, 600)), aFormObject, null);
+				FormController.ShowWindow(Window, nFormMode, (FormPanelImpl)aFormPanel, new CGRect (CGPoint.Empty, new CGSize(600, 600)), aFormObject, null);
 			} else {
 				FormHostHelper.ShowForm(aFormPanel, aFormObject, nFormMode);
 			}
