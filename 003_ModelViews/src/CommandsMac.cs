@@ -60,6 +60,15 @@ namespace Galvira.MacBackingShared
 	public class MenuAppMac : CommandStrip
 	{
 		public const string COMMANDSTRIPID = "MenuAppMac";
+		public const string TYPE = COMMANDSTRIPID;
+
+		public MenuAppMac(CommandCollection vOwnerCollection, IMainWindow aMainWindow)
+			: base(COMMANDSTRIPID, aMainWindow)
+		{
+			Add(ProduceCommand(vOwnerCollection, aMainWindow, CommandMacHide.COMMANDID));
+			Add(ProduceCommand(vOwnerCollection, aMainWindow, CommandMacHideOthers.COMMANDID));
+			Add(ProduceCommand(vOwnerCollection, aMainWindow, CommandMacUnhide.COMMANDID));
+		}
 
 		private static CommandInfo ProduceCommand(CommandCollection vOwnerCollection, IMainWindow aMainWindow, string sCommandId)
 		{

@@ -22,6 +22,20 @@ namespace Galvira.Mac
 			}
 
 		/// <summary>
+		/// Shows an information in a modal alert with an OK button.
+		/// </summary>
+		public static void ShowInfo(string sMessage)
+			{
+			var aAlert = new NSAlert
+				{
+				AlertStyle = NSAlertStyle.Informational,
+				MessageText = sMessage ?? string.Empty,
+				};
+			aAlert.AddButton(Txt.Get("OK"));
+			aAlert.RunModal();
+			}
+
+		/// <summary>
 		/// Asks a question in a modal alert with OK and Cancel; true when the user answers OK.
 		/// </summary>
 		public static bool ShowQuestion(string sTitle, string sMessage)

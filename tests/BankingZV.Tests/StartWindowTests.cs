@@ -39,6 +39,9 @@ namespace BankingZV.Tests
 			LAContext.StandInHasBiometrics = false;
 			WalletManager.Singleton = null;
 			WalletManager aModel = WalletManager.Singleton;
+			if (aModel.CloudAvailable) {
+				aModel.RemoveCloudService();	// a cloud connected by another test (a setting): this window starts without one
+			}
 			aModel.WalletFilesPath = Directory.CreateDirectory(Path.Combine(m_sRoot, "Wallets")).FullName;
 			aModel.BackupPath = Directory.CreateDirectory(Path.Combine(m_sRoot, "Backups")).FullName;
 			aModel.RefreshWalletList();
@@ -145,9 +148,17 @@ namespace BankingZV.Tests
 			_Launch();
 
 			WalletInfo aWallet = WalletManager.Singleton.FindWallet(sPath);
-			Assert.NotNull(aWallet);
-			Assert.Same(aWallet, ((SwatMainWindow)StartWindow).SelectedWallet);
-			Assert.Contains("NSTextField \"Travel\"", m_aConsole.ToString());
+			try {
+				Assert.NotNull(aWallet);
+				Assert.Same(aWallet, ((SwatMainWindow)StartWindow).SelectedWallet);
+				Assert.Contains("NSTextField \"Travel\"", m_aConsole.ToString());
+			}
+			finally {
+				// the list of wallets kept elsewhere is a setting: leave it as it was
+				if (aWallet != null) {
+					WalletManager.Singleton.RemoveWallet(aWallet);
+				}
+			}
 		}
 
 		[Fact]

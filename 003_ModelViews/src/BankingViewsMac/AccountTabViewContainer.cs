@@ -10,10 +10,8 @@ using Galvira.Forms;
 using Galvira.Globalization;
 using Galvira.Mac;
 
-using BankingModel = Galvira.FinModel.BankingModel;
 using Galvira.BankingViews;
 using Galvira.BankingForms;
-using BankingAppBackingCommon;
 using Foundation;
 using ObjCRuntime;
 using Galvira.AppBase;

@@ -25,10 +25,10 @@ namespace Galvira.MacBackingShared
 			g_aBusyWindow								= new NSAlert();
 			if(MacVersion.IsMojaveOrHigher())
 			{
-				g_aBusyWindow.Window.Appearance			= MacApp.Singleton.AppThemeImpl.IsLightTheme ? NSAppearance.GetAppearance(NSAppearance.NameAqua) : NSAppearance.GetAppearance(NSAppearance.NameVibrantDark);
+				g_aBusyWindow.Window.Appearance			= AppTheme.Singleton.IsLightTheme ? NSAppearance.GetAppearance(NSAppearance.NameAqua) : NSAppearance.GetAppearance(NSAppearance.NameVibrantDark);
 				g_aBusyWindow.Window.InvalidateShadow();
 			}
-			else if(!(MacApp.Singleton.AppThemeImpl.IsLightTheme))
+			else if(!(AppTheme.Singleton.IsLightTheme))
 			{
 				g_aBusyWindow.Window.Appearance			= NSAppearance.GetAppearance(NSAppearance.NameVibrantDark);
 			}

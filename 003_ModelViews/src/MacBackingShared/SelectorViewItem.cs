@@ -102,7 +102,7 @@ namespace Galvira.MacBackingShared
 			};
 		}
 
-		public sealed class SelectorView : Forms.View
+		public sealed class SelectorView : Mac.View
 		{
 			bool m_fSelected;
 			bool m_fFirstSelected;
@@ -110,7 +110,7 @@ namespace Galvira.MacBackingShared
 
 			NSView m_aView;
 			NSColor m_aUnselectedColor = NSColor.Clear;
-			NSColor m_aSelectedColor = Mac.AppTheme.Singleton.ShinyColorBackgroundSelected;
+			NSColor m_aSelectedColor = AppTheme.Singleton.ShinyColorBackgroundSelected;
 
 			public SelectorView(CGRect aFrame)
 				: base(aFrame)
@@ -165,11 +165,11 @@ namespace Galvira.MacBackingShared
 
 			private void RefreshColorSelection()
 			{
-				NSColor tBackgroundColor = Mac.AppTheme.Singleton.ShinyColorBackground;
-				nfloat toneOverlayPercentage = Mac.AppTheme.Singleton.IsLightTheme ? 0.2f : 0.8f;
+				NSColor tBackgroundColor = AppTheme.Singleton.ShinyColorBackground;
+				nfloat toneOverlayPercentage = AppTheme.Singleton.IsLightTheme ? 0.2f : 0.8f;
 
 				BackgroundColor = m_fSelected ? tBackgroundColor.BlendedColor(toneOverlayPercentage, m_aSelectedColor) : m_aUnselectedColor;
-				BorderColor = m_fSelected ? Mac.AppTheme.Singleton.ShinyColorBackgroundSelected : Mac.AppTheme.Singleton.ShinyColorDivider;
+				BorderColor = m_fSelected ? AppTheme.Singleton.ShinyColorBackgroundSelected : AppTheme.Singleton.ShinyColorDivider;
 				
 				DrawBorders = BorderSides.Top | BorderSides.Bottom;
 				if (m_fSelected)

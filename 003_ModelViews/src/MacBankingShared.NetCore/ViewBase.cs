@@ -965,7 +965,7 @@ namespace Galvira.MacBackingShared {
 
         public NSButton AddLeftCommandButton(Galvira.Forms.Command aCommand) {
             if (aCommand.Type == CommandInfo.CommandType.Strip) {
-                return this.AddLeftCommandButton(aCommand as CommandStrip);
+                return AddLeftButton(aCommand);
 			}
             string s = aCommand.Name;
             string t = aCommand.Description ?? s ?? String.Empty;

@@ -3,7 +3,7 @@ using CoreGraphics;
 using Foundation;
 using AppKit;
 
-using Galvira.Forms.Mac;
+using Galvira.Mac;
 using Galvira.Cloud;
 using Galvira.Sepa;
 using Galvira.Charting.Mac;
@@ -78,7 +78,7 @@ namespace Galvira.MacBackingShared
 			}
 		}
 
-		override protected void OnAddToolBar(Galvira.Forms.Mac.ShinyToolbar aToolBar)
+		override protected void OnAddToolBar(ShinyToolbar aToolBar)
 		{
 			this.AddPrintButton(aToolBar);
 			this.AddSyncButton(aToolBar);
@@ -132,7 +132,7 @@ namespace Galvira.MacBackingShared
 			string aOpeningLabel = AcctStmtView.OpeningBalanceLabel ?? string.Empty;
 			string aOpeningValue = AcctStmtView.OpeningBalanceValueDisplayString ?? string.Empty;
 			NSColor aOpeningValueColor = BankingTheme.GetBalanceColor(AcctStmtView.OpeningBalanceValue, false);
-			this.SetSecondaryStatusText(aOpeningLabel, AppTheme.ShinyColorTextPrimary,aOpeningValue, aOpeningValueColor);
+			this.SetSecondaryStatusText(aOpeningLabel, AppTheme.Singleton.ShinyColorTextPrimary,aOpeningValue, aOpeningValueColor);
 		}
 
 		public void SelectRows(object[] aObject)

@@ -5,7 +5,6 @@ using CoreGraphics;
 using System.Collections.Generic;
 using Galvira.Forms;
 using Galvira.Forms.Elements;
-using Galvira.AppTheme;
 using Galvira.AppBase;
 
 namespace Galvira.MacBackingShared

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CoreGraphics;
 using Foundation;
 using AppKit;
-using Galvira.AppTheme;
 using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;

@@ -4,7 +4,6 @@ using CoreGraphics;
 using Foundation;
 using AppKit;
 using ObjCRuntime;
-using Galvira.AppTheme;
 using Galvira.AppBase;
 using Galvira.Forms;
 using Galvira.BankingForms;
@@ -25,7 +24,7 @@ namespace Galvira.MacBackingShared
 		private const float ICONSIZE = 24.0f;
 		private const float CONTENTMARGIN = 48.0f;
 
-		private Galvira.Forms.View m_aBackgroundView;
+		private Galvira.Mac.View m_aBackgroundView;
 		private ShinyToolbar m_aButtonToolBar;
 		private AppKit.NSView m_aTitleHeader;
 		private AppKit.NSImageView m_aAppIconImageView;
@@ -41,7 +40,7 @@ namespace Galvira.MacBackingShared
 			AutoresizesSubviews = true;
 			AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
 			
-			m_aBackgroundView = new Galvira.Forms.View();
+			m_aBackgroundView = new Galvira.Mac.View();
 			m_aBackgroundView.BackgroundColor = ((ShinyTheme)ShinyTheme.Singleton).ShinyColorBranding;
 			AddSubview(m_aBackgroundView);
 

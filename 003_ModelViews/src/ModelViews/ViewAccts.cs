@@ -6,6 +6,7 @@ using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
@@ -17,7 +18,7 @@ namespace Galvira.MacBackingShared
 			base(aFrame, ViewID.Accts, aAcctsView)
 		{
 			AddHeaderView(ViewID.Accts);
-			AddModelTableView(new ModelAcctsTableSource(aAcctsView));
+			AddModelTableView(new ModelViewAcctsTableSource(aAcctsView, MainWindow));
 			AddToolBar();
 
 			_RefreshTotalAmount();

@@ -5,6 +5,7 @@ using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
@@ -16,7 +17,7 @@ namespace Galvira.MacBackingShared
 			base(aFrame, ViewID.Assets, aAcctAssetsView)
 		{
 			DenyDisposeModelObjectView = true;
-			m_aAssetsSource = new ModelAssetTableSource(aAcctAssetsView);
+			m_aAssetsSource = new ModelViewAssetTableSource(aAcctAssetsView, MainWindow);
 			AddModelTableView(m_aAssetsSource);
 			AddToolBar();
 

@@ -4,6 +4,7 @@ using Galvira.AppBase;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {

@@ -5,6 +5,7 @@ using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
@@ -17,7 +18,7 @@ namespace Galvira.MacBackingShared
 		{
 			AddHeaderView(ViewID.ExchangeRates);
 			
-			m_aStatementEntrySource = new ModelExchangeRatesTableSource(aExchangeRatesView);
+			m_aStatementEntrySource = new ModelViewExchangeRatesTableSource(aExchangeRatesView, MainWindow);
 			AddModelTableView(m_aStatementEntrySource);
 			AddToolBar();
 		}

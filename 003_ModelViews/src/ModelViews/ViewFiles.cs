@@ -5,19 +5,20 @@ using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
 	public class ViewFiles : ViewBase
 	{
-		private ModelFileTableSource m_aFileTable;
+		private ModelViewFileTableSource m_aFileTable;
 		private CommandFilesImportUserDocument m_aImportCommand;
 
 		public ViewFiles(AcctFilesView aAcctFilesView, CGRect aFrame) :
 			base(aFrame, ViewID.Files, aAcctFilesView)
 		{
 			DenyDisposeModelObjectView = true;
-			m_aFileTable = new ModelFileTableSource(aAcctFilesView);
+			m_aFileTable = new ModelViewFileTableSource(aAcctFilesView, MainWindow);
 			AddModelTableView(m_aFileTable);
 			AddToolBar();
 

@@ -5,12 +5,14 @@ using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.AppBase;
 using Galvira.FinModel;
+using Galvira.Mac;
+using System.Runtime.InteropServices;
 
 namespace Galvira.MacBackingShared
 {
 	public class ViewMandates : ViewBase
 	{
-		private ModelMandateTableSource m_aMandateSource;
+		private ModelViewMandateTableSource m_aMandateSource;
 		private MandatesView m_aMandatesView;
 		private NSButton m_aButtonShowHidden;
 		private NSButton m_aButtonShowOutDated;
@@ -23,7 +25,7 @@ namespace Galvira.MacBackingShared
 		{
 			m_aMandatesView = aMandatesView;
 			AddHeaderView(ViewID.Mandates);
-			m_aMandateSource = new ModelMandateTableSource(m_aMandatesView);
+			m_aMandateSource = new ModelViewMandateTableSource(m_aMandatesView, MainWindow);
 			AddModelTableView(m_aMandateSource);
 			AddToolBar();
 		}

@@ -3,6 +3,7 @@ using CoreGraphics;
 using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.FinModel;
+using System.Runtime.InteropServices;
 
 namespace Galvira.MacBackingShared
 {

@@ -4,6 +4,7 @@ using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
@@ -16,7 +17,7 @@ namespace Galvira.MacBackingShared
 		{
 			AddHeaderView(ViewID.Outbox);
 			
-			m_aStatementEntrySource = new ModelOutboxTableSource(aOutboxView);
+			m_aStatementEntrySource = new ModelViewOutboxTableSource(aOutboxView, MainWindow);
 			AddModelTableView(m_aStatementEntrySource);
 			AddToolBar();
 		}

@@ -5,17 +5,18 @@ using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
 	public class  ViewPayCheck : ViewBase
 	{
-		private ModelPayCheckTableSource m_aPayCheckSource;
+		private ModelViewPayCheckTableSource m_aPayCheckSource;
 
 		public ViewPayCheck(AcctPayChecksView aPayChecksView, CGRect aFrame) :
 			base(aFrame, ViewID.PayChecks, aPayChecksView)
 		{
-			m_aPayCheckSource = new ModelPayCheckTableSource(aPayChecksView);
+			m_aPayCheckSource = new ModelViewPayCheckTableSource(aPayChecksView, MainWindow);
 			DenyDisposeModelObjectView = true;
 			AddModelTableView(m_aPayCheckSource);
 			AddToolBar();

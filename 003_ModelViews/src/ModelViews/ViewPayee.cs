@@ -4,6 +4,7 @@ using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.Forms;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
@@ -13,7 +14,7 @@ namespace Galvira.MacBackingShared
 			base(aFrame, ViewID.Payees, aPayeesView)
 		{
 			AddHeaderView(ViewID.Payees);
-			AddModelTableView(new ModelPayeesTableSource(aPayeesView));
+			AddModelTableView(new ModelViewPayeesTableSource(aPayeesView, MainWindow));
 			AddToolBar();
 		}
 

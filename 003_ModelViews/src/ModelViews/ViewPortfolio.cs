@@ -8,6 +8,7 @@ using Galvira.Forms;
 using Galvira.FinModel;
 using Galvira.Charting;
 using Foundation;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {

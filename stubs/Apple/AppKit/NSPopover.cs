@@ -93,6 +93,12 @@ namespace AppKit
 		public virtual NSImage Image { get; set; }
 		public virtual NSView View { get; set; }
 		public virtual bool Enabled { get; set; } = true;
+		public virtual string PaletteLabel { get; set; } = "";
+		public virtual CGSize MinSize { get; set; }
+		public virtual CGSize MaxSize { get; set; }
+		public virtual NSToolbar Toolbar { get; internal set; }
+		/// <summary>Refreshes the item's state (AppKit calls it as the window updates; here when the item is inserted).</summary>
+		public virtual void Validate() { }
 		public event EventHandler Activated;
 		internal void Activate() => Activated?.Invoke(this, EventArgs.Empty);
 	}
@@ -117,10 +123,38 @@ namespace AppKit
 
 		public virtual void InsertItem(string itemIdentifier, nint index)
 		{
-			var aItem = new NSToolbarItem(itemIdentifier);
+			NSToolbarItem aItem = _AskDelegate(itemIdentifier) ?? new NSToolbarItem(itemIdentifier);
 			if (itemIdentifier == NSToolbarPrintItemIdentifier)
 				aItem.Label = "Print";
+			aItem.Toolbar = this;
 			m_aItems.Insert((int)Math.Min(Math.Max(index, 0), (nint)m_aItems.Count), aItem);
+			aItem.Validate();
+		}
+
+		public virtual NSToolbarSizeMode SizeMode { get; set; }
+		/// <summary>The delegate: an object exporting "toolbar:itemForItemIdentifier:willBeInsertedIntoToolbar:" (asked by InsertItem for the item).</summary>
+		public virtual NSObject WeakDelegate { get; set; }
+		public INSToolbarDelegate Delegate { get => WeakDelegate as INSToolbarDelegate; set => WeakDelegate = value as NSObject; }
+
+		/// <summary>Validates every item (as AppKit does when the window updates).</summary>
+		public virtual void ValidateVisibleItems()
+		{
+			foreach (NSToolbarItem aItem in m_aItems.ToArray())
+				aItem.Validate();
+		}
+
+		NSToolbarItem _AskDelegate(string sIdentifier)
+		{
+			object aDelegate = WeakDelegate;
+			if (aDelegate == null)
+				return null;
+			foreach (System.Reflection.MethodInfo aMethod in aDelegate.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+			{
+				var aExport = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<ExportAttribute>(aMethod, true);
+				if (aExport != null && aExport.Selector == "toolbar:itemForItemIdentifier:willBeInsertedIntoToolbar:")
+					return aMethod.Invoke(aDelegate, new object[] { this, sIdentifier, true }) as NSToolbarItem;
+			}
+			return null;
 		}
 		public virtual void RemoveItem(nint index) => m_aItems.RemoveAt((int)index);
 	}

@@ -228,6 +228,21 @@ namespace AppKit
 			InsertSubview(newView, nIndex);
 		}
 
+		/// <summary>The deepest visible view under a point (in the superview's coordinates), or null.</summary>
+		public virtual NSView HitTest(CGPoint aPoint)
+		{
+			if (Hidden || !Frame.Contains(aPoint))
+				return null;
+			CGPoint aLocal = new CGPoint(aPoint.X - Frame.X, aPoint.Y - Frame.Y);
+			NSView[] vSubviews = Subviews ?? new NSView[0];
+			for (int i = vSubviews.Length - 1; i >= 0; i--) {
+				NSView aHit = vSubviews[i].HitTest(aLocal);
+				if (aHit != null)
+					return aHit;
+			}
+			return this;
+		}
+
 		public bool IsDescendantOf(NSView aView)
 		{
 			for (NSView v = this; v != null; v = v.Superview)

@@ -10,6 +10,33 @@ namespace Foundation
 		protected readonly Dictionary<NSObject, NSObject> m_aItems = new Dictionary<NSObject, NSObject>();
 
 		public NSDictionary() { }
+		/// <summary>initWithContentsOfFile: reads an XML property list whose top dict holds plain values (string, number, bool); values of other kinds are skipped.</summary>
+		public NSDictionary(string path)
+		{
+			var aRoot = System.Xml.Linq.XDocument.Load(path).Root?.Element("dict");
+			if (aRoot == null) {
+				return;
+			}
+			string sKey = null;
+			foreach (var e in aRoot.Elements()) {
+				if (e.Name.LocalName == "key") {
+					sKey = e.Value;
+					continue;
+				}
+				if (sKey == null) {
+					continue;
+				}
+				switch (e.Name.LocalName)
+				{
+					case "string": m_aItems[new NSString(sKey)] = new NSString(e.Value); break;
+					case "integer": m_aItems[new NSString(sKey)] = new NSNumber(double.Parse(e.Value, System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "real": m_aItems[new NSString(sKey)] = new NSNumber(double.Parse(e.Value, System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "true": m_aItems[new NSString(sKey)] = new NSNumber(true); break;
+					case "false": m_aItems[new NSString(sKey)] = new NSNumber(false); break;
+				}
+				sKey = null;
+			}
+		}
 		public NSDictionary(NSObject key, NSObject value) { m_aItems[key] = value; }
 		public NSDictionary(object key, object value) { m_aItems[FromObject(key)] = FromObject(value); }
 		public NSDictionary(NSObject first, NSObject second, params NSObject[] args)
@@ -58,6 +85,7 @@ namespace Foundation
 		public NSObject[] Keys => new List<NSObject>(m_aItems.Keys).ToArray();
 		public NSObject[] Values => new List<NSObject>(m_aItems.Values).ToArray();
 		public bool ContainsKey(NSObject key) => m_aItems.ContainsKey(key);
+		public bool TryGetValue(NSObject key, out NSObject value) => m_aItems.TryGetValue(key, out value);
 		public NSObject ObjectForKey(NSObject key) => this[key];
 		public IEnumerator<KeyValuePair<NSObject, NSObject>> GetEnumerator() => m_aItems.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

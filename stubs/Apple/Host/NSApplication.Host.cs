@@ -181,11 +181,19 @@ namespace AppKit
 			aWindow?.HostBecomeKey();
 		}
 
-		/// <summary>A window was hidden or closed: the key goes to the front-most visible window.</summary>
+		/// <summary>
+		/// A window was hidden or closed: the key goes to the front-most visible window. When the last visible window
+		/// closed and the delegate's ApplicationShouldTerminateAfterLastWindowClosed says so, the application terminates
+		/// (after the close, from the main queue).
+		/// </summary>
 		internal static void HostWindowHidden(NSWindow aWindow, bool fClosed)
 		{
 			if (fClosed) {
 				s_vWindows.Remove(aWindow);
+				NSApplication aApp = s_aShared;
+				if (aApp?.Delegate != null && !s_vWindows.Any(w => w.IsVisible) && aApp.Delegate.ApplicationShouldTerminateAfterLastWindowClosed(aApp)) {
+					MainQueue.Post(() => aApp.Terminate(aApp));
+				}
 			}
 			if (s_aKeyWindow == aWindow) {
 				s_aKeyWindow = null;

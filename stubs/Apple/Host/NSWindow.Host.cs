@@ -167,8 +167,12 @@ namespace AppKit
 
 		// ---- key ----
 
+		/// <summary>The window became the key window (called before the DidBecomeKey notifications, as AppKit does).</summary>
+		public virtual void BecomeKeyWindow() { }
+
 		internal void HostBecomeKey()
 		{
+			BecomeKeyWindow();
 			var aNotification = new NSNotification("NSWindowDidBecomeKeyNotification", this);
 			DidBecomeKey?.Invoke(aNotification, new NSNotificationEventArgs(aNotification));
 			(WeakDelegate as NSWindowDelegate)?.DidBecomeKey(aNotification);

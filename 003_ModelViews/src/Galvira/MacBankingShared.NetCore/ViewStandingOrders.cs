@@ -2,7 +2,7 @@ using CoreGraphics;
 using Foundation;
 using AppKit;
 
-using Galvira.Forms.Mac;
+using Galvira.Mac;
 using Galvira.Forms;
 using Galvira.Cloud;
 using Galvira.Sepa;
@@ -32,7 +32,7 @@ namespace Galvira.MacBackingShared
 			get { return (AcctStosView)base.ModelObjectView; }
 		}
 
-		override protected void OnAddToolBar(Galvira.Forms.Mac.ShinyToolbar aToolBar)
+		override protected void OnAddToolBar(ShinyToolbar aToolBar)
 		{
 			this.AddPrintButton(aToolBar);
 			this.AddSyncButton(aToolBar);

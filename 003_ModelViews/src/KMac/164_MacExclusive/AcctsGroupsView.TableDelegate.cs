@@ -15,8 +15,8 @@ namespace Galvira.MacBackingShared
 		{
 			// attrs
 			private const float ACCTINDENT = 24f;
-			private NSColor m_aIconColor = AppTheme.ShinyColorTextPrimary;
-			private NSColor m_aIconDisabledColor = AppTheme.ShinyColorTextPrimary.ThemeDisabled();
+			private NSColor m_aIconColor = AppTheme.Singleton.ShinyColorTextPrimary;
+			private NSColor m_aIconDisabledColor = AppTheme.Singleton.ShinyColorTextPrimary.ThemeDisabled();
 			private nfloat m_fRowHeight = AcctHeaderView.HEIGHT;
 
 			// events
@@ -41,7 +41,7 @@ namespace Galvira.MacBackingShared
 					if (aMod.ChoiceType == AcctChoiceType.Account)
 					{
 						var aAcct = (Acct)aMod;
-						var aRet = new NSView(new CGRect(0, 0, AcctHeaderView.HEIGHT, tableColumn.Width));
+						var aRet = new NSView(new CGRect(0, 0, tableColumn.Width, AcctHeaderView.HEIGHT));
 						aRet.AutoresizingMask = NSViewResizingMask.WidthSizable;
 						aRet.AutoresizesSubviews = true;
 						float fIndent = aAcct.Group == null ? 0 : ACCTINDENT; // empty in group => use indent to layout under group disclosure arrow
@@ -112,9 +112,9 @@ namespace Galvira.MacBackingShared
 
 			private NSView _CreateTextView(nfloat nWidth, string sValue)
 			{
-				var aRet = new NSView(new CGRect(0, 0, m_fRowHeight, nWidth));
+				var aRet = new NSView(new CGRect(0, 0, nWidth, m_fRowHeight));
 				var aText = ElementFactory.CreateLabel(sValue ?? string.Empty);
-				aText.TextColor = AppTheme.ShinyColorTextPrimary;
+				aText.TextColor = AppTheme.Singleton.ShinyColorTextPrimary;
 				aText.Alignment = NSTextAlignment.Center;
 				aText.Frame = new CGRect(0, m_fRowHeight / 2 - 8 + 1, nWidth, 16);
 				aRet.AddSubview(aText);
@@ -154,7 +154,7 @@ namespace Galvira.MacBackingShared
 					var aView = atableView.Subviews[i] as NSTableRowView;
 					if (aView != null)
 					{
-						aView.BackgroundColor = aView.Selected ? AppTheme.ShinyColorBackgroundSelected : NSColor.Clear;
+						aView.BackgroundColor = aView.Selected ? AppTheme.Singleton.ShinyColorBackgroundSelected : NSColor.Clear;
 					}
 				}
 				atableView.SetNeedsDisplayInRect(atableView.VisibleRect());

@@ -48,7 +48,7 @@ namespace Galvira.MacBackingShared
 			AddSubview(m_aLabelDesc);
 
 			m_aAccountTable = new AccountTable(new CGRect(0, 0, Frame.Width - (MARGINX * 2), 100));
-			m_aAccountTable.BackgroundColor = AppTheme.ShinyColorBackground;
+			m_aAccountTable.BackgroundColor = AppTheme.Singleton.ShinyColorBackground;
 			m_aScrollView = new ScrollView();
 			m_aScrollView.HasVerticalScroller = true;
 			m_aScrollView.HasHorizontalScroller = false;
@@ -58,15 +58,15 @@ namespace Galvira.MacBackingShared
 			m_aScrollView.AutoresizesSubviews = true;
 			m_aScrollView.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable; // width+height
 			m_aScrollView.DrawsBackground = false;
-			m_aScrollView.BackgroundColor = AppTheme.ShinyColorBackground;
+			m_aScrollView.BackgroundColor = AppTheme.Singleton.ShinyColorBackground;
 			AddSubview(m_aScrollView);
 
-			m_aButtonMoveUpAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.ChevronUp, AppTheme.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_UpButton));
+			m_aButtonMoveUpAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.ChevronUp, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_UpButton));
 			var f = m_aButtonMoveUpAccount.Frame.Size;
 			m_aTableToolBar = new View(new CGRect(0, 0, Bounds.Width - (MARGINX * 2), f.Height + 8));
 			m_aTableToolBar.AutoresizingMask = NSViewResizingMask.WidthSizable;
-			m_aTableToolBar.BackgroundColor = AppTheme.ShinyColorBackground;
-			m_aTableToolBar.BorderColor = AppTheme.ShinyColorDivider;
+			m_aTableToolBar.BackgroundColor = AppTheme.Singleton.ShinyColorBackground;
+			m_aTableToolBar.BorderColor = AppTheme.Singleton.ShinyColorDivider;
 			m_aTableToolBar.AutoresizesSubviews = true;
 			m_aTableToolBar.Border = true;
 			AddSubview(m_aTableToolBar);
@@ -79,7 +79,7 @@ namespace Galvira.MacBackingShared
 			m_aTableToolBar.AddSubview(m_aButtonMoveUpAccount);
 			x += f.Width + PADDING + PADDING;
 
-			m_aButtonMoveDownAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.ChevronDown, AppTheme.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_DownButton));
+			m_aButtonMoveDownAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.ChevronDown, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_DownButton));
 			m_aButtonMoveDownAccount.SetFrameOrigin(new CGPoint(x, 4));
 			m_aButtonMoveDownAccount.Activated += OnMoveDown;
 			m_aButtonMoveDownAccount.Enabled = false;
@@ -88,7 +88,7 @@ namespace Galvira.MacBackingShared
 			m_aTableToolBar.AddSubview(m_aButtonMoveDownAccount);
 			x += f.Width + PADDING + PADDING;
 
-			m_aButtonDeleteAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.FormDelete, AppTheme.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_Delete));
+			m_aButtonDeleteAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.FormDelete, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_Delete));
 			m_aButtonDeleteAccount.SetFrameOrigin(new CGPoint(x, 4));
 			m_aButtonDeleteAccount.Activated += OnDeleteAccount;
 			m_aButtonDeleteAccount.Enabled = false;
@@ -151,7 +151,7 @@ namespace Galvira.MacBackingShared
 
 		public static NSImage GetImage(string sIcon, NSColor aColor = null)
 		{
-			aColor = aColor ?? AppTheme.ShinyColorBrandingAccent;
+			aColor = aColor ?? AppTheme.Singleton.ShinyColorBrandingAccent;
 			return FinModelImages.GetToolImage18px(FormIconsSourceCollection.Singleton, sIcon, aColor);
 		}
 

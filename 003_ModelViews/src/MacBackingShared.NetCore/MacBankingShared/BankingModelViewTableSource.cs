@@ -3,7 +3,6 @@ using CoreGraphics;
 using Foundation;
 
 using Galvira.AppBase;
-using Galvira.AppTheme;
 using Galvira.FinModel;
 using Galvira.Forms;
 using Galvira.BankingForms;

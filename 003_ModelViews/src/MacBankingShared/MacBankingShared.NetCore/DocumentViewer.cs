@@ -165,7 +165,7 @@ namespace Galvira.MacBackingShared
 				m_aRightScrollView.AutoresizingMask = AppKit.NSViewResizingMask.WidthSizable | AppKit.NSViewResizingMask.HeightSizable;
 				m_aRightScrollView.AutoresizesSubviews = true;
 				m_aRightScrollView.BackgroundColor = AppTheme.Singleton.ShinyColorBackground;
-				m_aRightScrollView.BorderType = NSBorderType.None;
+				m_aRightScrollView.BorderType = NSBorderType.NoBorder;
 				m_aRightScrollView.HasHorizontalScroller = true;
 				m_aRightScrollView.HasVerticalScroller = true;
 				m_aRightScrollView.AutohidesScrollers = true;

@@ -52,8 +52,8 @@ namespace Galvira.MacBackingShared
 
 		private Dictionary<string, HSelectionToolBarItem> m_vButtons  = new Dictionary<string, HSelectionToolBarItem>();
 
-		public NSColor SelectionColor		= MacApp.Singleton.AppThemeImpl.ShinyColorBackground;
-		public NSColor UnSelectionColor		= MacApp.Singleton.AppThemeImpl.ShinyColorTextPrimary;
+		public NSColor SelectionColor		= AppTheme.Singleton.ShinyColorBackground;
+		public NSColor UnSelectionColor		= AppTheme.Singleton.ShinyColorTextPrimary;
 
 		public HSelectionToolBarItem AddLeftToolBarItem(string sIdentifer, string sTitle,  NSImage aImage, EventHandler OnClick, NSImage aAlternativeImage = null)
 		{
@@ -180,14 +180,14 @@ namespace Galvira.MacBackingShared
 
 			private NSButton _CreateButton(NSImage buttonImage, string sTitle)
 			{
-				NSFont font					= MacApp.Singleton.AppThemeImpl.GetFont(AppThemeFonts.Label2);
+				NSFont font					= AppTheme.Singleton.GetFont(AppThemeFonts.Label2);
 				NSButton button				= new NSButton(new CGRect(MARGIN, 0, WIDTHITEM - 2 * MARGIN - 2 * PADDING, HEIGHT));
 				button.BezelStyle			= NSBezelStyle.RoundRect;
 				button.SetButtonType(NSButtonType.Toggle);
 				button.ImagePosition		= NSCellImagePosition.ImageLeft;
 				button.Cell					= new ButtonCell();
-				button.Image				= buttonImage.TintImage(MacApp.Singleton.AppThemeImpl.ShinyColorTextSecondary);
-				button.AlternateImage		= buttonImage.TintImage(MacApp.Singleton.AppThemeImpl.ShinyColorTextSecondary);
+				button.Image				= buttonImage.TintImage(AppTheme.Singleton.ShinyColorTextSecondary);
+				button.AlternateImage		= buttonImage.TintImage(AppTheme.Singleton.ShinyColorTextSecondary);
 				button.IgnoresMultiClick	= true;
 				button.Bordered				= false;
 				button.ToolTip				= sTitle;
@@ -195,11 +195,11 @@ namespace Galvira.MacBackingShared
 				button.Alignment			= NSTextAlignment.Left;
 
 				NSMutableParagraphStyle paragraphStyle = new NSMutableParagraphStyle();
-				paragraphStyle.LineBreakMode = NSLineBreakMode.ByTruncatingTail;
+				paragraphStyle.LineBreakMode = NSLineBreakMode.TruncatingTail;
 
 				// Parameters for stringWithAttributes:
 				var parameters = new List<NSObject> ();
-				parameters.Add(MacApp.Singleton.AppThemeImpl.ShinyColorTextMinusAmount);
+				parameters.Add(AppTheme.Singleton.ShinyColorTextMinusAmount);
 				parameters.Add(paragraphStyle);
 				parameters.Add(font);
 
@@ -219,8 +219,8 @@ namespace Galvira.MacBackingShared
 			{
 				BadgeView badgeView						= new BadgeView();
 				badgeView.SetFrameOrigin(new CGPoint(WIDTHITEM - 2 * MARGIN, 0));
-				badgeView.BackgroundColor				= MacApp.Singleton.AppThemeImpl.ShinyColorBrandingAccent;
-				badgeView.TextColor						= MacApp.Singleton.AppThemeImpl.ShinyColorBrandingAccentText;
+				badgeView.BackgroundColor				= AppTheme.Singleton.ShinyColorBrandingAccent;
+				badgeView.TextColor						= AppTheme.Singleton.ShinyColorBrandingAccentText;
 				return badgeView;
 			}
 
@@ -324,7 +324,7 @@ namespace Galvira.MacBackingShared
 
 					if(!Minimised)
 					{
-						NSColor colorText = (State == NSCellStateValue.On) ? MacApp.Singleton.AppThemeImpl.ShinyColorTextSecondary : MacApp.Singleton.AppThemeImpl.ShinyColorTextSecondary;
+						NSColor colorText = (State == NSCellStateValue.On) ? AppTheme.Singleton.ShinyColorTextSecondary : AppTheme.Singleton.ShinyColorTextSecondary;
 
 						NSString ns_string2; NSDictionary dict;  CGRect FULLSIZE;
 						ns_string2 = CreateString(Title, Font, colorText, out dict, out FULLSIZE);
@@ -341,7 +341,7 @@ namespace Galvira.MacBackingShared
 					nfloat x_text = MARGIN + Image.Size.Width + PADDING;
 
 					NSDictionary dict; CGRect FULLSIZE;
-					NSString ns_string = CreateString(Title, Font, MacApp.Singleton.AppThemeImpl.ShinyColorTextSecondary,out dict,out FULLSIZE);
+					NSString ns_string = CreateString(Title, Font, AppTheme.Singleton.ShinyColorTextSecondary,out dict,out FULLSIZE);
 
 					return x_text + FULLSIZE.Width + MARGIN;
 				}

@@ -119,6 +119,7 @@ namespace Galvira.BankingZV
                 }
             }
             catch (Exception ex) {
+                Environment.ExitCode = 1;
                 App.Singleton.Logging.Exception(ex, nameof(Main));
                 App.Singleton.Logging.Message("OSX:" + NSProcessInfo.ProcessInfo.OperatingSystemVersionString );
             }

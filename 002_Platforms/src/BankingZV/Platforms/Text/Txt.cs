@@ -3,6 +3,7 @@ using System.Web;
 using System.Reflection;
 using System.Resources;
 using System.Collections.Generic;
+using Galvira.Mac;
 
 namespace Galvira.BankingZV
 {

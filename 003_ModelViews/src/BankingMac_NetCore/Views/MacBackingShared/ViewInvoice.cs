@@ -4,6 +4,7 @@ using Foundation;
 using Galvira.BankingViews;
 using Galvira.FinModel;
 using Galvira.BankingForms;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared;
 

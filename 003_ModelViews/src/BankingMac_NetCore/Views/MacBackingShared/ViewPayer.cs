@@ -4,6 +4,7 @@ using Foundation;
 using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.FinModel;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared;
 

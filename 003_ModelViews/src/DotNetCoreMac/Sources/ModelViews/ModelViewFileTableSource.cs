@@ -130,7 +130,7 @@ namespace Galvira.MacBackingShared
 
             if (!AcctFiles.Export(aFile, sNewPath))
             {
-                _ = Txt.ShowError("ViewFiles_ExportFailed");
+                Txt.ShowError("ViewFiles_ExportFailed");
                 return false;
             }
             return true;
@@ -142,7 +142,7 @@ namespace Galvira.MacBackingShared
             aFile.ReadStatus = true;
             aFile.EndUpdate();
 			
-            _ = AcctFileViewer.ShowModal(aFile, BankingMainWindowController.Shared.Window);
+            AcctFileViewer.ShowModal(aFile, BankingMainWindowController.Shared.Window);
         }
 
         public void AddNewFile()
@@ -157,7 +157,7 @@ namespace Galvira.MacBackingShared
             try
             {
                 NSUrl[] vURLs = oOpenPanel.Urls;
-                if ((vURLs == null) || (vURLs.Length < 0))
+                if ((vURLs == null) || (vURLs.Length < 1))
                 {
                     return;
                 }

@@ -3,7 +3,6 @@ using Galvira.Forms;
 using Galvira.BankingViews;
 using Galvira.BankingForms;
 using Galvira.FinModel;
-using Galvira.AppTheme;
 
 namespace Galvira.MacBackingShared
 {

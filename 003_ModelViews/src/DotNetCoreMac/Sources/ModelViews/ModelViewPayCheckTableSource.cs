@@ -1,7 +1,6 @@
 using AppKit;
 using Galvira.Forms;
 using Galvira.AppBase;
-using Galvira.AppTheme;
 using Galvira.BankingForms;
 using Galvira.BankingViews;
 using Galvira.FinModel;

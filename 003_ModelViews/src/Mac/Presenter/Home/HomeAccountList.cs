@@ -138,7 +138,7 @@ namespace Galvira.MacBackingShared {
                 if(key.Type == NSEventType.KeyDown) {
                     switch(key.KeyCode) {
                         case 125: // Down
-                            if(lastIndex > RowCount - 1) {
+                            if(lastIndex < RowCount - 1) {
                                 SelectRow(lastIndex + 1, isCommand);
                                 return true;
                             }

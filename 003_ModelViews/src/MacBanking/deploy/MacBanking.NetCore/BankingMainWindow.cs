@@ -8,7 +8,7 @@ using ObjCRuntime;
 using Galvira.BankingForms;
 using Galvira.Forms;
 using Galvira.Mac;
-using Galvira.MacBankingShared.Strings;
+using Galvira.StartForms;
 using Galvira.AppBase;
 using Galvira.FinModel;
 using Galvira.SuperWallet;
@@ -221,7 +221,7 @@ namespace Galvira.MacBackingShared
 				BuildMenu(new Galvira.Forms.CommandStrip[] { tOemExtras });
 			}
 
-			m_aHelpMenuModel = new MenuHelp(WindowController.CommandCollection, WindowController);
+			m_aHelpMenuModel = MenuHelp.Build(WindowController.CommandCollection, WindowController);
 			BuildMenu(new Galvira.Forms.CommandStrip[] { m_aHelpMenuModel });
 
 			SwatAppDelegate.Singleton.AddCustomWindowMenuItems(vItems.ToArray());	

@@ -10,6 +10,7 @@ using Galvira.FinModel;
 using Galvira.Forms.Elements;
 using Galvira.BankingForms;
 using Galvira.BankingViews;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {

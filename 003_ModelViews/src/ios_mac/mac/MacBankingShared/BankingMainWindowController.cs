@@ -18,7 +18,6 @@ using Galvira.EBICS;
 using Galvira.InAppPurchase;
 using Galvira.Sepa;
 using Galvira.Swift;
-using Galvira.MacBankingShared;
 
 
 
@@ -785,7 +784,7 @@ namespace Galvira.MacBackingShared {
 				}
 				case "MenuApp":
 				{
-					aCommandStrip = new MenuApp(CommandCollection, this);
+					aCommandStrip = MenuApp.Build(CommandCollection, this);
 					break;
 				}
 
@@ -809,7 +808,7 @@ namespace Galvira.MacBackingShared {
 				}
 				case "MenuHelp":
 				{
-					aCommandStrip = new MenuHelp(CommandCollection, this);
+					aCommandStrip = MenuHelp.Build(CommandCollection, this);
 					break;
 				}
 				case "MenuNewPayments":

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Resources;
 
-namespace Galvira;
+namespace Galvira.MacBackingShared;
 
 internal sealed class Txt
 {

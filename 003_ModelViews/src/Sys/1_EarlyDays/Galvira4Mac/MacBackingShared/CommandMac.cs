@@ -2,7 +2,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 
-using Galvira.Forms.Mac;
+using Galvira.Mac;
 using Galvira.Forms;
 using Galvira.AppBase;
 using Galvira.SuperWallet;

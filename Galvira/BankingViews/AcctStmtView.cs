@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Galvira.BankingForms;
+using Galvira.FinModel;
+using Galvira.Forms;
+
+namespace Galvira.BankingViews
+{
+	/// <summary>The statement of the chosen accounts: their booked entries, newest last, with the balance after each; status: the balance, and the opening balance.</summary>
+	public class AcctStmtView : ModelObjectView<AcctStmtEntry>
+	{
+		private static readonly TableLayout g_aLayout = new TableLayout("Icon:24", "FlagIcon:24", "Date:80", "Name:160", "Purpose:240*", "CategoryIcon:24", "Category:120", "Value:100", "BookBalanceValue:100");
+
+
+		/// <summary>The view of the accounts of a choice.</summary>
+		/// <param name="aAcctChoice">The selected account, group or all accounts</param>
+		public AcctStmtView(AcctChoice aAcctChoice)
+			: base(ViewID.Statement, aAcctChoice, aAcctChoice?.Model)
+		{
+		}
+
+
+		/// <summary>The columns.</summary>
+		public override TableLayout TableLayout
+		{
+			get { return g_aLayout; }
+		}
+
+
+		/// <summary>"AcctStmtView_Balance".</summary>
+		public override string StatusLabel
+		{
+			get { return Txt.Get("AcctStmtView_Balance"); }
+		}
+
+
+		/// <summary>The status value with its currency.</summary>
+		public override string StatusValueDisplayString
+		{
+			get { return ModelAmount.FormatBalance(StatusValue, ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault()); }
+		}
+
+
+		/// <summary>AcctStmtView_Balance: computed from the rows.</summary>
+		public override decimal StatusValue
+		{
+			get { return ChosenAccts.Where(a => !a.ExcludeFromTotals || ChosenAccts.Length == 1).Sum(a => a.Balance); }
+		}
+
+
+		private AcctStmtFilter m_aFilter;
+
+
+		/// <summary>The statement filter in force (null = all entries).</summary>
+		public AcctStmtFilter Filter
+		{
+			get { return m_aFilter; }
+			set
+			{
+				m_aFilter = value;
+				Refresh();
+			}
+		}
+
+
+		/// <summary>Drops the filter and the quick search.</summary>
+		public override void ClearFilter()
+		{
+			m_aFilter = null;
+			base.ClearFilter();
+		}
+
+
+		/// <summary>"Opening balance".</summary>
+		public string OpeningBalanceLabel
+		{
+			get { return Txt.Get("AcctStmtView_OpeningBalance"); }
+		}
+
+
+		/// <summary>The opening balance of the chosen accounts.</summary>
+		public decimal OpeningBalanceValue
+		{
+			get { return ChosenAccts.Sum(a => a.OpeningBalance); }
+		}
+
+
+		/// <summary>The opening balance with its currency.</summary>
+		public string OpeningBalanceValueDisplayString
+		{
+			get { return ModelAmount.FormatBalance(OpeningBalanceValue, ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault()); }
+		}
+
+
+		/// <summary>The badge: the entries not yet seen (null when there are none).</summary>
+		public override string BadgeText
+		{
+			get
+			{
+				int nCount = GetObjects().Count(e => !e.ReadStatus);
+				return (nCount > 0) ? nCount.ToString(CultureInfo.CurrentCulture) : null;
+			}
+		}
+
+
+		/// <summary>The statement starts at the newest entry.</summary>
+		public override TableScrollPosition DefaultScrollPosition
+		{
+			get { return TableScrollPosition.Bottom; }
+		}
+
+
+		/// <summary>How a row is drawn within a split: entries are not split here.</summary>
+		public AcctStmtEntrySplit GetSplitRenderingFlags(AcctStmtEntry aEntry)
+		{
+			return AcctStmtEntrySplit.None;
+		}
+
+
+		/// <summary>The rows.</summary>
+		protected override IEnumerable<AcctStmtEntry> ProduceObjects()
+		{
+			AcctStmtFilter aFilter = m_aFilter;
+			return ChosenAccts.SelectMany(a => a.Entries).Where(e => aFilter == null || aFilter.Matches(e)).OrderBy(e => e.Date).ThenBy(e => e.OID);
+		}
+	}
+}

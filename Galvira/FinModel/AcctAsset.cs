@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Serialization;
+
+namespace Galvira.FinModel
+{
+	/// <summary>An asset recorded with an account: name, value and date of valuation.</summary>
+	public class AcctAsset : ModelObject
+	{
+		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("Value")] internal decimal m_Value;
+		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+
+
+		/// <summary>For the JSON reader and the model.</summary>
+		[JsonConstructor]
+		internal AcctAsset()
+		{
+		}
+
+
+		/// <summary>The asset's name.</summary>
+		[JsonIgnore]
+		public string Name
+		{
+			get { return m_Name; }
+			set
+			{
+				BeginUpdate();
+				m_Name = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>Date of valuation.</summary>
+		[JsonIgnore]
+		public DateTime Date
+		{
+			get { return m_Date; }
+			set
+			{
+				BeginUpdate();
+				m_Date = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The value.</summary>
+		[JsonIgnore]
+		public decimal Value
+		{
+			get { return m_Value; }
+			set
+			{
+				BeginUpdate();
+				m_Value = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>ISO code of the currency.</summary>
+		[JsonIgnore]
+		public string Currency
+		{
+			get { return m_Currency; }
+			set
+			{
+				BeginUpdate();
+				m_Currency = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The account the asset is recorded with.</summary>
+		[JsonIgnore]
+		public Acct Acct
+		{
+			get { return Parent as Acct; }
+		}
+
+
+		/// <summary>The cells of a row: "Name", "Date", "Value", "Currency".</summary>
+		public override object GetTableValue(string sColumn)
+		{
+			switch (sColumn)
+			{
+				case "Name": return m_Name;
+				case "Date": return m_Date;
+				case "Value": return m_Value;
+				case "Currency": return m_Currency;
+			}
+			return base.GetTableValue(sColumn);
+		}
+	}
+}

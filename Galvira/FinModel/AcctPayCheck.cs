@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Serialization;
+
+namespace Galvira.FinModel
+{
+	/// <summary>A paycheck of an account: date, employer, gross and net pay.</summary>
+	public class AcctPayCheck : ModelObject
+	{
+		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("Employer")] internal string m_Employer;
+		[JsonInclude, JsonPropertyName("Gross")] internal decimal m_Gross;
+		[JsonInclude, JsonPropertyName("Net")] internal decimal m_Net;
+
+
+		/// <summary>For the JSON reader and the model.</summary>
+		[JsonConstructor]
+		internal AcctPayCheck()
+		{
+		}
+
+
+		/// <summary>The pay date.</summary>
+		[JsonIgnore]
+		public DateTime Date
+		{
+			get { return m_Date; }
+			set
+			{
+				BeginUpdate();
+				m_Date = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The employer.</summary>
+		[JsonIgnore]
+		public string Employer
+		{
+			get { return m_Employer; }
+			set
+			{
+				BeginUpdate();
+				m_Employer = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>Gross pay.</summary>
+		[JsonIgnore]
+		public decimal Gross
+		{
+			get { return m_Gross; }
+			set
+			{
+				BeginUpdate();
+				m_Gross = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>Net pay.</summary>
+		[JsonIgnore]
+		public decimal Net
+		{
+			get { return m_Net; }
+			set
+			{
+				BeginUpdate();
+				m_Net = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The account the paycheck belongs to.</summary>
+		[JsonIgnore]
+		public Acct Acct
+		{
+			get { return Parent as Acct; }
+		}
+
+
+		/// <summary>The cells of a row: "Date", "Name", "Gross", "Value".</summary>
+		public override object GetTableValue(string sColumn)
+		{
+			switch (sColumn)
+			{
+				case "Date": return m_Date;
+				case "Name": return m_Employer;
+				case "Gross": return m_Gross;
+				case "Value": return m_Net;
+			}
+			return base.GetTableValue(sColumn);
+		}
+	}
+}

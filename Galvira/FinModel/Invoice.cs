@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Serialization;
+
+namespace Galvira.FinModel
+{
+	/// <summary>An invoice: number, counterparty, dates, amount, and whether it is paid.</summary>
+	public class Invoice : ModelObject
+	{
+		[JsonInclude, JsonPropertyName("Number")] internal string m_Number;
+		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("DueDate")] internal DateTime? m_DueDate;
+		[JsonInclude, JsonPropertyName("Amount")] internal decimal m_Amount;
+		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("Paid")] internal bool m_Paid;
+
+
+		/// <summary>For the JSON reader and the model.</summary>
+		[JsonConstructor]
+		internal Invoice()
+		{
+		}
+
+
+		/// <summary>The invoice number.</summary>
+		[JsonIgnore]
+		public string Number
+		{
+			get { return m_Number; }
+			set
+			{
+				BeginUpdate();
+				m_Number = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The counterparty.</summary>
+		[JsonIgnore]
+		public string Name
+		{
+			get { return m_Name; }
+			set
+			{
+				BeginUpdate();
+				m_Name = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The invoice date.</summary>
+		[JsonIgnore]
+		public DateTime Date
+		{
+			get { return m_Date; }
+			set
+			{
+				BeginUpdate();
+				m_Date = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The due date.</summary>
+		[JsonIgnore]
+		public DateTime? DueDate
+		{
+			get { return m_DueDate; }
+			set
+			{
+				BeginUpdate();
+				m_DueDate = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The amount.</summary>
+		[JsonIgnore]
+		public decimal Amount
+		{
+			get { return m_Amount; }
+			set
+			{
+				BeginUpdate();
+				m_Amount = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>ISO code of the currency.</summary>
+		[JsonIgnore]
+		public string Currency
+		{
+			get { return m_Currency; }
+			set
+			{
+				BeginUpdate();
+				m_Currency = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>True once it is paid.</summary>
+		[JsonIgnore]
+		public bool Paid
+		{
+			get { return m_Paid; }
+			set
+			{
+				BeginUpdate();
+				m_Paid = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The cells of a row: "Number", "Name", "Date", "DueDate", "Value", "Currency", "Paid".</summary>
+		public override object GetTableValue(string sColumn)
+		{
+			switch (sColumn)
+			{
+				case "Number": return m_Number;
+				case "Name": return m_Name;
+				case "Date": return m_Date;
+				case "DueDate": return m_DueDate;
+				case "Value": return m_Amount;
+				case "Currency": return m_Currency;
+				case "Paid": return m_Paid;
+			}
+			return base.GetTableValue(sColumn);
+		}
+	}
+}

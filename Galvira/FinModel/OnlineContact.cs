@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Serialization;
+
+namespace Galvira.FinModel
+{
+	/// <summary>A bank contact (FinTS or EBICS): the bank, the login and the server address; send and receive fills its accounts.</summary>
+	public class OnlineContact : ModelObject
+	{
+		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("Kind")] internal string m_Kind;
+		[JsonInclude, JsonPropertyName("BankCode")] internal string m_BankCode;
+		[JsonInclude, JsonPropertyName("UserID")] internal string m_UserID;
+		[JsonInclude, JsonPropertyName("Url")] internal string m_Url;
+		[JsonInclude, JsonPropertyName("LastSync")] internal DateTime? m_LastSync;
+
+
+		/// <summary>For the JSON reader and the model.</summary>
+		[JsonConstructor]
+		internal OnlineContact()
+		{
+		}
+
+
+		/// <summary>The contact's name (the bank).</summary>
+		[JsonIgnore]
+		public string Name
+		{
+			get { return m_Name; }
+			set
+			{
+				BeginUpdate();
+				m_Name = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>\"FinTS\" or \"EBICS\".</summary>
+		[JsonIgnore]
+		public string Kind
+		{
+			get { return m_Kind; }
+			set
+			{
+				BeginUpdate();
+				m_Kind = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The bank code.</summary>
+		[JsonIgnore]
+		public string BankCode
+		{
+			get { return m_BankCode; }
+			set
+			{
+				BeginUpdate();
+				m_BankCode = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The login.</summary>
+		[JsonIgnore]
+		public string UserID
+		{
+			get { return m_UserID; }
+			set
+			{
+				BeginUpdate();
+				m_UserID = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The bank's server address.</summary>
+		[JsonIgnore]
+		public string Url
+		{
+			get { return m_Url; }
+			set
+			{
+				BeginUpdate();
+				m_Url = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The last send and receive.</summary>
+		[JsonIgnore]
+		public DateTime? LastSync
+		{
+			get { return m_LastSync; }
+			set
+			{
+				BeginUpdate();
+				m_LastSync = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The cells of a row: "Name", "Kind", "BankCode", "UserID", "Date".</summary>
+		public override object GetTableValue(string sColumn)
+		{
+			switch (sColumn)
+			{
+				case "Name": return m_Name;
+				case "Kind": return m_Kind;
+				case "BankCode": return m_BankCode;
+				case "UserID": return m_UserID;
+				case "Date": return m_LastSync;
+			}
+			return base.GetTableValue(sColumn);
+		}
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Serialization;
+
+namespace Galvira.FinModel
+{
+	/// <summary>The record of one online exchange with a bank: its title, time, docket lines and the dialogue (what was asked and answered).</summary>
+	public class OnlineTrace : ModelObject
+	{
+		[JsonInclude, JsonPropertyName("Title")] internal string m_sTitle;
+		[JsonInclude, JsonPropertyName("TimeStamp")] internal DateTime m_tTimeStamp;
+		[JsonInclude, JsonPropertyName("Docket")] internal List<OnlineDocketItem> m_vDocket = new List<OnlineDocketItem>();
+		[JsonInclude, JsonPropertyName("Text")] internal string m_sTraceText;
+
+
+		/// <summary>For the JSON reader.</summary>
+		[JsonConstructor]
+		internal OnlineTrace()
+		{
+		}
+
+
+		/// <summary>The exchange's title.</summary>
+		[JsonIgnore]
+		public string Title
+		{
+			get { return m_sTitle; }
+		}
+
+
+		/// <summary>When it ran.</summary>
+		[JsonIgnore]
+		public DateTime TimeStamp
+		{
+			get { return m_tTimeStamp; }
+		}
+
+
+		/// <summary>The docket lines.</summary>
+		[JsonIgnore]
+		public OnlineDocketItems DocketItems
+		{
+			get { return new OnlineDocketItems(m_vDocket); }
+		}
+
+
+		/// <summary>The dialogue of the exchange.</summary>
+		public OnlineTraceData LoadTraceData()
+		{
+			return new OnlineTraceData(m_sTraceText ?? String.Empty);
+		}
+
+
+		/// <summary>The cells of the traces list.</summary>
+		public override object GetTableValue(string sColumn)
+		{
+			switch (sColumn)
+			{
+				case "Name": return m_sTitle;
+				case "Title": return m_sTitle;
+				case "Date": return m_tTimeStamp;
+			}
+			return base.GetTableValue(sColumn);
+		}
+
+
+		/// <summary>Joins the trace and its lines to the model.</summary>
+		internal override void Attach(Model aModel, ModelObject aParent)
+		{
+			base.Attach(aModel, aParent);
+			foreach (OnlineDocketItem aItem in m_vDocket)
+			{
+				aItem.Attach(aModel, this);
+			}
+		}
+	}
+}

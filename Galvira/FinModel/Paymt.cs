@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Serialization;
+
+namespace Galvira.FinModel
+{
+	/// <summary>A payment or booking: date, counterparty (name, IBAN, BIC), purpose, amount and currency; the base of statement entries, payments and standing orders.</summary>
+	public class Paymt : ModelObject
+	{
+		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("IBAN")] internal string m_IBAN;
+		[JsonInclude, JsonPropertyName("BIC")] internal string m_BIC;
+		[JsonInclude, JsonPropertyName("Purpose")] internal string m_Purpose;
+		[JsonInclude, JsonPropertyName("Amount")] internal decimal m_Amount;
+		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+
+
+		/// <summary>For the JSON reader and the model.</summary>
+		[JsonConstructor]
+		internal Paymt()
+		{
+		}
+
+
+		/// <summary>The booking or execution date.</summary>
+		[JsonIgnore]
+		public DateTime Date
+		{
+			get { return m_Date; }
+			set
+			{
+				BeginUpdate();
+				m_Date = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The counterparty's name.</summary>
+		[JsonIgnore]
+		public string Name
+		{
+			get { return m_Name; }
+			set
+			{
+				BeginUpdate();
+				m_Name = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The counterparty's IBAN.</summary>
+		[JsonIgnore]
+		public string IBAN
+		{
+			get { return m_IBAN; }
+			set
+			{
+				BeginUpdate();
+				m_IBAN = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The counterparty's BIC.</summary>
+		[JsonIgnore]
+		public string BIC
+		{
+			get { return m_BIC; }
+			set
+			{
+				BeginUpdate();
+				m_BIC = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The purpose text.</summary>
+		[JsonIgnore]
+		public string Purpose
+		{
+			get { return m_Purpose; }
+			set
+			{
+				BeginUpdate();
+				m_Purpose = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>The amount (negative = money out).</summary>
+		[JsonIgnore]
+		public decimal Amount
+		{
+			get { return m_Amount; }
+			set
+			{
+				BeginUpdate();
+				m_Amount = value;
+				EndUpdate();
+			}
+		}
+
+
+		/// <summary>ISO code of the currency (the account's when the payment names none).</summary>
+		[JsonIgnore]
+		public string CurrencyCode
+		{
+			get { return m_Currency ?? Acct?.CurrencyCode ?? Galvira.FinModel.Acct.DEFAULTCURRENCY; }
+		}
+
+
+		/// <summary>The account the payment belongs to (null for a search result's own copy).</summary>
+		[JsonIgnore]
+		public Acct Acct
+		{
+			get { return Parent as Acct; }
+		}
+
+
+		/// <summary>One line for the payment: the name, else the purpose.</summary>
+		[JsonIgnore]
+		public string Caption
+		{
+			get { return String.IsNullOrEmpty(m_Name) ? m_Purpose : m_Name; }
+		}
+
+
+		/// <summary>The icon: money in or out.</summary>
+		public override string IconName
+		{
+			get { return (m_Amount < 0) ? "PaymtDebit" : "PaymtCredit"; }
+		}
+
+
+		/// <summary>The cells of a row: "Date", "Name", "IBAN", "BIC", "Purpose", "Value", "Currency".</summary>
+		public override object GetTableValue(string sColumn)
+		{
+			switch (sColumn)
+			{
+				case "Date": return m_Date;
+				case "Name": return m_Name;
+				case "IBAN": return m_IBAN;
+				case "BIC": return m_BIC;
+				case "Purpose": return m_Purpose;
+				case "Value": return m_Amount;
+				case "Currency": return CurrencyCode;
+			}
+			return base.GetTableValue(sColumn);
+		}
+	}
+}
