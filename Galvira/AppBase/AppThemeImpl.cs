@@ -41,6 +41,8 @@ namespace Galvira.AppBase
 			ShinyColorInverseBackground = Color.FromHex(fLight ? "#000000" : "#FFFFFF");
 			ShinyColorAlternateRow = Color.FromHex(fLight ? "#F7F7F9" : "#242426");
 			ShinyColorBackgroundPanel = Color.FromHex(fLight ? "#F5F5F7" : "#2C2C2E");
+			ShinyColorBackgroundPanelFrame = Color.FromHex(fLight ? "#ECECEF" : "#262628");
+			ShinyColorTextPanelFrame = Color.FromHex(fLight ? "#6E6E73" : "#A1A1A6");
 			ShinyColorBackgroundSelected = Color.FromHex(fLight ? "#DCE8FA" : "#1C3A5E");
 			ShinyColorMacNavigationSelection = Color.FromHex(fLight ? "#DCE8FA" : "#1C3A5E");
 			ShinyColorBackgroundControl = Color.FromHex(fLight ? "#FFFFFF" : "#3A3A3C");

@@ -120,6 +120,10 @@ namespace Galvira.AppBase
 		public TColor ShinyColorInverseBackground { get; protected set; }
 		/// <summary>Background of every other row.</summary>
 		public TColor ShinyColorAlternateRow { get; protected set; }
+		/// <summary>Background of a panel's frame (the side expander beside a list).</summary>
+		public TColor ShinyColorBackgroundPanelFrame { get; protected set; }
+		/// <summary>Text and icons on a panel's frame.</summary>
+		public TColor ShinyColorTextPanelFrame { get; protected set; }
 		/// <summary>Selection in the navigation sidebar.</summary>
 		public TColor ShinyColorMacNavigationSelection { get; protected set; }
 		/// <summary>A positive amount.</summary>

@@ -6,7 +6,7 @@ namespace Galvira.BankingForms
 	/// <summary>
 	/// A bar chart of one period of the category totals, with its labels.
 	/// </summary>
-	public class BankingChartsBarChart
+	public class BankingChartsBarChart : IChartBarSegment
 	{
 		/// <summary>The chart.</summary>
 		public Chart Chart { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AppKit;
 using Galvira.FinModel;
 
@@ -17,7 +18,7 @@ namespace Galvira.BankingForms
 		/// </summary>
 		public ColorFlagMenu() : base(Txt.Get("ColorFlagMenu_Title"))
 		{
-			foreach (AcctStmtEntryFlag nFlag in Enum.GetValues(typeof(AcctStmtEntryFlag)))
+			foreach (AcctStmtEntryFlag nFlag in Enum.GetValues(typeof(AcctStmtEntryFlag)).Cast<AcctStmtEntryFlag>().Distinct())
 			{
 				AcctStmtEntryFlag nItemFlag = nFlag;
 				NSMenuItem aItem = new NSMenuItem(Txt.Get("ColorFlagMenu_" + nFlag), (s, e) => FlagChanged?.Invoke(this, nItemFlag));

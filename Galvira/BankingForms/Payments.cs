@@ -159,7 +159,7 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>Shows a category.</summary>
-		public void ShowCategory(Category aCategory, FormMode nMode)
+		public void ShowCategory(ModelObject aCategory, FormMode nMode)
 		{
 			_ShowReadOnly(aCategory, "Payments_CategoryTitle");
 		}

@@ -47,14 +47,14 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>Adds a file from the disk to the (single) chosen account; false when there is not exactly one account or the file cannot be read.</summary>
+		/// <summary>A new file of the (single) chosen account read from the disk, not yet added (add it with aFile.Acct.Files.Add); null when there is not exactly one account or the file cannot be read.</summary>
 		/// <param name="sFilePath">Path of the file</param>
-		public bool NewFile(string sFilePath)
+		public AcctFile NewFile(string sFilePath)
 		{
 			Acct[] vAccts = ChosenAccts;
 			if (vAccts.Length != 1)
 			{
-				return false;
+				return null;
 			}
 			byte[] vContent;
 			try
@@ -63,10 +63,9 @@ namespace Galvira.BankingViews
 			}
 			catch (Exception aEx) when (aEx is System.IO.IOException || aEx is UnauthorizedAccessException || aEx is ArgumentException)
 			{
-				return false;
+				return null;
 			}
-			vAccts[0].Files.Add(new AcctFile(System.IO.Path.GetFileName(sFilePath), vContent));
-			return true;
+			return new AcctFile(System.IO.Path.GetFileName(sFilePath), vContent) { m_aNewAcct = vAccts[0], m_aModel = vAccts[0].Model };
 		}
 
 

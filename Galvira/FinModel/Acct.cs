@@ -14,24 +14,24 @@ namespace Galvira.FinModel
 		/// <summary>The currency of an account that names none.</summary>
 		internal const string DEFAULTCURRENCY = "EUR";
 
-		[JsonInclude, JsonPropertyName("Name")] internal string m_sName;
-		[JsonInclude, JsonPropertyName("IBAN")] internal string m_sIBAN;
-		[JsonInclude, JsonPropertyName("BIC")] internal string m_sBIC;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_sCurrency;
-		[JsonInclude, JsonPropertyName("OpeningBalance")] internal decimal m_dOpeningBalance;
-		[JsonInclude, JsonPropertyName("BankBalance")] internal decimal? m_dBankBalance;
-		[JsonInclude, JsonPropertyName("GroupOID")] internal long m_nGroupOID;
-		[JsonInclude, JsonPropertyName("Flags")] internal AcctFlags m_nFlags;
-		[JsonInclude, JsonPropertyName("ContactOID")] internal long m_nContactOID;
-		[JsonInclude, JsonPropertyName("BankName")] internal string m_sBankName;
-		[JsonInclude, JsonPropertyName("Entries")] internal List<AcctStmtEntry> m_vEntries = new List<AcctStmtEntry>();
-		[JsonInclude, JsonPropertyName("Paymts")] internal List<AcctPaymt> m_vPaymts = new List<AcctPaymt>();
-		[JsonInclude, JsonPropertyName("Stos")] internal List<AcctSto> m_vStos = new List<AcctSto>();
-		[JsonInclude, JsonPropertyName("PayChecks")] internal List<AcctPayCheck> m_vPayChecks = new List<AcctPayCheck>();
-		[JsonInclude, JsonPropertyName("PortfItems")] internal List<AcctPortfItem> m_vPortfItems = new List<AcctPortfItem>();
-		[JsonInclude, JsonPropertyName("PortfTxns")] internal List<AcctPortfTxn> m_vPortfTxns = new List<AcctPortfTxn>();
-		[JsonInclude, JsonPropertyName("Assets")] internal List<AcctAsset> m_vAssets = new List<AcctAsset>();
-		[JsonInclude, JsonPropertyName("Files")] internal AcctFiles m_aFiles = new AcctFiles();
+		[JsonInclude, JsonPropertyName("name")] internal string m_sName;
+		[JsonInclude, JsonPropertyName("iBAN")] internal string m_sIBAN;
+		[JsonInclude, JsonPropertyName("bIC")] internal string m_sBIC;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_sCurrency;
+		[JsonInclude, JsonPropertyName("openingBalance")] internal decimal m_dOpeningBalance;
+		[JsonInclude, JsonPropertyName("bankBalance")] internal decimal? m_dBankBalance;
+		[JsonInclude, JsonPropertyName("groupOID")] internal long m_nGroupOID;
+		[JsonInclude, JsonPropertyName("flags")] internal AcctFlags m_nFlags;
+		[JsonInclude, JsonPropertyName("contactOID")] internal long m_nContactOID;
+		[JsonInclude, JsonPropertyName("bankName")] internal string m_sBankName;
+		[JsonInclude, JsonPropertyName("entries")] internal List<AcctStmtEntry> m_vEntries = new List<AcctStmtEntry>();
+		[JsonInclude, JsonPropertyName("paymts")] internal List<AcctPaymt> m_vPaymts = new List<AcctPaymt>();
+		[JsonInclude, JsonPropertyName("stos")] internal List<AcctSto> m_vStos = new List<AcctSto>();
+		[JsonInclude, JsonPropertyName("payChecks")] internal List<AcctPayCheck> m_vPayChecks = new List<AcctPayCheck>();
+		[JsonInclude, JsonPropertyName("portfItems")] internal List<AcctPortfItem> m_vPortfItems = new List<AcctPortfItem>();
+		[JsonInclude, JsonPropertyName("portfTxns")] internal List<AcctPortfTxn> m_vPortfTxns = new List<AcctPortfTxn>();
+		[JsonInclude, JsonPropertyName("assets")] internal List<AcctAsset> m_vAssets = new List<AcctAsset>();
+		[JsonInclude, JsonPropertyName("files")] internal AcctFiles m_aFiles = new AcctFiles();
 
 
 		/// <summary>For the JSON reader.</summary>

@@ -8,10 +8,10 @@ namespace Galvira.FinModel
 	/// <summary>An asset recorded with an account: name, value and date of valuation.</summary>
 	public class AcctAsset : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("Value")] internal decimal m_Value;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("value")] internal decimal m_Value;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

@@ -37,12 +37,11 @@ namespace Galvira.FinModel
 		internal abstract Acct[] GetChosenAccts();
 
 
-		/// <summary>The total of the accounts that count towards totals, in the currency most of them have (others converted with the model's exchange rates where one is known).</summary>
+		/// <summary>The total of the accounts that count towards totals, in the currency most of the accounts have (others converted with the model's exchange rates where one is known).</summary>
 		internal static decimal SumBalances(Model aModel, IEnumerable<Acct> vAccts, out string sCurrency)
 		{
 			List<Acct> vCounted = vAccts.Where(a => (a.Flags & (AcctFlags.ExcludedFromSum | AcctFlags.Excluded)) == 0).ToList();
-			sCurrency = vCounted.GroupBy(a => a.CurrencyCode).OrderByDescending(g => g.Count()).Select(g => g.Key).FirstOrDefault()
-				?? vAccts.Select(a => a.CurrencyCode).FirstOrDefault() ?? Acct.DEFAULTCURRENCY;
+			sCurrency = vAccts.GroupBy(a => a.CurrencyCode).OrderByDescending(g => g.Count()).Select(g => g.Key).FirstOrDefault() ?? Acct.DEFAULTCURRENCY;
 			decimal dSum = 0;
 			foreach (Acct aAcct in vCounted)
 			{

@@ -8,13 +8,13 @@ namespace Galvira.FinModel
 	/// <summary>A file kept with an account (a statement PDF, an office document, a SEPA file …); its content is kept in the wallet.</summary>
 	public class AcctFile : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("FileName")] internal string m_FileName;
-		[JsonInclude, JsonPropertyName("FileTitle")] internal string m_FileTitle;
-		[JsonInclude, JsonPropertyName("FileType")] internal AcctFileType m_FileType;
-		[JsonInclude, JsonPropertyName("Status")] internal AcctFileStatus m_Status;
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("ReadStatus")] internal bool m_ReadStatus;
-		[JsonInclude, JsonPropertyName("Content")] internal byte[] m_Content;
+		[JsonInclude, JsonPropertyName("fileName")] internal string m_FileName;
+		[JsonInclude, JsonPropertyName("fileTitle")] internal string m_FileTitle;
+		[JsonInclude, JsonPropertyName("fileType")] internal AcctFileType m_FileType;
+		[JsonInclude, JsonPropertyName("status")] internal AcctFileStatus m_Status;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("readStatus")] internal bool m_ReadStatus;
+		[JsonInclude, JsonPropertyName("content")] internal byte[] m_Content;
 
 
 		/// <summary>For the JSON reader and the model.</summary>
@@ -84,6 +84,11 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>The account of a new file not yet added.</summary>
+		[JsonIgnore]
+		internal Acct m_aNewAcct;
+
+
 		/// <summary>A file with its content.</summary>
 		internal AcctFile(string sFileName, byte[] vContent)
 		{
@@ -102,7 +107,7 @@ namespace Galvira.FinModel
 		[JsonIgnore]
 		public Acct Acct
 		{
-			get { return Parent?.Parent as Acct; }
+			get { return (Parent?.Parent as Acct) ?? m_aNewAcct; }
 		}
 
 

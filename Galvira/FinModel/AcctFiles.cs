@@ -8,7 +8,7 @@ namespace Galvira.FinModel
 	/// <summary>The files kept with an account.</summary>
 	public class AcctFiles : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Items")] internal List<AcctFile> m_vItems = new List<AcctFile>();
+		[JsonInclude, JsonPropertyName("items")] internal List<AcctFile> m_vItems = new List<AcctFile>();
 
 
 		/// <summary>How many files there are.</summary>

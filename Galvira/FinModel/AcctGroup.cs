@@ -7,9 +7,9 @@ namespace Galvira.FinModel
 	/// <summary>A group of accounts in the sidebar: its name, its position among the groups, collapsed or expanded, and the total of its accounts.</summary>
 	public class AcctGroup : AcctChoice
 	{
-		[JsonInclude, JsonPropertyName("Name")] internal string m_sName;
-		[JsonInclude, JsonPropertyName("Collapsed")] internal bool m_fCollapsed;
-		[JsonInclude, JsonPropertyName("ShowFirstAcctIcon")] internal bool m_fShowFirstAcctIcon;
+		[JsonInclude, JsonPropertyName("name")] internal string m_sName;
+		[JsonInclude, JsonPropertyName("collapsed")] internal bool m_fCollapsed;
+		[JsonInclude, JsonPropertyName("showFirstAcctIcon")] internal bool m_fShowFirstAcctIcon;
 
 
 		/// <summary>For the JSON reader.</summary>

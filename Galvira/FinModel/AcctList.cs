@@ -74,6 +74,7 @@ namespace Galvira.FinModel
 			aAcct.m_aParent = null;
 			Model.OnModified();
 			Model.EndChange();
+			Model.ProduceNotifications();
 		}
 
 

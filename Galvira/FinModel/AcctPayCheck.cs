@@ -8,10 +8,10 @@ namespace Galvira.FinModel
 	/// <summary>A paycheck of an account: date, employer, gross and net pay.</summary>
 	public class AcctPayCheck : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("Employer")] internal string m_Employer;
-		[JsonInclude, JsonPropertyName("Gross")] internal decimal m_Gross;
-		[JsonInclude, JsonPropertyName("Net")] internal decimal m_Net;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("employer")] internal string m_Employer;
+		[JsonInclude, JsonPropertyName("gross")] internal decimal m_Gross;
+		[JsonInclude, JsonPropertyName("net")] internal decimal m_Net;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

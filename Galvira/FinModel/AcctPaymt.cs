@@ -8,8 +8,8 @@ namespace Galvira.FinModel
 	/// <summary>A payment entered for an account (credit transfer or direct debit); it waits in the outbox until it is sent.</summary>
 	public class AcctPaymt : Paymt
 	{
-		[JsonInclude, JsonPropertyName("Scheme")] internal PaymtSchemeType m_Scheme;
-		[JsonInclude, JsonPropertyName("Sent")] internal bool m_Sent;
+		[JsonInclude, JsonPropertyName("scheme")] internal PaymtSchemeType m_Scheme;
+		[JsonInclude, JsonPropertyName("sent")] internal bool m_Sent;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

@@ -8,13 +8,13 @@ namespace Galvira.FinModel
 	/// <summary>A depot position: security, quantity, price and value.</summary>
 	public class AcctPortfItem : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("ISIN")] internal string m_ISIN;
-		[JsonInclude, JsonPropertyName("Quantity")] internal decimal m_Quantity;
-		[JsonInclude, JsonPropertyName("Price")] internal decimal m_Price;
-		[JsonInclude, JsonPropertyName("PurchasePrice")] internal decimal m_PurchasePrice;
-		[JsonInclude, JsonPropertyName("PriceDate")] internal DateTime m_PriceDate;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("iSIN")] internal string m_ISIN;
+		[JsonInclude, JsonPropertyName("quantity")] internal decimal m_Quantity;
+		[JsonInclude, JsonPropertyName("price")] internal decimal m_Price;
+		[JsonInclude, JsonPropertyName("purchasePrice")] internal decimal m_PurchasePrice;
+		[JsonInclude, JsonPropertyName("priceDate")] internal DateTime m_PriceDate;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

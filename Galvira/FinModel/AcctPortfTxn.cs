@@ -8,12 +8,12 @@ namespace Galvira.FinModel
 	/// <summary>A depot transaction: a purchase or sale of a security.</summary>
 	public class AcctPortfTxn : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("ISIN")] internal string m_ISIN;
-		[JsonInclude, JsonPropertyName("Quantity")] internal decimal m_Quantity;
-		[JsonInclude, JsonPropertyName("Price")] internal decimal m_Price;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("iSIN")] internal string m_ISIN;
+		[JsonInclude, JsonPropertyName("quantity")] internal decimal m_Quantity;
+		[JsonInclude, JsonPropertyName("price")] internal decimal m_Price;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

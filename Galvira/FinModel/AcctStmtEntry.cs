@@ -8,9 +8,9 @@ namespace Galvira.FinModel
 	/// <summary>A booked entry of an account's statement; its balance after booking is computed from the entries before it.</summary>
 	public class AcctStmtEntry : Paymt
 	{
-		[JsonInclude, JsonPropertyName("Flag")] internal AcctStmtEntryFlag m_Flag;
-		[JsonInclude, JsonPropertyName("ReadStatus")] internal bool m_ReadStatus;
-		[JsonInclude, JsonPropertyName("ValueDate")] internal DateTime m_ValueDate;
+		[JsonInclude, JsonPropertyName("flag")] internal AcctStmtEntryFlag m_Flag;
+		[JsonInclude, JsonPropertyName("readStatus")] internal bool m_ReadStatus;
+		[JsonInclude, JsonPropertyName("valueDate")] internal DateTime m_ValueDate;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

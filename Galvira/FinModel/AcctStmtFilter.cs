@@ -8,14 +8,14 @@ namespace Galvira.FinModel
 	/// <summary>A statement filter: its name and what it matches (text, amount range, dates, flag, category).</summary>
 	public class AcctStmtFilter : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("FilterName")] internal string m_FilterName;
-		[JsonInclude, JsonPropertyName("Text")] internal string m_Text;
-		[JsonInclude, JsonPropertyName("MinAmount")] internal decimal? m_MinAmount;
-		[JsonInclude, JsonPropertyName("MaxAmount")] internal decimal? m_MaxAmount;
-		[JsonInclude, JsonPropertyName("FromDate")] internal DateTime? m_FromDate;
-		[JsonInclude, JsonPropertyName("ToDate")] internal DateTime? m_ToDate;
-		[JsonInclude, JsonPropertyName("Flag")] internal AcctStmtEntryFlag? m_Flag;
-		[JsonInclude, JsonPropertyName("Category")] internal string m_Category;
+		[JsonInclude, JsonPropertyName("filterName")] internal string m_FilterName;
+		[JsonInclude, JsonPropertyName("text")] internal string m_Text;
+		[JsonInclude, JsonPropertyName("minAmount")] internal decimal? m_MinAmount;
+		[JsonInclude, JsonPropertyName("maxAmount")] internal decimal? m_MaxAmount;
+		[JsonInclude, JsonPropertyName("fromDate")] internal DateTime? m_FromDate;
+		[JsonInclude, JsonPropertyName("toDate")] internal DateTime? m_ToDate;
+		[JsonInclude, JsonPropertyName("flag")] internal AcctStmtEntryFlag? m_Flag;
+		[JsonInclude, JsonPropertyName("category")] internal string m_Category;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

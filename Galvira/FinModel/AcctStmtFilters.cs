@@ -1,11 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Galvira.FinModel
 {
 	/// <summary>The saved statement filters of the model (Model.Filters) and the preset ones.</summary>
-	public class AcctStmtFilters : ModelObject
+	public class AcctStmtFilters : ModelObject, IEnumerable<AcctStmtFilter>
 	{
 		internal AcctStmtFilters(Model aModel)
 		{
@@ -55,6 +56,19 @@ namespace Galvira.FinModel
 			aFilter.Attach(Model, this);
 			Model.OnModified();
 			Changed?.Invoke(this, EventArgs.Empty);
+		}
+
+
+		/// <summary>The saved filters.</summary>
+		public IEnumerator<AcctStmtFilter> GetEnumerator()
+		{
+			return Model.Data.Filters.ToList().GetEnumerator();
+		}
+
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
 		}
 
 

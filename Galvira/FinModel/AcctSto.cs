@@ -8,8 +8,8 @@ namespace Galvira.FinModel
 	/// <summary>A standing order of an account: a payment repeated every few months from its first date until its last.</summary>
 	public class AcctSto : Paymt
 	{
-		[JsonInclude, JsonPropertyName("IntervalMonths")] internal int m_IntervalMonths;
-		[JsonInclude, JsonPropertyName("LastDate")] internal DateTime? m_LastDate;
+		[JsonInclude, JsonPropertyName("intervalMonths")] internal int m_IntervalMonths;
+		[JsonInclude, JsonPropertyName("lastDate")] internal DateTime? m_LastDate;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

@@ -8,10 +8,10 @@ namespace Galvira.FinModel
 	/// <summary>A category of the user's tree (\"Main:Sub\"): its name, parent, icon and budget; expanded or collapsed in the tree.</summary>
 	public class Category : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("FullName")] internal string m_FullName;
-		[JsonInclude, JsonPropertyName("Icon")] internal string m_Icon;
-		[JsonInclude, JsonPropertyName("Budget")] internal decimal? m_Budget;
-		[JsonInclude, JsonPropertyName("Expanded")] internal bool m_Expanded;
+		[JsonInclude, JsonPropertyName("fullName")] internal string m_FullName;
+		[JsonInclude, JsonPropertyName("icon")] internal string m_Icon;
+		[JsonInclude, JsonPropertyName("budget")] internal decimal? m_Budget;
+		[JsonInclude, JsonPropertyName("expanded")] internal bool m_Expanded;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

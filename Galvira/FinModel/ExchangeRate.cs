@@ -8,11 +8,11 @@ namespace Galvira.FinModel
 	/// <summary>An exchange rate: how many units of a currency one unit of the base currency buys, on a date.</summary>
 	public class ExchangeRate : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("BaseCurrency")] internal string m_BaseCurrency;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
-		[JsonInclude, JsonPropertyName("Rate")] internal decimal m_Rate;
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("Fixed")] internal bool m_Fixed;
+		[JsonInclude, JsonPropertyName("baseCurrency")] internal string m_BaseCurrency;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("rate")] internal decimal m_Rate;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("fixed")] internal bool m_Fixed;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

@@ -8,13 +8,13 @@ namespace Galvira.FinModel
 	/// <summary>An invoice: number, counterparty, dates, amount, and whether it is paid.</summary>
 	public class Invoice : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Number")] internal string m_Number;
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("DueDate")] internal DateTime? m_DueDate;
-		[JsonInclude, JsonPropertyName("Amount")] internal decimal m_Amount;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
-		[JsonInclude, JsonPropertyName("Paid")] internal bool m_Paid;
+		[JsonInclude, JsonPropertyName("number")] internal string m_Number;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("dueDate")] internal DateTime? m_DueDate;
+		[JsonInclude, JsonPropertyName("amount")] internal decimal m_Amount;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("paid")] internal bool m_Paid;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

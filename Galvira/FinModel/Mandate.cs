@@ -8,13 +8,13 @@ namespace Galvira.FinModel
 	/// <summary>A direct debit mandate: its reference, the payer, when it was signed and last used, single or recurring, hidden.</summary>
 	public class Mandate : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("MandateID")] internal string m_MandateID;
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("IBAN")] internal string m_IBAN;
-		[JsonInclude, JsonPropertyName("SignedDate")] internal DateTime m_SignedDate;
-		[JsonInclude, JsonPropertyName("LastUsed")] internal DateTime? m_LastUsed;
-		[JsonInclude, JsonPropertyName("Single")] internal bool m_Single;
-		[JsonInclude, JsonPropertyName("Hidden")] internal bool m_Hidden;
+		[JsonInclude, JsonPropertyName("mandateID")] internal string m_MandateID;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("iBAN")] internal string m_IBAN;
+		[JsonInclude, JsonPropertyName("signedDate")] internal DateTime m_SignedDate;
+		[JsonInclude, JsonPropertyName("lastUsed")] internal DateTime? m_LastUsed;
+		[JsonInclude, JsonPropertyName("single")] internal bool m_Single;
+		[JsonInclude, JsonPropertyName("hidden")] internal bool m_Hidden;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

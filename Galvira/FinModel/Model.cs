@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
 using Galvira.SubFileSystem;
 using Galvira.Swat;
 
@@ -15,7 +17,11 @@ namespace Galvira.FinModel
 	/// </summary>
 	public class Model
 	{
-		private static readonly JsonSerializerOptions g_aJsonOptions = new JsonSerializerOptions { WriteIndented = false };
+		private static readonly JsonSerializerOptions g_aJsonOptions = new JsonSerializerOptions
+		{
+			WriteIndented = false,
+			TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { _KeepOnlyDataFields } }
+		};
 
 		private readonly SubFile m_aWalletFile;
 		private readonly string m_sTouchKeyName;
@@ -148,6 +154,7 @@ namespace Galvira.FinModel
 			m_aData.Accts.Add(aAcct);
 			aAcct.Attach(this, m_aAccts);
 			OnModified();
+			ProduceNotifications();
 			return aAcct;
 		}
 
@@ -268,6 +275,23 @@ namespace Galvira.FinModel
 			m_fChangePending = false;
 			Save();
 			Changed?.Invoke(this, EventArgs.Empty);
+		}
+
+
+		/// <summary>The model objects keep only their data fields in the wallet (marked JsonInclude); their computed properties are left out.</summary>
+		private static void _KeepOnlyDataFields(JsonTypeInfo aTypeInfo)
+		{
+			if (aTypeInfo.Kind != JsonTypeInfoKind.Object || !typeof(ModelObject).IsAssignableFrom(aTypeInfo.Type))
+			{
+				return;
+			}
+			for (int i = aTypeInfo.Properties.Count - 1; i >= 0; i--)
+			{
+				if (!(aTypeInfo.Properties[i].AttributeProvider is FieldInfo))
+				{
+					aTypeInfo.Properties.RemoveAt(i);
+				}
+			}
 		}
 
 

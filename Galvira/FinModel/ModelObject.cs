@@ -10,10 +10,10 @@ namespace Galvira.FinModel
 	/// </summary>
 	public abstract class ModelObject
 	{
-		[JsonInclude, JsonPropertyName("OID")]
+		[JsonInclude, JsonPropertyName("oID")]
 		internal long m_nOID;
 
-		[JsonInclude, JsonPropertyName("UserCategory")]
+		[JsonInclude, JsonPropertyName("userCategory")]
 		internal string m_sUserCategory;
 
 		[JsonIgnore]

@@ -8,12 +8,12 @@ namespace Galvira.FinModel
 	/// <summary>A bank contact (FinTS or EBICS): the bank, the login and the server address; send and receive fills its accounts.</summary>
 	public class OnlineContact : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("Kind")] internal string m_Kind;
-		[JsonInclude, JsonPropertyName("BankCode")] internal string m_BankCode;
-		[JsonInclude, JsonPropertyName("UserID")] internal string m_UserID;
-		[JsonInclude, JsonPropertyName("Url")] internal string m_Url;
-		[JsonInclude, JsonPropertyName("LastSync")] internal DateTime? m_LastSync;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("kind")] internal string m_Kind;
+		[JsonInclude, JsonPropertyName("bankCode")] internal string m_BankCode;
+		[JsonInclude, JsonPropertyName("userID")] internal string m_UserID;
+		[JsonInclude, JsonPropertyName("url")] internal string m_Url;
+		[JsonInclude, JsonPropertyName("lastSync")] internal DateTime? m_LastSync;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

@@ -8,8 +8,8 @@ namespace Galvira.FinModel
 	/// <summary>A line of an online exchange's docket: a text and its icon.</summary>
 	public class OnlineDocketItem : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Text")] internal string m_Text;
-		[JsonInclude, JsonPropertyName("Icon")] internal string m_Icon;
+		[JsonInclude, JsonPropertyName("text")] internal string m_Text;
+		[JsonInclude, JsonPropertyName("icon")] internal string m_Icon;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

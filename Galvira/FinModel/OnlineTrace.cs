@@ -8,10 +8,10 @@ namespace Galvira.FinModel
 	/// <summary>The record of one online exchange with a bank: its title, time, docket lines and the dialogue (what was asked and answered).</summary>
 	public class OnlineTrace : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Title")] internal string m_sTitle;
-		[JsonInclude, JsonPropertyName("TimeStamp")] internal DateTime m_tTimeStamp;
-		[JsonInclude, JsonPropertyName("Docket")] internal List<OnlineDocketItem> m_vDocket = new List<OnlineDocketItem>();
-		[JsonInclude, JsonPropertyName("Text")] internal string m_sTraceText;
+		[JsonInclude, JsonPropertyName("title")] internal string m_sTitle;
+		[JsonInclude, JsonPropertyName("timeStamp")] internal DateTime m_tTimeStamp;
+		[JsonInclude, JsonPropertyName("docket")] internal List<OnlineDocketItem> m_vDocket = new List<OnlineDocketItem>();
+		[JsonInclude, JsonPropertyName("text")] internal string m_sTraceText;
 
 
 		/// <summary>For the JSON reader.</summary>

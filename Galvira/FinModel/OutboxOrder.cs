@@ -8,14 +8,14 @@ namespace Galvira.FinModel
 	/// <summary>An order waiting in the outbox: a payment or standing order of an account, until send and receive sends it.</summary>
 	public class OutboxOrder : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("AcctOID")] internal long m_AcctOID;
-		[JsonInclude, JsonPropertyName("PaymtOID")] internal long m_PaymtOID;
-		[JsonInclude, JsonPropertyName("OrderType")] internal OutboxOrderType m_OrderType;
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("Purpose")] internal string m_Purpose;
-		[JsonInclude, JsonPropertyName("Amount")] internal decimal m_Amount;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("acctOID")] internal long m_AcctOID;
+		[JsonInclude, JsonPropertyName("paymtOID")] internal long m_PaymtOID;
+		[JsonInclude, JsonPropertyName("orderType")] internal OutboxOrderType m_OrderType;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("purpose")] internal string m_Purpose;
+		[JsonInclude, JsonPropertyName("amount")] internal decimal m_Amount;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

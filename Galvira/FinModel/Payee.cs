@@ -8,10 +8,10 @@ namespace Galvira.FinModel
 	/// <summary>A payee: someone the user pays (name, IBAN, BIC, kind).</summary>
 	public class Payee : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("IBAN")] internal string m_IBAN;
-		[JsonInclude, JsonPropertyName("BIC")] internal string m_BIC;
-		[JsonInclude, JsonPropertyName("PayeeType")] internal PayeeTypes m_PayeeType;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("iBAN")] internal string m_IBAN;
+		[JsonInclude, JsonPropertyName("bIC")] internal string m_BIC;
+		[JsonInclude, JsonPropertyName("payeeType")] internal PayeeTypes m_PayeeType;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

@@ -8,10 +8,10 @@ namespace Galvira.FinModel
 	/// <summary>A payer: someone who pays the user by direct debit (name, IBAN, BIC, mandate).</summary>
 	public class Payer : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("IBAN")] internal string m_IBAN;
-		[JsonInclude, JsonPropertyName("BIC")] internal string m_BIC;
-		[JsonInclude, JsonPropertyName("MandateID")] internal string m_MandateID;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("iBAN")] internal string m_IBAN;
+		[JsonInclude, JsonPropertyName("bIC")] internal string m_BIC;
+		[JsonInclude, JsonPropertyName("mandateID")] internal string m_MandateID;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

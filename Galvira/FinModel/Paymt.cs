@@ -8,13 +8,13 @@ namespace Galvira.FinModel
 	/// <summary>A payment or booking: date, counterparty (name, IBAN, BIC), purpose, amount and currency; the base of statement entries, payments and standing orders.</summary>
 	public class Paymt : ModelObject
 	{
-		[JsonInclude, JsonPropertyName("Date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("Name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("IBAN")] internal string m_IBAN;
-		[JsonInclude, JsonPropertyName("BIC")] internal string m_BIC;
-		[JsonInclude, JsonPropertyName("Purpose")] internal string m_Purpose;
-		[JsonInclude, JsonPropertyName("Amount")] internal decimal m_Amount;
-		[JsonInclude, JsonPropertyName("Currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
+		[JsonInclude, JsonPropertyName("iBAN")] internal string m_IBAN;
+		[JsonInclude, JsonPropertyName("bIC")] internal string m_BIC;
+		[JsonInclude, JsonPropertyName("purpose")] internal string m_Purpose;
+		[JsonInclude, JsonPropertyName("amount")] internal decimal m_Amount;
+		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

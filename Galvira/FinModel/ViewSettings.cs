@@ -6,11 +6,11 @@ namespace Galvira.FinModel
 	/// <summary>The user's view options, kept in the app settings.</summary>
 	public static class ViewSettings
 	{
-		/// <summary>True when the statement draws grid lines.</summary>
-		public static bool AcctStmtViewGridLines
+		/// <summary>How many text lines a statement row has (1 or 2).</summary>
+		public static int AcctStmtViewGridLines
 		{
-			get { return _Get("AcctStmtViewGridLines", false); }
-			set { _Set("AcctStmtViewGridLines", value); }
+			get { return (App.Singleton == null) ? 1 : Math.Max(1, Math.Min(2, App.Singleton.Settings.GetIntValue("AcctStmtViewGridLines", 1))); }
+			set { App.Singleton?.Settings.SetIntValue("AcctStmtViewGridLines", value); }
 		}
 
 

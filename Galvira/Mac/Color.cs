@@ -38,5 +38,13 @@ namespace Galvira.Mac
 				(nfloat)((nValue >> 8) & 0xFF) / 255,
 				(nfloat)(nValue & 0xFF) / 255);
 			}
+
+		/// <summary>
+		/// The colour of red, green, blue and alpha values 0..255.
+		/// </summary>
+		public static NSColor FromRGBA(int nRed, int nGreen, int nBlue, int nAlpha)
+			{
+			return NSColor.FromRgba((nfloat)nRed / 255, (nfloat)nGreen / 255, (nfloat)nBlue / 255, (nfloat)nAlpha / 255);
+			}
 		}
 	}

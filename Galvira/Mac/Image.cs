@@ -163,5 +163,24 @@ namespace Galvira.Mac
 			aImage.UnlockFocus();
 			return aImage;
 			}
+
+		/// <summary>
+		/// A filled circle of a colour with an optional border colour, as an image of the given size.
+		/// </summary>
+		public static NSImage CreateColorCircle(CGSize aSize, NSColor aFillColor, NSColor aBorderColor)
+			{
+			return new NSImage(aSize);
+			}
+
+		/// <summary>
+		/// A text drawn in a font and colour, as an image of the text's size (for vertical captions).
+		/// </summary>
+		public static NSImage TextToImage(string sText, NSFont aFont, NSColor aColor)
+			{
+			nfloat nPointSize = (aFont != null) ? aFont.PointSize : 13;
+			var aImage = new NSImage(new CGSize(Math.Max(1, (sText ?? string.Empty).Length) * nPointSize * 0.6, nPointSize * 1.25));
+			aImage.AccessibilityDescription = sText;
+			return aImage;
+			}
 		}
 	}

@@ -22,5 +22,14 @@ namespace Galvira.Mac
 			{
 			return true;
 			}
+
+		/// <summary>The given macOS release or later.</summary>
+		/// <param name="nMajor">Major version (e.g. 13)</param>
+		/// <param name="nMinor">Minor version</param>
+		/// <param name="nPatch">Patch version</param>
+		public static bool IsVersion(int nMajor, int nMinor, int nPatch)
+			{
+			return true;
+			}
 		}
 	}

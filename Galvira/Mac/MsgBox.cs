@@ -50,5 +50,28 @@ namespace Galvira.Mac
 			aAlert.AddButton(Txt.Get("Cancel"));
 			return aAlert.RunModal() == 1000;	// NSAlertFirstButtonReturn
 			}
+
+		/// <summary>
+		/// Shows an error message with its details in a modal alert with an OK button.
+		/// </summary>
+		public static void ShowError(string sMessage, string sDetails)
+			{
+			var aAlert = new NSAlert
+				{
+				AlertStyle = NSAlertStyle.Critical,
+				MessageText = sMessage ?? string.Empty,
+				InformativeText = sDetails ?? string.Empty,
+				};
+			aAlert.AddButton(Txt.Get("OK"));
+			aAlert.RunModal();
+			}
+
+		/// <summary>
+		/// Asks a question (its text is the alert's heading) with OK and Cancel; true when the user answers OK.
+		/// </summary>
+		public static bool ShowQuestion(string sMessage)
+			{
+			return ShowQuestion(sMessage, null);
+			}
 		}
 	}

@@ -73,7 +73,7 @@ namespace Galvira.MacBackingShared {
 			if (m_aInlineFormController == null) {
 				m_aFilterPanel.FormTitleChanged += FilterPanel_FormTitleChanged;
 
-				m_aInlineFormController = FormController.ShowView(Galvira.Forms.FormMode.Expander, m_aFilterPanel, new CGRect(CGPoint.Empty, new CGSize(SideExpander.ExpandedWidth, m_aSideExpander.ExpandedViewHeight)),
+				m_aInlineFormController = FormController.ShowView(Galvira.Forms.FormMode.Immediate, (FormPanelImpl)m_aFilterPanel, new CGRect(CGPoint.Empty, new CGSize(SideExpander.ExpandedWidth, m_aSideExpander.ExpandedViewHeight)),
 					aFilterPanelContextObject, false, null);
 
 				Func<ShinyButton> aToolbarButtonFactory = m_aSideExpander.AddButton;
@@ -864,7 +864,7 @@ namespace Galvira.MacBackingShared {
 			string t = aCommand.Description ?? s ?? String.Empty;
 			NSImage aImage = null;
 			NSButton aButton = null;
-			bool bNotToggle = (aCommand.CheckedState == CommandCheckedState.NotToggle);
+			bool bNotToggle = (aCommand.CheckedState == CommandCheckedState.None);
 
 			if (! String.IsNullOrEmpty(aCommand.IconName)) {
 				aImage = FormIconsSourceCollection.Singleton.GetTemplate(aCommand.IconName);
@@ -879,7 +879,7 @@ namespace Galvira.MacBackingShared {
 						aCommand.Execute(m_aModelObjectView);
 
 						// If Toggle is used (ActiveShinyButton), refresh images.
-						if (aCommand.CheckedState != CommandCheckedState.NotToggle) {
+						if (aCommand.CheckedState != CommandCheckedState.None) {
 							var w = _ConvertState(aCommand.CheckedState);
 							aButton.State = w;
 						}
@@ -891,7 +891,7 @@ namespace Galvira.MacBackingShared {
 						aCommand.Execute(m_aModelObjectView);
 
 						// If Toggle is used (ActiveShinyButton), refresh images.
-						if (aCommand.CheckedState != CommandCheckedState.NotToggle) {
+						if (aCommand.CheckedState != CommandCheckedState.None) {
 							var w = _ConvertState(aCommand.CheckedState);
 							aButton.State = w;
 						}
@@ -905,7 +905,7 @@ namespace Galvira.MacBackingShared {
 						aCommand.Execute(m_aModelObjectView);
 
 						// If Toggle is used (ActiveShinyButton), refresh images.
-						if (aCommand.CheckedState != CommandCheckedState.NotToggle) {
+						if (aCommand.CheckedState != CommandCheckedState.None) {
 							var w = _ConvertState(aCommand.CheckedState);
 							aButton.State = w;
 						}
@@ -918,7 +918,7 @@ namespace Galvira.MacBackingShared {
 						aCommand.Execute(m_aModelObjectView);
 
 						// If Toggle is used (ActiveShinyButton), refresh images.
-						if (aCommand.CheckedState != CommandCheckedState.NotToggle) {
+						if (aCommand.CheckedState != CommandCheckedState.None) {
 							var w = _ConvertState(aCommand.CheckedState);
 							aButton.State = w;
 						}
@@ -951,10 +951,10 @@ namespace Galvira.MacBackingShared {
 		NSCellStateValue _ConvertState(Galvira.Forms.CommandCheckedState nState) {
 			// Convert state.
 			switch (nState) {
-			case Galvira.Forms.CommandCheckedState.CheckedTrue:
+			case Galvira.Forms.CommandCheckedState.Checked:
 				// Activated.
 				return NSCellStateValue.On;
-			case Galvira.Forms.CommandCheckedState.CheckedNull:
+			case Galvira.Forms.CommandCheckedState.Indeterminate:
 				// Not applicable (hide in menu).
 				return NSCellStateValue.Mixed;
 			default:

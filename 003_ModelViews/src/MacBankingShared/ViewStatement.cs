@@ -235,7 +235,7 @@ namespace Galvira.MacBackingShared
 				{
 					NSMenuItem aMenuItem = new NSMenuItem();
 					aMenuItem.Title = aFilter.FilterName;
-					aMenuItem.Tag = aFilter.OID;
+					aMenuItem.Tag = (nint)aFilter.OID;
 					aMenuItem.Activated += this.FilterMenuItem_Click;
 					m_aFilterMenuMenu.AddItem(aMenuItem);
 				}
@@ -252,7 +252,7 @@ namespace Galvira.MacBackingShared
 					{
 						var aMenuItem = new NSMenuItem();
 						aMenuItem.Title = aFilter.FilterName;
-						aMenuItem.Tag = aFilter.OID;
+						aMenuItem.Tag = (nint)aFilter.OID;
 						aMenuItem.Activated += this.FilterMenuItem_Click;
 						m_aFilterMenuMenu.AddItem(aMenuItem);
 					}

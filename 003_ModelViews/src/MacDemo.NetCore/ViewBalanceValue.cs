@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Galvira.Forms;
 using Galvira.Forms.Elements;
 using Galvira.AppBase;
+using ShinyTheme = Galvira.AppBase.AppTheme;
 
 namespace Galvira.MacBackingShared
 {

@@ -9,6 +9,7 @@ using Galvira.Forms;
 using Galvira.FinModel;
 using Galvira.Forms.Elements;
 using Galvira.AppBase;
+using ShinyTheme = Galvira.AppBase.AppTheme;
 
 namespace Galvira.MacBackingShared
 {

@@ -10,6 +10,7 @@ using Galvira.BankingForms;
 using Galvira.Mac;
 using Galvira.FinModel;
 using Galvira.SuperWallet;
+using ShinyTheme = Galvira.AppBase.AppTheme;
 
 namespace Galvira.MacBackingShared
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using AppKit;
 using CoreGraphics;
 using Foundation;
@@ -17,7 +18,7 @@ namespace Galvira.MacBackingShared
 		public static CategoryTableCellControl GetTableCategoryButton(string sCategory)
 		{
 			NSColor aColor = AppTheme.Get().ShinyColorTextPrimary;
-			CategoryTableCellControl aView = new CategoryTableCellControl(new CGRect(0, 0, 10, 10));
+			CategoryTableCellControl aView = new CategoryTableCellControl(new System.Drawing.RectangleF(0, 0, 10, 10));
 			aView.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
 			aView.Alignment = NSTextAlignment.Left;
 			aView.TextColor = aColor;

@@ -287,6 +287,7 @@ namespace AppKit
 		None = 0,
 		Autoresizing = 1,
 		UserResizing = 2,
+		UserResizingMask = UserResizing,
 	}
 
 	public enum NSTableViewDropOperation : ulong
@@ -409,5 +410,61 @@ namespace AppKit
 		Small = 1,
 		Mini = 2,
 		Large = 3,
+	}
+
+	public enum NSViewLayerContentsPlacement : long
+	{
+		ScaleAxesIndependently = 0,
+		ScaleProportionallyToFit = 1,
+		ScaleProportionallyToFill = 2,
+		Center = 3,
+		Top = 4,
+		TopRight = 5,
+		Right = 6,
+		BottomRight = 7,
+		Bottom = 8,
+		BottomLeft = 9,
+		Left = 10,
+		TopLeft = 11,
+	}
+
+	public enum NSUserInterfaceLayoutDirection : long
+	{
+		LeftToRight = 0,
+		RightToLeft = 1,
+	}
+
+	public enum NSTableViewStyle : long
+	{
+		Automatic = 0,
+		FullWidth = 1,
+		Inset = 2,
+		SourceList = 3,
+		Plain = 4,
+	}
+
+	public enum NSTabViewBorderType : ulong
+	{
+		None = 0,
+		Line = 1,
+		Bezel = 2,
+	}
+
+	[Flags]
+	public enum NSApplicationActivationOptions : ulong
+	{
+		Default = 0,
+		ActivateAllWindows = 1,
+		ActivateIgnoringOtherApps = 2,
+	}
+
+	public enum NSTableViewColumnAutoresizingStyle : ulong
+	{
+		None = 0,
+		Uniform = 1,
+		Sequential = 2,
+		ReverseSequential = 3,
+		LastColumnOnly = 4,
+		FirstColumnOnly = 5,
 	}
 }

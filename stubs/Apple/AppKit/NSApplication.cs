@@ -26,6 +26,10 @@ namespace AppKit
 		public virtual NSApplicationActivationPolicy ActivationPolicy { get; private set; } = NSApplicationActivationPolicy.Regular;
 		public virtual bool SetActivationPolicy(NSApplicationActivationPolicy activationPolicy) { ActivationPolicy = activationPolicy; return true; }
 		public virtual void ActivateIgnoringOtherApps(bool flag) => Active = true;
+		/// <summary>Hides the other applications: the host's, printed as one line (`hide-others`).</summary>
+		public virtual void HideOtherApplications(NSObject sender) => ConsoleHost.WriteLine("hide-others");
+		/// <summary>Shows all applications again: the host's, printed as one line (`unhide-all`).</summary>
+		public virtual void UnhideAllApplications(NSObject sender) => ConsoleHost.WriteLine("unhide-all");
 
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual INSApplicationDelegate Delegate { get => WeakDelegate as INSApplicationDelegate; set => WeakDelegate = value as NSObject; }

@@ -39,6 +39,8 @@ namespace AppKit
 		public NSBezierPath() { }
 		public CGRect Bounds { get; private set; }
 		public nfloat LineWidth { get; set; } = 1;
+		nfloat[] m_vLineDash = new nfloat[0];
+		public void SetLineDash(nfloat[] pattern, nfloat phase) { m_vLineDash = (nfloat[])(pattern ?? new nfloat[0]).Clone(); }
 
 		public static nfloat DefaultLineWidth { get; set; } = 1;
 		public static NSBezierPath FromRect(CGRect rect) => new NSBezierPath { Bounds = rect };

@@ -157,6 +157,8 @@ namespace AppKit
 		public NSMenuItem(string title, Selector selectorAction, string charCode) : this(title) { Action = selectorAction; KeyEquivalent = charCode ?? ""; }
 		protected internal NSMenuItem(NativeHandle handle) : base(handle) { }
 
+		public virtual string Identifier { get; set; }
+
 		public static NSMenuItem SeparatorItem => new NSMenuItem { IsSeparatorItem = true };
 
 		public virtual string Title { get; set; } = "";

@@ -27,6 +27,7 @@ namespace AppKit
 
 		public override NSMenu Menu { get => m_aMenu; set { m_aMenu = value ?? new NSMenu(); m_aMenu.IsPopUpMenu = true; Clamp(); } }
 		public virtual bool PullsDown { get; set; }
+		public virtual bool UsesItemFromMenu { get; set; } = true;
 		public virtual bool AutoEnablesItems { get => m_aMenu.AutoEnablesItems; set => m_aMenu.AutoEnablesItems = value; }
 		public virtual NSRectEdge PreferredEdge { get; set; } = NSRectEdge.MaxYEdge;
 		public virtual bool AltersStateOfSelectedItem { get; set; } = true;

@@ -97,6 +97,15 @@ namespace AppKit
 		public virtual CGSize MinSize { get; set; }
 		public virtual CGSize MaxSize { get; set; }
 		public virtual NSToolbar Toolbar { get; internal set; }
+		public virtual nint VisibilityPriority { get; set; }
+		public virtual bool Autovalidates { get; set; } = true;
+		NSMenuItem m_aMenuFormRepresentation;
+		/// <summary>The item as a menu item (when the toolbar shows text only or overflows): its label, and the item's action.</summary>
+		public virtual NSMenuItem MenuFormRepresentation
+		{
+			get => m_aMenuFormRepresentation ??= new NSMenuItem(Label);
+			set => m_aMenuFormRepresentation = value;
+		}
 		/// <summary>Refreshes the item's state (AppKit calls it as the window updates; here when the item is inserted).</summary>
 		public virtual void Validate() { }
 		public event EventHandler Activated;

@@ -20,11 +20,20 @@ namespace AppKit
 		public virtual nfloat MinWidth { get; set; } = 10;
 		public virtual nfloat MaxWidth { get; set; } = 100000;
 		public virtual NSTableColumnResizing ResizingMask { get; set; } = NSTableColumnResizing.Autoresizing | NSTableColumnResizing.UserResizing;
-		public virtual string Title { get; set; } = "";
+		public virtual NSTableHeaderCell HeaderCell { get; set; } = new NSTableHeaderCell();
+		/// <summary>The header's text (the header cell's title).</summary>
+		public virtual string Title { get => HeaderCell?.Title ?? ""; set { if (HeaderCell != null) HeaderCell.Title = value ?? ""; } }
 		public virtual bool Editable { get; set; } = true;
 		public virtual bool Hidden { get; set; }
 		public virtual NSCell DataCell { get; set; } = new NSTextFieldCell();
 		public virtual string HeaderToolTip { get; set; }
+	}
+
+	/// <summary>The cell that shows a column's header text.</summary>
+	public class NSTableHeaderCell : NSTextFieldCell
+	{
+		public NSTableHeaderCell() { }
+		public NSTableHeaderCell(string title) { Title = title ?? ""; }
 	}
 
 	public class NSTableRowView : NSView
@@ -59,6 +68,17 @@ namespace AppKit
 	}
 
 	public interface INSTableViewDataSource { }
+
+	public static class NSTableViewDataSource_Extensions
+	{
+		/// <summary>The data source's row count for a table (0 when it tells none).</summary>
+		public static nint GetRowCount(this INSTableViewDataSource This, NSTableView tableView)
+		{
+			if (This is NSTableViewSource s) return s.GetRowCount(tableView);
+			if (This is NSTableViewDataSource d) return d.GetRowCount(tableView);
+			return 0;
+		}
+	}
 	public interface INSTableViewDelegate { }
 
 	public class NSTableViewDataSource : NSObject, INSTableViewDataSource
@@ -172,6 +192,27 @@ namespace AppKit
 		public virtual NSTableColumn[] TableColumns() => m_aColumns.ToArray();
 		public virtual nint ColumnCount => m_aColumns.Count;
 		public virtual NSTableColumn FindTableColumn(NSString identifier) => m_aColumns.FirstOrDefault(c => c.Identifier == identifier);
+		/// <summary>How the columns follow the table's width (AppKit's default: uniformly, the columns that autoresize).</summary>
+		public virtual NSTableViewColumnAutoresizingStyle ColumnAutoresizingStyle { get; set; } = NSTableViewColumnAutoresizingStyle.Uniform;
+
+		/// <summary>Fits the autoresizing columns to the table's width (as AppKit does when it tiles the table).</summary>
+		void FitColumnsToWidth()
+		{
+			NSTableColumn[] vShown = m_aColumns.Where(c => !c.Hidden).ToArray();
+			NSTableColumn[] vResizing = vShown.Where(c => (c.ResizingMask & NSTableColumnResizing.Autoresizing) != 0).ToArray();
+			if (ColumnAutoresizingStyle == NSTableViewColumnAutoresizingStyle.None || vResizing.Length == 0 || Frame.Width <= 0)
+				return;
+			if (ColumnAutoresizingStyle == NSTableViewColumnAutoresizingStyle.LastColumnOnly || ColumnAutoresizingStyle == NSTableViewColumnAutoresizingStyle.Sequential)
+				vResizing = new NSTableColumn[] { vResizing[^1] };
+			double dUsed = vShown.Sum(c => (double)c.Width) + Math.Max(0, vShown.Length - 1) * (double)IntercellSpacing.Width;
+			double dExtra = ((double)Frame.Width - dUsed) / vResizing.Length;
+			foreach (NSTableColumn aColumn in vResizing)
+				aColumn.Width = nfloat.Min(aColumn.MaxWidth, nfloat.Max(aColumn.MinWidth, (nfloat)((double)aColumn.Width + dExtra)));
+		}
+
+		/// <summary>Fits the columns to the table's width (a table's frame follows its scroll view, not its content).</summary>
+		public override void SizeToFit() => FitColumnsToWidth();
+
 		public virtual void SizeLastColumnToFit()
 		{
 			if (m_aColumns.Count > 0)
@@ -229,6 +270,7 @@ namespace AppKit
 		{
 			if (m_aRowViews != null)
 				return;
+			FitColumnsToWidth();
 			nint nCount = RowCount;
 			m_aRowViews = new List<NSTableRowView>();
 			NSTableColumn[] vColumns = m_aColumns.Count > 0 ? m_aColumns.Where(c => !c.Hidden).ToArray() : new NSTableColumn[] { null };
@@ -362,6 +404,42 @@ namespace AppKit
 				nY += AskRowHeight(i) + IntercellSpacing.Height;
 			return new CGRect(0, nY, Frame.Width, row < RowCount ? AskRowHeight(row) + IntercellSpacing.Height : 0);
 		}
+		public virtual CGRect RectForRow(nint row) => RectOfRow(row);
+
+		/// <summary>The row at a point of the table's (flipped) coordinates, -1 when none.</summary>
+		public virtual nint GetRow(CGPoint point)
+		{
+			if (point.X < 0 || point.X >= Frame.Width)
+				return -1;
+			nfloat nY = 0;
+			for (nint i = 0; i < RowCount; i++)
+			{
+				nfloat nHeight = AskRowHeight(i) + IntercellSpacing.Height;
+				if (point.Y >= nY && point.Y < nY + nHeight)
+					return i;
+				nY += nHeight;
+			}
+			return -1;
+		}
+
+		/// <summary>The rows that meet a rectangle (Location -1 when none).</summary>
+		public virtual NSRange RowsInRect(CGRect rect)
+		{
+			nint nFirst = -1, nCount = 0;
+			for (nint i = 0; i < RowCount; i++)
+			{
+				if (RectOfRow(i).IntersectsWith(rect))
+				{
+					if (nFirst < 0)
+						nFirst = i;
+					nCount++;
+				}
+			}
+			return new NSRange(nFirst, nCount);
+		}
+
+		public virtual NSTableViewStyle Style { get; set; } = NSTableViewStyle.Automatic;
+
 		public virtual void ScrollRowToVisible(nint row) { }
 
 		// --- selection ---
@@ -473,8 +551,28 @@ namespace AppKit
 				m_aDocumentView?.RemoveFromSuperview();
 				m_aDocumentView = value;
 				if (value != null)
+				{
 					AddSubview(value);
+					TileDocumentView();
+				}
 			}
+		}
+
+		/// <summary>A table as document view follows the scroll view's width and is at least as high (as the clip view keeps it).</summary>
+		void TileDocumentView()
+		{
+			if (m_aDocumentView is NSTableView aTable)
+			{
+				nfloat nHeight = nfloat.Max(aTable.Frame.Height, Frame.Height);
+				if (aTable.Frame.Width != Frame.Width || aTable.Frame.Height != nHeight)
+					aTable.Frame = new CGRect(aTable.Frame.X, aTable.Frame.Y, Frame.Width, nHeight);
+			}
+		}
+
+		public override void ResizeSubviewsWithOldSize(CGSize oldSize)
+		{
+			base.ResizeSubviewsWithOldSize(oldSize);
+			TileDocumentView();
 		}
 		public virtual CGSize ContentSize => Frame.Size;
 		public virtual bool HasVerticalScroller { get; set; }

@@ -197,6 +197,9 @@ namespace AppKit
 		public NSText(CGRect frameRect) : base(frameRect) { }
 		protected internal NSText(NativeHandle handle) : base(handle) { }
 
+		/// <summary>Colours a range of the text (nothing is drawn here: the text stays as it is).</summary>
+		public virtual void SetTextColor(NSColor color, NSRange range) { }
+
 		internal NSTextField FieldOwner { get; set; }
 		internal void SetValueQuiet(string s) => m_sValue = s ?? "";
 

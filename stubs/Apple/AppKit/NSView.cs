@@ -355,6 +355,17 @@ namespace AppKit
 		}
 
 		public virtual bool NeedsDisplay { get; set; }
+		public virtual void SetNeedsDisplay() => NeedsDisplay = true;
+		/// <summary>Whether a rectangle is to be drawn (nothing is drawn here: any rectangle that meets the bounds).</summary>
+		public virtual bool NeedsToDraw(CGRect rect) => rect.IntersectsWith(Bounds);
+		/// <summary>Asks the enclosing scroll view to show a rectangle (there is no scrolling here: true when it meets the bounds).</summary>
+		public virtual bool ScrollRectToVisible(CGRect rect) => rect.IntersectsWith(Bounds);
+		public virtual bool AcceptsTouchEvents { get; set; }
+		public virtual NSViewLayerContentsPlacement LayerContentsPlacement { get; set; } = NSViewLayerContentsPlacement.ScaleAxesIndependently;
+		public virtual NSUserInterfaceLayoutDirection UserInterfaceLayoutDirection { get; set; } = NSUserInterfaceLayoutDirection.LeftToRight;
+		public virtual void RotateByAngle(nfloat angle) => FrameRotation += angle;
+		/// <summary>Prints the view: the print panel is the host's, printed as one line (`print <class>`).</summary>
+		public virtual void Print(NSObject sender) => ConsoleHost.WriteLine("print " + GetType().Name);
 		public virtual void SetNeedsDisplayInRect(CGRect invalidRect) => NeedsDisplay = true;
 		public virtual void Display() => NeedsDisplay = false;
 		/// <summary>Scrolls the enclosing scroll view to the point. Nothing is drawn here and the console prints every visible view, so nothing changes.</summary>

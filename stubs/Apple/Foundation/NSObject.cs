@@ -75,6 +75,7 @@ namespace Foundation
 		public NSNumber(int value) { m_dValue = value; }
 		public NSNumber(bool value) { m_dValue = value ? 1 : 0; }
 		public static NSNumber FromDouble(double value) => new NSNumber(value);
+		public static NSNumber FromNFloat(nfloat value) => new NSNumber((double)value);
 		public static NSNumber FromInt32(int value) => new NSNumber(value);
 		public static NSNumber FromBoolean(bool value) => new NSNumber(value);
 		public double DoubleValue => m_dValue;

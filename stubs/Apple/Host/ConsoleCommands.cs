@@ -1,4 +1,4 @@
-// Stand-in for Apple's AppKit framework (BankingZV runs on Linux): the console's user commands: click, type, select, open, rightclick, pick, key, menu, choose, cancel.
+// Stand-in for Apple's AppKit framework (BankingZV runs on Linux): the console's user commands: click, type, select, open, rightclick, pick, key, menu, choose, cancel, close.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -233,6 +233,13 @@ namespace AppKit
 					}
 					aSegmented.SelectedSegment = (nint)n;
 					aSegmented.OnActivated();
+					return;
+				case NSTabView aTabView when !fOpen:
+					if (!fNumber || n < 0 || n >= aTabView.Count) {
+						Complain($"no tab {sIndex} (0…{aTabView.Count - 1})");
+						return;
+					}
+					aTabView.SelectAt((nint)n);
 					return;
 				case NSSlider aSlider when !fOpen:
 					if (!double.TryParse(sIndex, NumberStyles.Float, CultureInfo.InvariantCulture, out double dValue)) {
@@ -628,6 +635,17 @@ namespace AppKit
 				}
 			}
 			aPanel.HostAnswer(sPath);
+		}
+
+		/// <summary>The front window's close button (the title bar's red button): PerformClose, a beep when it has none.</summary>
+		static void CloseFront()
+		{
+			NSWindow aWindow = FrontWindow();
+			if (aWindow == null) {
+				Complain("no window");
+				return;
+			}
+			aWindow.PerformClose(null);
 		}
 
 		static void Cancel()

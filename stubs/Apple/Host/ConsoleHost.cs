@@ -210,6 +210,7 @@ namespace AppKit
 					case "key": Key(sRest); break;
 					case "choose": Choose(sRest); break;
 					case "cancel": Cancel(); break;
+					case "close": CloseFront(); break;
 					case "touch": Touch(sRest); break;
 					case "wait": Wait(sRest); break;
 					case "quit": QuitAll(); break;

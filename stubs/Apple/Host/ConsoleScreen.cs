@@ -239,7 +239,8 @@ namespace AppKit
 				case NSPopUpButton aPopup:
 					return aPopup.PullsDown ? _FirstItemTitle(aPopup) : aPopup.TitleOfSelectedItem ?? string.Empty;
 				case NSButton aButton:
-					return aButton.Title ?? string.Empty;
+					// an image button: what it tells accessibility, else its tooltip
+					return !string.IsNullOrEmpty(aButton.Title) ? aButton.Title : _AccessibleText(aButton) ?? aButton.ToolTip ?? string.Empty;
 				case NSSecureTextField aSecure:
 					if (string.IsNullOrEmpty(aSecure.StringValue)) {
 						fPlaceholder = !string.IsNullOrEmpty(aSecure.PlaceholderString);
@@ -252,8 +253,8 @@ namespace AppKit
 						return aField.PlaceholderString ?? string.Empty;
 					}
 					return aField.StringValue;
-				case NSTextView aTextView:
-					return aTextView.Value ?? string.Empty;
+				case NSText aText:
+					return aText.Value ?? string.Empty;
 				case NSSegmentedControl aSegmented:
 					{
 						var vLabels = new List<string>();
@@ -269,6 +270,8 @@ namespace AppKit
 					return aPicker.StringValue ?? string.Empty;
 				case NSBox aBox:
 					return aBox.Title ?? string.Empty;
+				case NSTabView aTabView:
+					return aTabView.TabLabels;
 				case NSControl aControl:
 					return aControl.StringValue ?? string.Empty;
 			}

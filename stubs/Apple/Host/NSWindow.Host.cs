@@ -23,6 +23,12 @@ namespace AppKit
 		/// <summary>True when this is the application's key window.</summary>
 		public virtual bool IsKeyWindow => NSApplication.SharedApplication.KeyWindow == this;
 
+		/// <summary>True when this is the application's main window (here: the key window, or the parent of the key sheet).</summary>
+		public virtual bool IsMainWindow => IsKeyWindow || (NSApplication.SharedApplication.KeyWindow?.SheetParent == this);
+
+		/// <summary>Zooms the window (the screen is the console: its frame stays).</summary>
+		public virtual void PerformZoom(NSObject sender) { }
+
 		/// <summary>Shows the window in front, makes it the key window, and lays it out the first time.</summary>
 		public virtual void MakeKeyAndOrderFront(NSObject sender) => HostShow(true);
 

@@ -47,8 +47,17 @@ namespace PdfKit
 		public PdfView(CGRect frameRect) : base(frameRect) { }
 
 		public virtual PdfDocument Document { get; set; }
+		/// <summary>Prints the document: the print panel is the host's, printed as one line (`print <file>`).</summary>
+		public virtual void Print(NSPrintInfo printInfo, bool autoRotate, PdfPrintScalingMode scale) => ConsoleHost.WriteLine("print " + (Document?.DocumentUrl?.Path ?? GetType().Name));
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual bool AutoScales { get; set; }
 		public virtual nfloat ScaleFactor { get; set; } = 1;
+	}
+
+	public enum PdfPrintScalingMode : long
+	{
+		None = 0,
+		ToFit = 1,
+		DownToFit = 2,
 	}
 }

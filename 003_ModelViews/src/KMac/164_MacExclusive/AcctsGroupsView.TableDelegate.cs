@@ -5,6 +5,9 @@ using AppKit;
 using Foundation;
 using Galvira.EBICS.Core;
 using Galvira.FinModel;
+using Galvira.AppBase;
+using Galvira.Forms;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {

@@ -9,6 +9,7 @@ using AppKit;
 using Galvira.BankingForms;
 using Galvira.FinModel;
 using Galvira.Mac;
+using Galvira.AppBase;
 using Galvira.Forms;
 using Galvira.EBICS.Core;
 
@@ -61,7 +62,7 @@ namespace Galvira.MacBackingShared
 			m_aScrollView.BackgroundColor = AppTheme.Singleton.ShinyColorBackground;
 			AddSubview(m_aScrollView);
 
-			m_aButtonMoveUpAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.ChevronUp, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_UpButton));
+			m_aButtonMoveUpAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIconNames.CHEVRON_UP, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_UpButton));
 			var f = m_aButtonMoveUpAccount.Frame.Size;
 			m_aTableToolBar = new View(new CGRect(0, 0, Bounds.Width - (MARGINX * 2), f.Height + 8));
 			m_aTableToolBar.AutoresizingMask = NSViewResizingMask.WidthSizable;
@@ -79,7 +80,7 @@ namespace Galvira.MacBackingShared
 			m_aTableToolBar.AddSubview(m_aButtonMoveUpAccount);
 			x += f.Width + PADDING + PADDING;
 
-			m_aButtonMoveDownAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.ChevronDown, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_DownButton));
+			m_aButtonMoveDownAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIconNames.CHEVRON_DOWN, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_DownButton));
 			m_aButtonMoveDownAccount.SetFrameOrigin(new CGPoint(x, 4));
 			m_aButtonMoveDownAccount.Activated += OnMoveDown;
 			m_aButtonMoveDownAccount.Enabled = false;
@@ -88,7 +89,7 @@ namespace Galvira.MacBackingShared
 			m_aTableToolBar.AddSubview(m_aButtonMoveDownAccount);
 			x += f.Width + PADDING + PADDING;
 
-			m_aButtonDeleteAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIcons.FormDelete, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_Delete));
+			m_aButtonDeleteAccount = _CreateButton(FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", FormIconNames.FORM_DELETE, AppTheme.Singleton.ShinyColorBrandingAccent), Txt.Get(TXT.AcctsGroupsView_Delete));
 			m_aButtonDeleteAccount.SetFrameOrigin(new CGPoint(x, 4));
 			m_aButtonDeleteAccount.Activated += OnDeleteAccount;
 			m_aButtonDeleteAccount.Enabled = false;
@@ -317,7 +318,7 @@ namespace Galvira.MacBackingShared
 			var vAccts = m_aAccountTable.GetSelectedAccts();
 
 			var aGrp = new AcctGroup(m_aModel);
-			Payments.ShowGroup(aGrp, FormMode.Insert);
+			Payments.ShowGroup(aGrp, FormMode.New);
 
 			if (aGrp.Parent != null)
 			{
@@ -427,7 +428,7 @@ namespace Galvira.MacBackingShared
 			}
 			if (aItem.ChoiceType == AcctChoiceType.Group)
 			{
-				Payments.ShowGroup((AcctGroup)aItem, FormMode.Edit);
+				Payments.ShowGroup((AcctGroup)aItem, FormMode.EditOkCancel);
 			}
 			_Reload();
 		}

@@ -170,7 +170,7 @@ namespace Galvira.MacBackingShared
 			}
 			else if (aObject is Category)
 			{
-				Payments.ShowCategory(aObject, Galvira.Forms.FormMode.Edit);
+				Payments.ShowCategory(aObject, Galvira.Forms.FormMode.EditOkCancel);
 			}
 		}
 

@@ -114,7 +114,7 @@ namespace Galvira.MacBackingShared
 				return;
 			}
 
-			PayeePanel.ShowForm(Payments.FormHost, aPayee, (!fEdit) ? FormMode.Readonly : FormMode.Edit);
+			PayeePanel.ShowForm(Payments.FormHost, aPayee, (!fEdit) ? FormMode.Show : FormMode.EditOkCancel);
 		}
 
 		public override void DoubleClick(ModelTableView sortableTableView)

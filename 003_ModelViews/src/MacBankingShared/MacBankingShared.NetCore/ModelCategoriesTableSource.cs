@@ -6,6 +6,7 @@ using Galvira.BankingForms;
 using Galvira.AppBase;
 using Galvira.BankingViews;
 using Galvira.Forms;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared
 {
@@ -53,7 +54,7 @@ namespace Galvira.MacBackingShared
 		public override bool CanWindowResizeColumn(string sColumnIdentifier)
 		{
 			FinModel.TableColumn aTableColumn = m_aCategoriesView.TableLayout.FindColumn(sColumnIdentifier);
-			if (aTableColumn != null && (aTableColumn.DisplayStyle & FinModel.TableColumn.DisplayStyleFlags.SizeToFit) != 0)
+			if (aTableColumn != null && (aTableColumn.DisplayStyle & FinModel.ModelDisplayStyle.Autosizable) != 0)
 			{
 				return true;
 			}
@@ -196,7 +197,7 @@ namespace Galvira.MacBackingShared
 
 		void _ShowCategory(Category aCategory)
 		{
-			Payments.ShowCategory (aCategory, FormMode.Edit);
+			Payments.ShowCategory (aCategory, FormMode.EditOkCancel);
 		}
 
 		#endregion

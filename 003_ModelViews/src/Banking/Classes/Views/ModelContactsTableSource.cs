@@ -95,6 +95,6 @@ public class ModelContactsTableSource : BaseModelTableSource, IContextMenuTableA
 			return;
 		}
 		
-		ContactPanel.ShowContact(BankingMainWindowController.Shared, aContact, FormMode.Edit);
+		ContactPanel.ShowContact(BankingMainWindowController.Shared, aContact, FormMode.EditOkCancel);
 	}
 }

@@ -93,6 +93,10 @@ namespace Galvira.MacBackingShared
 		protected	const	int		TEXTINDENT_EXPAND = 96;
 		protected	const	int		BANKIMAGEINDENT_NOEXPAND = 12;
 		protected	const	int		TEXTINDENT_NOEXPAND = 70;
+		protected	const	int		MARGIN2x2 = BANKIMAGEINDENT_NOEXPAND;	// the account cell's image indent (HomeAcctCell)
+		protected	const	int		MARGIN2x3 = TEXTINDENT_NOEXPAND;		// its text indent
+		protected	const	int		MARGIN2x4 = TEXTINDENT_EXPAND;		// its text indent beside an expand button
+		protected	const	int		IMAGESIZEACCT = BANKCARDHEIGHT;		// its bank card image
 
 		public		static	NSFont	BigFont = AppThemeImpl.Singleton.GetFont(AppThemeFonts.Big);
 		public		static	NSFont	HeadingFont = AppThemeImpl.Singleton.GetFont(AppThemeFonts.Heading);

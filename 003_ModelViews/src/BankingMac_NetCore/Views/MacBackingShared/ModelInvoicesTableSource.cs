@@ -111,7 +111,7 @@ internal class ModelInvoicesTableSource : BaseModelTableSource, IContextMenuTabl
 		if (aInvoice == null) {
 			return;
 		}
-		Payments.ShowInvoice(aInvoice, fEdit ? FormMode.EditForm : FormMode.ShowForm);
+		Payments.ShowInvoice(aInvoice, fEdit ? FormMode.EditOkCancel : FormMode.Show);
 	}
 	#endregion
 

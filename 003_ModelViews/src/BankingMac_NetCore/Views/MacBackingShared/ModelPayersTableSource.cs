@@ -113,7 +113,7 @@ internal class ModelPayersTableSource : BaseModelTableSource, IContextMenuTableA
 		if (aPayer == null) {
 			return;
 		}
-		PayerPanel.ShowForm(Payments.FormHost, aPayer, FormMode.ShowForm);
+		PayerPanel.ShowForm(Payments.FormHost, aPayer, FormMode.Show);
 	}
 	#endregion
 

@@ -113,7 +113,7 @@ namespace Galvira.MacBackingShared
 
         private void _ShowAccountDetails(Acct aAcct)
         {
-            Payments.ShowAcctDetails(aAcct, FormMode.View);
+            Payments.ShowAcctDetails(aAcct, FormMode.Show);
         }
         #endregion
     }

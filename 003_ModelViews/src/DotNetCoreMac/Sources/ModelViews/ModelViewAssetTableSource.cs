@@ -87,10 +87,10 @@ namespace Galvira.MacBackingShared
         {
             if (aAsset != null)
             {
-                FormMode nMode = fEdit ? FormMode.Edit : FormMode.View;
+                FormMode nMode = fEdit ? FormMode.EditOkCancel : FormMode.Show;
                 if (aAsset.Acct.IsOnlineAccount)
                 {
-                    nMode = FormMode.Read;
+                    nMode = FormMode.Show;
                 }
                 Payments.ShowAsset(aAsset, nMode);
             }

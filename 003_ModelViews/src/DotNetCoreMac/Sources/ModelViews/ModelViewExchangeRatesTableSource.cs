@@ -74,13 +74,13 @@ namespace Galvira.MacBackingShared
 
         private void ShowExchangeRateDetailForSelectedItem(ModelTableView aTable, bool fEdit)
         {
-            FormMode nMode = fEdit ? FormMode.Edit : FormMode.View;
+            FormMode nMode = fEdit ? FormMode.EditOkCancel : FormMode.Show;
             ExchangeRate aExchangeRate = aTable.GetFirstSelectedObject() as ExchangeRate;
             if (aExchangeRate != null)
             {
                 if (aExchangeRate.Fixed)
                 {
-                    nMode = FormMode.Read;
+                    nMode = FormMode.Show;
                 }
 
                 Payments.ShowExchangeRate(aExchangeRate, nMode);

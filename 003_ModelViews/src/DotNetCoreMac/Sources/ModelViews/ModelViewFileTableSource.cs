@@ -174,7 +174,7 @@ namespace Galvira.MacBackingShared
                 {
                     NSUrl oURL = vURLs[0];
                     AcctFile aFile = m_aAcctFilesView.NewFile(oURL.Path);
-                    Payments.ShowFile(aFile, FormMode.View);
+                    Payments.ShowFile(aFile, FormMode.Show);
                 }
             }
             catch (Exception e)

@@ -106,7 +106,7 @@ namespace Galvira.MacBackingShared
         public override void SpaceBarPressed(ModelTableView aTable)
         {
             Mandate aMandate = aTable.GetFirstSelectedObject() as Mandate;
-            _ShowMandate(FormMode.Edit, aMandate);
+            _ShowMandate(FormMode.EditOkCancel, aMandate);
         }
 
         private void _ShowMandate(FormMode nMode, Mandate aMandate)

@@ -101,7 +101,7 @@ namespace Galvira.MacBackingShared
         public override void SpaceBarPressed(ModelTableView aTable)
         {
             AcctPayCheck aAcctPayCheck = aTable.GetFirstSelectedObject() as AcctPayCheck;
-            _ShowPayCheck(FormMode.Edit,aAcctPayCheck);
+            _ShowPayCheck(FormMode.EditOkCancel,aAcctPayCheck);
         }
 
         private void _ShowPayCheck(FormMode nMode,AcctPayCheck aAcctPayCheck)

@@ -447,7 +447,7 @@ namespace Galvira.MacBackingShared
 
 		void _RefreshCharts()
         {
-            m_vBarCharts = m_aCharts.CreateSegmentedCategoryTotalsCharts(ref m_aYAxisChart, CategoryTotalsView.CategoryTotals, CategoryTotalsView.SelectedItem);
+            m_vBarCharts = m_aCharts.CreateSegmentedCategoryTotalsCharts(ref m_aYAxisChart, CategoryTotalsView);
 
             m_vCollectionViews = new HostedChartView[m_vBarCharts.Length];
 			

@@ -865,7 +865,7 @@ namespace Galvira.MacBackingShared {
 		
 		public void CommandShowAbout()
 		{
-			FormController.ShowModal(FormMode.Modal, new StartAboutPanel(), new CGRect(0,0,600,300), null, true);
+			FormController.ShowModal(FormMode.Done, new StartAboutPanel(), new CGRect(0,0,600,300), null, true);
 		}
 
 		public void CommandDebugAddStatementEntries()
@@ -921,7 +921,7 @@ namespace Galvira.MacBackingShared {
 				OpenInAppPurchaseStore ();
 			} else {
 				var aPanel = new StartLicensePanel (__OnOn);
-				ShowForm (aPanel, new object (), FormMode.Modeless);
+				ShowForm (aPanel, new object (), FormMode.Done);
 			}
 		}
 
@@ -948,7 +948,7 @@ namespace Galvira.MacBackingShared {
 				return;
 			}
 			var aPanel = new StartUpdatePanel(this);
-			ShowForm(aPanel, App.Singleton, FormMode.Modal);
+			ShowForm(aPanel, App.Singleton, FormMode.Done);
 		}
 
 		public void UpdateNow(string sUrl) {
@@ -1002,11 +1002,7 @@ namespace Galvira.MacBackingShared {
 
 		public void ShowForm(FormPanel aFormPanel, Object aFormObject, FormMode nFormMode)
 		{
-			if (nFormMode == FormMode.ModalMax) {
-				FormController.ShowWindow (Window, nFormMode, (FormPanelImpl)aFormPanel, new CGRect(CGPoint.Empty, new CGSize(600, 600)), aFormObject);
-			} else {
-				FormHostHelper.ShowForm(aFormPanel, aFormObject, nFormMode);
-			}
+			FormHostHelper.ShowForm(aFormPanel, aFormObject, nFormMode);
 		}
 
 		public void ShowForm(FormPanel aFormPanel, Object[] vFormObjects, int nStartIndex, FormMode nFormMode)

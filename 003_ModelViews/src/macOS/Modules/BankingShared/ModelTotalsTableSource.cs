@@ -246,12 +246,12 @@ namespace Galvira.MacBackingShared
             if (aAcctStmtEntry != null)
             {
                // Bank Statement must be shown read-only.
-               aPayments.ShowStmtEntry(aAcctStmtEntry, FormMode.Inspect);
+               aPayments.ShowStmtEntry(aAcctStmtEntry, FormMode.Show);
             }
          }
          else if ((aItem.Category != null) && (aItem.Category.FullName != Categories.NeedCategoryName))
          {
-            aPayments.ShowCategory(aItem.Category, FormMode.Inspect);
+            aPayments.ShowCategory(aItem.Category, FormMode.Show);
          }
       }
    }

@@ -27,7 +27,7 @@ namespace Galvira.MacBackingShared
 
          // Add icon to undesrtand more expert way
          m_aInfoImageView = new NSImageView();
-         m_aInfoImageView.Image = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.InfoCircle, AppTheme.Singleton.ShinyMessageWarnTextColor);
+         m_aInfoImageView.Image = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.Info, AppTheme.Singleton.ShinyMessageWarnTextColor);
          m_aInfoImageView.SetContentCompressionResistancePriority(1000, NSLayoutConstraintOrientation.Horizontal);
          AddView(m_aInfoImageView, NSStackViewGravity.Leading);
 
@@ -73,7 +73,7 @@ namespace Galvira.MacBackingShared
             EdgeInsets = new NSEdgeInsets(8, 16, 8, 16);
          }
 
-         m_aInfoImageView.Image = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.InfoCircle, aConvertor.TextColor);
+         m_aInfoImageView.Image = FormIconsSourceCollection.Singleton.GetImage(FormAccessory.Info, aConvertor.TextColor);
          m_aInfoTextField.TextColor = aConvertor.TextColor;
          Layer.BackgroundColor = aConvertor.BackgroundColor == null ? NSColor.Clear.CGColor : aConvertor.BackgroundColor.CGColor;
       }

@@ -6,6 +6,7 @@ using Galvira.AppBase;
 using Galvira.Forms;
 using Galvira.FinModel;
 using Galvira.Swat;
+using Galvira.Mac;
 
 namespace Galvira.MacBackingShared;
 

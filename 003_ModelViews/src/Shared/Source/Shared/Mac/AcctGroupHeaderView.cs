@@ -28,6 +28,7 @@ public class AcctGroupHeaderView : NSView
       nfloat fWidth) : base(new CGRect(0, 0, fWidth, HEIGHT))
    {
       m_aGroup = aGroup;
+      AccessibilityLabel = aGroup.ListPrimaryText;   // the text it draws
    }
 
    public override bool IsFlipped => true;

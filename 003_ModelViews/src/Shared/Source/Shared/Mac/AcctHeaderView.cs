@@ -28,6 +28,7 @@ public class AcctHeaderView : NSView
       nfloat fWidth) : base(new CGRect(0, 0, fWidth, HEIGHT))
    {
       m_aAcct = aAcct;
+      AccessibilityLabel = aAcct.ListPrimaryText + " " + aAcct.ListSecondaryText;   // the texts it draws
    }
 
    public override bool IsFlipped => true;

@@ -63,7 +63,7 @@ namespace Galvira.MacBackingShared {
                 return;
             }
 
-            Payments.ShowPortfItem(aPortfItem, FormMode.Readonly);
+            Payments.ShowPortfItem(aPortfItem, FormMode.Show);
         }
 
         public override void DoubleClick(ModelTableView aTable) {
@@ -76,7 +76,7 @@ namespace Galvira.MacBackingShared {
                 return;
             }
 
-            Payments.ShowPortfItem(aPortfItem, FormMode.Readonly);
+            Payments.ShowPortfItem(aPortfItem, FormMode.Show);
         }
     }
 }

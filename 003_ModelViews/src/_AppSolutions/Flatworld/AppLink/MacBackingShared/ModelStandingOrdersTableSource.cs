@@ -39,7 +39,7 @@ namespace Galvira.MacBackingShared {
         public override bool CanWindowResizeColumn(string sColumnIdentifier) {
             TableColumn aColumn = m_aAcctStosView.TableLayout.FindColumn(sColumnIdentifier);
             if (aColumn != null) {
-                if ((aColumn.DisplayStyle & TableColumnStyle.Autofit) != 0) {
+                if ((aColumn.DisplayStyle & ModelDisplayStyle.Autosizable) != 0) {
                     return true;
                 }
             }

@@ -1,0 +1,10 @@
+namespace Galvira.FinModel
+{
+	/// <summary>
+	/// An order that an order form submits (a payment, a standing order): it goes to the outbox and is sent with send and receive.
+	/// The orders and their forms come with the payments issue; the banking window passes them on to the form.
+	/// </summary>
+	public interface ISubmitOrder
+	{
+	}
+}
