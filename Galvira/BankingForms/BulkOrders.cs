@@ -9,13 +9,18 @@ namespace Galvira.BankingForms
 	public static class BulkOrders
 	{
 		/// <summary>
-		/// The outbox orders of the payments (those already waiting there); making new orders comes with the payments issue.
+		/// Puts the payments into the outbox (those not waiting there yet) and returns their outbox orders, for Banking.SendOrders.
 		/// </summary>
 		/// <param name="aModel">The model</param>
 		/// <param name="vPaymts">The payments</param>
 		public static OutboxOrder[] BulkSubmitOrder(Model aModel, AcctPaymt[] vPaymts)
 		{
-			return new OutboxOrder[0];
+			if (aModel == null || vPaymts == null)
+			{
+				return new OutboxOrder[0];
+			}
+			aModel.SubmitOrders(vPaymts.Where(p => !p.Sent));
+			return aModel.Data.Outbox.Where(o => vPaymts.Any(p => p.OID == o.PaymtOID)).ToArray();
 		}
 	}
 }

@@ -1,17 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Galvira.FinModel;
 using Galvira.Forms;
 
 namespace Galvira.BankingForms
 {
 	/// <summary>
-	/// The export of an account's files: lists the chosen files read-only (the export itself comes with the account
-	/// views issue).
+	/// The export of several of an account's files: lists them and asks for a folder; on OK each file's content is
+	/// written there under its own name (and the file counts as read).
 	/// </summary>
 	public class ExportFilesPanel : FormPanelImpl
 	{
 		private FormTextComponent m_aFilesComp;
+		private FormFolderPickerComponent m_aFolderComp;
+		private AcctFile[] m_vFiles;
+		private IFormHost m_aHost;
 
 		/// <summary>
 		/// Creates the form.
@@ -22,7 +27,7 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>
-		/// Shows the chosen files through a host.
+		/// Exports the chosen files into a folder the user picks, through a host.
 		/// </summary>
 		/// <param name="aHost">The host</param>
 		/// <param name="vFiles">The chosen files</param>
@@ -30,17 +35,19 @@ namespace Galvira.BankingForms
 		{
 			if (aHost != null && vFiles != null && vFiles.Count > 0)
 			{
-				aHost.ShowForm(new ExportFilesPanel(), vFiles, FormMode.Show);
+				aHost.ShowForm(new ExportFilesPanel { m_aHost = aHost }, vFiles, FormMode.OkCancel);
 			}
 		}
 
 		/// <summary>
-		/// The list of files.
+		/// The list of files and the folder.
 		/// </summary>
 		protected override void OnFormCreate()
 		{
 			m_aFilesComp = AddMultilineTextComponent(Txt.Get("ExportFilesPanel_FilesLabel"));
 			m_aFilesComp.Enabled = false;
+			m_aFolderComp = AddFolderPickerComponent(Txt.Get("ExportFilesPanel_FolderLabel"));
+			m_aFolderComp.Mandatory = true;
 		}
 
 		/// <summary>
@@ -48,12 +55,30 @@ namespace Galvira.BankingForms
 		/// </summary>
 		protected override void OnFormFillIn(object aObject)
 		{
-			List<string> vsNames = new List<string>();
-			foreach (object aFile in ContextMenu.ToArray(aObject))
+			m_vFiles = ContextMenu.ToArray(aObject).OfType<AcctFile>().ToArray();
+			m_aFilesComp.Text = string.Join(Environment.NewLine, m_vFiles.Select(f => f.FileName));
+			m_aFolderComp.DefaultFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+		}
+
+		/// <summary>
+		/// The folder must exist.
+		/// </summary>
+		protected override string OnFormValidate(object aObject)
+		{
+			return Directory.Exists(m_aFolderComp.FolderPath) ? null : Txt.Get("FormFolderPickerComponent_FolderNotFound");
+		}
+
+		/// <summary>
+		/// Writes the files into the folder.
+		/// </summary>
+		protected override void OnFormSubmit(object aObject, bool fAddObject, Action fnCloseForm)
+		{
+			List<string> vsFailed = m_vFiles.Where(f => !AcctFiles.Export(f, Path.Combine(m_aFolderComp.FolderPath, Path.GetFileName(f.FileName)))).Select(f => f.FileName).ToList();
+			fnCloseForm();
+			if (vsFailed.Count > 0)
 			{
-				vsNames.Add((aFile as AcctFile)?.FileName ?? Convert.ToString(aFile));
+				m_aHost.ShowAlert(Txt.Get("ViewFiles_ExportFailed"), string.Join(Environment.NewLine, vsFailed));
 			}
-			m_aFilesComp.Text = string.Join(Environment.NewLine, vsNames);
 		}
 	}
 }

@@ -111,7 +111,7 @@ namespace Galvira.BankingForms
 			return aType == typeof(string) || aType.IsPrimitive || aType.IsEnum || aType == typeof(decimal) || aType == typeof(DateTime);
 		}
 
-		private static string _Label(string sName)
+		internal static string _Label(string sName)
 		{
 			StringBuilder aBuilder = new StringBuilder(sName.Length + 4);
 			for (int i = 0; i < sName.Length; i++)

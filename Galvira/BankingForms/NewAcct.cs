@@ -24,37 +24,38 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>
-		/// Adds a bank contact (FinTS). Bank access comes with the online banking: until then the user is told so.
+		/// Adds a bank contact (FinTS): asks for its bank code, login and PIN, logs in and receives its accounts.
 		/// </summary>
 		/// <param name="fOnboarding">True when asked from the first-start hints</param>
 		public static void AddFinContact(bool fOnboarding)
 		{
-			_NotYetOnline();
+			_AddContact(false);
 		}
 
 		/// <summary>
-		/// Adds an EBICS bank contact. Bank access comes with the online banking: until then the user is told so.
+		/// Adds an EBICS bank contact: asks for its host, partner and user id and password, logs in and receives its accounts.
 		/// </summary>
 		public static void AddNewEBICS()
 		{
-			_NotYetOnline();
+			_AddContact(true);
 		}
 
 		/// <summary>
-		/// Connects a spooler folder of orders. Bank access comes with the online banking: until then the user is told so.
+		/// Connects a spooler folder of orders: the replacement bank has none, so the user is told so.
 		/// </summary>
 		public static void NewSpoolerWizard()
 		{
-			_NotYetOnline();
+			BankingFormsHelper.FormHost?.ShowInfo(Txt.Get("NewAcct_OnlineTitle"), Txt.Get("NewAcct_NoSpooler"));
 		}
 
 		/// <summary>
-		/// Imports an EBICS contact from a security medium. Bank access comes with the online banking: until then the user is told so.
+		/// Imports an EBICS contact from a security medium: the medium's keys stand in the bank's folder here, so the
+		/// EBICS contact's data is asked as for a new EBICS contact.
 		/// </summary>
 		/// <param name="nSecurityMediumType">The medium</param>
 		public static void ImportEbicsWizard(EbicsSecurityMediumType nSecurityMediumType)
 		{
-			_NotYetOnline();
+			_AddContact(true);
 		}
 
 		/// <summary>
@@ -70,9 +71,17 @@ namespace Galvira.BankingForms
 			}
 		}
 
-		private static void _NotYetOnline()
+		private static void _AddContact(bool fEbics)
 		{
-			BankingFormsHelper.FormHost?.ShowInfo(Txt.Get("NewAcct_OnlineTitle"), Txt.Get("NewAcct_OnlineNotYet"));
+			IBankingFormHost aHost = BankingFormsHelper.FormHost;
+			Model aModel = ModelSession.Singleton?.Model;
+			if (aHost == null || aModel == null || Banking.InProgress(aHost))
+			{
+				return;
+			}
+			OnlineContactPanel aPanel = new OnlineContactPanel(fEbics);
+			aHost.ShowForm(aPanel, aModel, Galvira.Forms.FormMode.New);
+			Banking._ShowErrors(aHost, aPanel.Result);
 		}
 	}
 }

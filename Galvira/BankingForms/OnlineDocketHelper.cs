@@ -14,11 +14,11 @@ namespace Galvira.BankingForms
 		public static object BarController { get; set; }
 
 		/// <summary>
-		/// A docket for an exchange; null until the online banking issue brings the exchanges.
+		/// A docket for an exchange, shown in the docket bar (modal or not: the exchange runs while the caller waits).
 		/// </summary>
 		public static IOnlineDocket CreateDocket(string sCaption, bool fModal, NSWindow aWindow)
 		{
-			return null;
+			return new OnlineDocket(sCaption);
 		}
 	}
 }

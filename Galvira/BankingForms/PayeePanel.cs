@@ -4,26 +4,23 @@ using Galvira.Forms;
 namespace Galvira.BankingForms
 {
 	/// <summary>
-	/// The form of a payee. Its fields are shown read-only until the lists issue brings the editor.
+	/// The form of a payee: its name, IBAN, BIC, kind and category.
 	/// </summary>
-	public class PayeePanel : ModelObjectPanel
+	public class PayeePanel : ModelObjectEditPanel
 	{
 		/// <summary>
-		/// Creates the form.
+		/// Creates the form (FormMode.Show: read-only; New: a new payee; else edited).
 		/// </summary>
-		public PayeePanel() : base(typeof(Payee), Txt.Get("PayeePanel_FormTitle"))
+		public PayeePanel(FormMode nMode) : base(typeof(Payee), Txt.Get("PayeePanel_FormTitle"), nMode)
 		{
 		}
 
 		/// <summary>
-		/// Shows the object through a host.
+		/// Shows the payee through a host: read-only, edited, or a new one (FormMode.New) added on submit.
 		/// </summary>
 		public static void ShowForm(IFormHost aHost, Payee aObject, FormMode nMode)
 		{
-			if (aHost != null && aObject != null)
-			{
-				aHost.ShowForm(new PayeePanel(), aObject, FormMode.Show);
-			}
+			Show(aHost, aObject, nMode, Txt.Get("PayeePanel_FormTitle"));
 		}
 	}
 }

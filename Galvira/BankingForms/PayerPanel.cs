@@ -4,26 +4,23 @@ using Galvira.Forms;
 namespace Galvira.BankingForms
 {
 	/// <summary>
-	/// The form of a payer. Its fields are shown read-only until the lists issue brings the editor.
+	/// The form of a payer: its name, IBAN, BIC, mandate and category.
 	/// </summary>
-	public class PayerPanel : ModelObjectPanel
+	public class PayerPanel : ModelObjectEditPanel
 	{
 		/// <summary>
-		/// Creates the form.
+		/// Creates the form (FormMode.Show: read-only; New: a new payer; else edited).
 		/// </summary>
-		public PayerPanel() : base(typeof(Payer), Txt.Get("PayerPanel_FormTitle"))
+		public PayerPanel(FormMode nMode) : base(typeof(Payer), Txt.Get("PayerPanel_FormTitle"), nMode)
 		{
 		}
 
 		/// <summary>
-		/// Shows the object through a host.
+		/// Shows the payer through a host: read-only, edited, or a new one (FormMode.New) added on submit.
 		/// </summary>
 		public static void ShowForm(IFormHost aHost, Payer aObject, FormMode nMode)
 		{
-			if (aHost != null && aObject != null)
-			{
-				aHost.ShowForm(new PayerPanel(), aObject, FormMode.Show);
-			}
+			Show(aHost, aObject, nMode, Txt.Get("PayerPanel_FormTitle"));
 		}
 	}
 }

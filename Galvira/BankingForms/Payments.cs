@@ -98,34 +98,64 @@ namespace Galvira.BankingForms
 
 		// ---- objects shown read-only until their issues (payments, lists) ----
 
-		/// <summary>Shows a payment or an entry.</summary>
+		/// <summary>Shows a payment, a standing order or an entry (read-only).</summary>
 		public void ShowPaymt(Paymt aPaymt)
 		{
-			_ShowReadOnly(aPaymt, "Payments_PaymtTitle");
+			_ShowPaymt(aPaymt, FormMode.Show);
 		}
 
-		/// <summary>Shows a payment (its editor comes with the payments issue).</summary>
+		/// <summary>Edits a payment, a standing order or an entry (a payment already sent or in the outbox is only shown).</summary>
 		public void EditPaymt(Paymt aPaymt)
 		{
-			_ShowReadOnly(aPaymt, "Payments_PaymtTitle");
+			bool fLocked = aPaymt is AcctPaymt aOrder && (aOrder.Sent || (aOrder.Model?.IsInOutbox(aOrder) ?? false));
+			_ShowPaymt(aPaymt, fLocked ? FormMode.Show : FormMode.EditOkCancel);
 		}
 
-		/// <summary>Shows a new payment (its editor comes with the payments issue).</summary>
+		/// <summary>The order form of a new payment: on submit it joins its account and waits in the outbox.</summary>
 		public void NewPaymt(AcctPaymt aPaymt)
 		{
-			_ShowReadOnly(aPaymt, "Payments_PaymtTitle");
+			if (aPaymt != null)
+			{
+				OrderFormController.ShowOrderForm(new PaymtPanel(_AcctOf(aPaymt), false), aPaymt, OutboxOrderType.Paymt, OrderFormMode.New, m_aHost);
+			}
 		}
 
-		/// <summary>Shows a statement entry.</summary>
-		public void ShowStmtEntry(AcctStmtEntry aEntry, FormMode nMode, object aContext = null)
+		/// <summary>The order form of a new standing order: on submit it joins its account and waits in the outbox.</summary>
+		public void NewSto(Acct aAcct)
 		{
-			_ShowReadOnly(aEntry, "Payments_StmtEntryTitle");
+			if (aAcct != null)
+			{
+				OrderFormController.ShowOrderForm(new PaymtPanel(aAcct, false), new AcctSto(aAcct), OutboxOrderType.Sto, OrderFormMode.New, m_aHost);
+			}
+		}
+
+		/// <summary>Shows (FormMode.Show), edits or enters (FormMode.New, for an offline account: booked on submit) a statement entry.</summary>
+		public void ShowStmtEntry(AcctStmtEntry aEntry, FormMode nMode, Acct aAcct = null)
+		{
+			if (aEntry != null)
+			{
+				m_aHost.ShowForm(new PaymtPanel(aEntry.Acct ?? aAcct, nMode == FormMode.Show), aEntry, nMode == FormMode.New ? FormMode.New : nMode == FormMode.Show ? FormMode.Show : FormMode.EditOkCancel);
+			}
+		}
+
+		private void _ShowPaymt(Paymt aPaymt, FormMode nMode)
+		{
+			if (aPaymt != null)
+			{
+				m_aHost.ShowForm(new PaymtPanel(_AcctOf(aPaymt), nMode == FormMode.Show), aPaymt, nMode);
+			}
+		}
+
+		private static Acct _AcctOf(Paymt aPaymt)
+		{
+			long nOID = (aPaymt as AcctPaymt)?.m_nAcctOID ?? 0;
+			return aPaymt.Acct ?? aPaymt.Model?.Accts.GetAccts(AcctTypes.All, true, false).FirstOrDefault(a => a.OID == nOID);
 		}
 
 		/// <summary>Shows a depot position.</summary>
 		public void ShowPortfItem(AcctPortfItem aItem, FormMode nMode)
 		{
-			_ShowReadOnly(aItem, "Payments_PortfItemTitle");
+			AcctItemPanel.Show(m_aHost, aItem, FormMode.Show, Txt.Get("Payments_PortfItemTitle"));
 		}
 
 		/// <summary>Shows an exchange rate.</summary>
@@ -134,34 +164,34 @@ namespace Galvira.BankingForms
 			_ShowReadOnly(aRate, "Payments_ExchangeRateTitle");
 		}
 
-		/// <summary>Shows an asset.</summary>
+		/// <summary>Shows or edits an asset.</summary>
 		public void ShowAsset(AcctAsset aAsset, FormMode nMode)
 		{
-			_ShowReadOnly(aAsset, "Payments_AssetTitle");
+			AcctItemPanel.Show(m_aHost, aAsset, nMode, Txt.Get("Payments_AssetTitle"));
 		}
 
 		/// <summary>Shows a mandate.</summary>
 		public void ShowMandate(Mandate aMandate, FormMode nMode)
 		{
-			_ShowReadOnly(aMandate, "Payments_MandateTitle");
+			ModelObjectEditPanel.Show(m_aHost, aMandate, nMode, Txt.Get("Payments_MandateTitle"));
 		}
 
-		/// <summary>Shows an account's file.</summary>
+		/// <summary>Shows an account's file, edits its title; a new file (not yet added) is added to its account on OK.</summary>
 		public void ShowFile(AcctFile aFile, FormMode nMode)
 		{
-			_ShowReadOnly(aFile, "Payments_FileTitle");
+			AcctItemPanel.Show(m_aHost, aFile, nMode, Txt.Get("Payments_FileTitle"));
 		}
 
 		/// <summary>Shows an invoice.</summary>
 		public void ShowInvoice(Invoice aInvoice, FormMode nMode)
 		{
-			_ShowReadOnly(aInvoice, "Payments_InvoiceTitle");
+			ModelObjectEditPanel.Show(m_aHost, aInvoice, nMode, Txt.Get("Payments_InvoiceTitle"));
 		}
 
 		/// <summary>Shows a category.</summary>
 		public void ShowCategory(ModelObject aCategory, FormMode nMode)
 		{
-			_ShowReadOnly(aCategory, "Payments_CategoryTitle");
+			ModelObjectEditPanel.Show(m_aHost, aCategory as Category, nMode, Txt.Get("Payments_CategoryTitle"));
 		}
 
 		/// <summary>Shows an order of the outbox.</summary>
@@ -174,7 +204,7 @@ namespace Galvira.BankingForms
 		/// <returns>True when there was one to show</returns>
 		public bool ShowPayCheck(AcctPayCheck aPayCheck)
 		{
-			_ShowReadOnly(aPayCheck, "Payments_PayCheckTitle");
+			AcctItemPanel.Show(m_aHost, aPayCheck, FormMode.Show, Txt.Get("Payments_PayCheckTitle"));
 			return aPayCheck != null;
 		}
 

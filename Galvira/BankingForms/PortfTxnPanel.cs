@@ -4,14 +4,14 @@ using Galvira.Forms;
 namespace Galvira.BankingForms
 {
 	/// <summary>
-	/// The form of a depot transaction. Its fields are shown read-only until the lists issue brings the editor.
+	/// The form of a depot transaction (it comes from the bank): date, security, quantity, price, value, read-only.
 	/// </summary>
-	public class PortfTxnPanel : ModelObjectPanel
+	public class PortfTxnPanel : AcctItemPanel
 	{
 		/// <summary>
 		/// Creates the form.
 		/// </summary>
-		public PortfTxnPanel() : base(typeof(AcctPortfTxn), Txt.Get("PortfTxnPanel_FormTitle"))
+		public PortfTxnPanel() : base(typeof(AcctPortfTxn), Txt.Get("PortfTxnPanel_FormTitle"), FormMode.Show)
 		{
 		}
 

@@ -47,6 +47,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The toolbar's "Add Document…": the import command (the files view adds the file).</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			return (ChosenAccts.Length == 1) ? Commands.Get(CommandFilesImportUserDocument.COMMANDID) : null;
+		}
+
+
 		/// <summary>A new file of the (single) chosen account read from the disk, not yet added (add it with aFile.Acct.Files.Add); null when there is not exactly one account or the file cannot be read.</summary>
 		/// <param name="sFilePath">Path of the file</param>
 		public AcctFile NewFile(string sFilePath)

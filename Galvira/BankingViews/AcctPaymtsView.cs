@@ -72,6 +72,15 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>"New payment": the order form of a credit transfer of the account; it waits in the outbox.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			Acct aAcct = AcctChoice as Acct;
+			return new ModelViewCommand("AcctPaymtsView_New", "ToolAdd", aHost,
+				o => new Payments(aHost).NewPaymt(new AcctPaymt(aAcct, PaymtSchemeType.CreditScheme)), () => aAcct != null);
+		}
+
+
 		/// <summary>The icons a payment row can show.</summary>
 		public string[] GetPossiblePaymtIcons()
 		{

@@ -43,17 +43,25 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>AcctPortfView_Value: computed from the rows.</summary>
+		/// <summary>AcctPortfView_Value: the rows' values in the view's currency.</summary>
 		public override decimal StatusValue
 		{
-			get { return GetObjects().Sum(p => p.Value); }
+			get { return _Total(p => p.Value); }
+		}
+
+
+		/// <summary>A sum of the rows converted into the view's currency (at the model's exchange rates; unconverted where none is known).</summary>
+		private decimal _Total(Func<AcctPortfItem, decimal> fnValue)
+		{
+			string sCurrency = CurrencyCode;
+			return Math.Round(GetObjects().Sum(p => ExchangeRate.Convert(Model, fnValue(p), p.Currency ?? sCurrency, sCurrency) ?? fnValue(p)), 2);
 		}
 
 
 		/// <summary>The currency of the totals.</summary>
 		public string CurrencyCode
 		{
-			get { return GetObjects().Select(p => p.Currency).FirstOrDefault() ?? ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault(); }
+			get { return ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault() ?? GetObjects().Select(p => p.Currency).FirstOrDefault(); }
 		}
 
 
@@ -74,7 +82,7 @@ namespace Galvira.BankingViews
 		/// <summary>The gain: value minus purchase value.</summary>
 		public decimal TotalRevenueValue
 		{
-			get { return GetObjects().Sum(p => p.Value - p.Quantity * p.PurchasePrice); }
+			get { return _Total(p => p.Gain); }
 		}
 
 

@@ -65,6 +65,27 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The filter panel is shown while a filter is in force.</summary>
+		public override ModelObjectFilterPanelState FilterPanelState
+		{
+			get { return (m_aFilter != null) ? ModelObjectFilterPanelState.Visible : ModelObjectFilterPanelState.Hidden; }
+		}
+
+
+		/// <summary>The filter the panel edits (an empty one, matching every entry, when none is in force).</summary>
+		public override object FilterPanelObject
+		{
+			get { return m_aFilter ??= new AcctStmtFilter(Model); }
+		}
+
+
+		/// <summary>The filter panel: each change applies at once.</summary>
+		public override FormPanel CreateFilterPanel()
+		{
+			return new AcctStmtFilterPanel(f => Filter = f);
+		}
+
+
 		/// <summary>Drops the filter and the quick search.</summary>
 		public override void ClearFilter()
 		{
@@ -102,6 +123,16 @@ namespace Galvira.BankingViews
 				int nCount = GetObjects().Count(e => !e.ReadStatus);
 				return (nCount > 0) ? nCount.ToString(CultureInfo.CurrentCulture) : null;
 			}
+		}
+
+
+		/// <summary>"New entry" for an offline account: the entry form (date, amount, counterparty, purpose); the entry is booked on submit.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			Acct aAcct = AcctChoice as Acct;
+			return new ModelViewCommand("AcctStmtView_New", "ToolAdd", aHost,
+				o => new Payments(aHost).ShowStmtEntry(new AcctStmtEntry(DateTime.Today, null, null, 0m), FormMode.New, aAcct),
+				() => aAcct != null && !aAcct.IsOnlineAccount);
 		}
 
 

@@ -64,6 +64,14 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>"New standing order": the order form of the account's standing order; it waits in the outbox.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			Acct aAcct = AcctChoice as Acct;
+			return new ModelViewCommand("AcctStosView_New", "ToolAdd", aHost, o => new Payments(aHost).NewSto(aAcct), () => aAcct != null);
+		}
+
+
 		/// <summary>The icons a standing order row can show.</summary>
 		public string[] GetPossiblePaymtIcons()
 		{

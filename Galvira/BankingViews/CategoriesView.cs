@@ -20,6 +20,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The "new" command: the form of a category, added to the model on submit.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			return new ModelViewCommand("CategoriesView_New", "ToolNew", aHost, o => new Payments(aHost).ShowCategory(new Category { m_aModel = Model }, FormMode.New));
+		}
+
+
 		/// <summary>The columns.</summary>
 		public override TableLayout TableLayout
 		{

@@ -20,6 +20,7 @@ namespace Galvira.BankingViews
 		private DateTime m_tStart;
 		private DateTime m_tEnd;
 		private string m_sRangeTitle;
+		private Acct[] m_vChosenAccts;
 
 
 		/// <summary>The view of a model (the accounts of a choice).</summary>
@@ -80,7 +81,7 @@ namespace Galvira.BankingViews
 		/// <summary>The period's balance with its currency.</summary>
 		public override string StatusValueDisplayString
 		{
-			get { return ModelAmount.FormatBalance(StatusValue, ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault()); }
+			get { return ModelAmount.FormatBalance(StatusValue, TotalsAccts.Select(a => a.CurrencyCode).FirstOrDefault()); }
 		}
 
 
@@ -160,10 +161,24 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>The command to choose the accounts (the totals follow the sidebar's selection; the chooser is the list views' issue).</summary>
+		/// <summary>The command that chooses the accounts to add up (a form with a check box per account).</summary>
 		public static Command GetChooseAcctsButton(IBankingFormHost aHost)
 		{
-			return new ModelViewCommand("CategoryTotalsView_ChooseAccts", "ToolAccounts", aHost, o => (o as CategoryTotalsView)?.Calculate());
+			return new ModelViewCommand("CategoryTotalsView_ChooseAccts", "ToolAccounts", aHost, o =>
+			{
+				if (o is CategoryTotalsView aView)
+				{
+					aHost.ShowForm(new ChooseAcctsPanel(aView.Model.Accts.GetAccts(AcctTypes.All, false, true)), aView, FormMode.OkCancel);
+				}
+			});
+		}
+
+
+		/// <summary>The accounts whose entries are added up: the sidebar's choice until accounts are chosen.</summary>
+		public Acct[] TotalsAccts
+		{
+			get { return m_vChosenAccts ?? ChosenAccts; }
+			set { m_vChosenAccts = value; Refresh(); }
 		}
 
 
@@ -260,7 +275,8 @@ namespace Galvira.BankingViews
 
 		private IEnumerable<AcctStmtEntry> _Entries()
 		{
-			return ChosenAccts.Where(a => !a.ExcludeFromTotals || ChosenAccts.Length == 1).SelectMany(a => a.Entries).Where(e => e.Date >= m_tStart && e.Date <= m_tEnd);
+			Acct[] vAccts = TotalsAccts;
+			return vAccts.Where(a => !a.ExcludeFromTotals || vAccts.Length == 1 || m_vChosenAccts != null).SelectMany(a => a.Entries).Where(e => e.Date >= m_tStart && e.Date <= m_tEnd);
 		}
 
 

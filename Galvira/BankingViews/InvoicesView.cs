@@ -21,6 +21,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The "new" command: the form of an invoice, added to the model on submit.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			return new ModelViewCommand("InvoicesView_New", "ToolNew", aHost, o => new Payments(aHost).ShowInvoice(new Invoice { m_aModel = Model, m_Date = DateTime.Today, m_Currency = "EUR" }, FormMode.New));
+		}
+
+
 		/// <summary>The columns.</summary>
 		public override TableLayout TableLayout
 		{

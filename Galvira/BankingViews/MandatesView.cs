@@ -21,6 +21,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The "new" command: the form of a mandate, added to the model on submit.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			return new ModelViewCommand("MandatesView_New", "ToolNew", aHost, o => new Payments(aHost).ShowMandate(new Mandate { m_aModel = Model, m_SignedDate = DateTime.Today }, FormMode.New));
+		}
+
+
 		/// <summary>The columns.</summary>
 		public override TableLayout TableLayout
 		{

@@ -191,10 +191,10 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>The send and receive command (none unless a view has one).</summary>
+		/// <summary>Send and receive for the view's accounts (the account tabs, accounts and rates lists show it; disabled without a bank contact).</summary>
 		public virtual Command GetSendReceiveCommand(IBankingFormHost aHost)
 		{
-			return null;
+			return new ModelViewCommand("ModelObjectView_SendReceive", "ToolRundruf", aHost, o => Banking.SendReceiveAccts(aHost, AcctChoice?.GetChosenAccts()), () => Model.Contacts.Count > 0);
 		}
 
 

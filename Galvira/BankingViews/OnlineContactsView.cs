@@ -28,10 +28,10 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>Send and receive for the contacts (the online banking issue adds the exchange; disabled while there is no contact).</summary>
+		/// <summary>Send and receive with all contacts (disabled while there is no contact).</summary>
 		public override Command GetSendReceiveCommand(IBankingFormHost aHost)
 		{
-			return new ModelViewCommand("OnlineContactsView_SendReceive", "ToolRundruf", aHost, o => { }, () => false);
+			return new ModelViewCommand("OnlineContactsView_SendReceive", "ToolRundruf", aHost, o => Banking.SendReceiveAll(aHost, OnlineSendReceiveFlags.None), () => Model.Contacts.Count > 0);
 		}
 
 

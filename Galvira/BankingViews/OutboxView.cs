@@ -49,10 +49,10 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>The command that sends the orders (send and receive: the online banking issue; disabled while none waits).</summary>
+		/// <summary>The command that sends the waiting orders to their banks (disabled while none waits).</summary>
 		public Command ProduceSendCommand(IBankingFormHost aHost)
 		{
-			return new ModelViewCommand("OutboxView_Send", "ToolRundruf", aHost, o => { }, () => false);
+			return new ModelViewCommand("OutboxView_Send", "ToolRundruf", aHost, o => Banking.SendOrders(aHost, GetObjects()), () => Model.Data.Outbox.Count > 0);
 		}
 
 

@@ -21,6 +21,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The "new" command: the form of a payee, added to the model on submit.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			return new ModelViewCommand("PayeesView_New", "ToolNew", aHost, o => PayeePanel.ShowForm(aHost, new Payee { m_aModel = Model }, FormMode.New));
+		}
+
+
 		/// <summary>The columns.</summary>
 		public override TableLayout TableLayout
 		{

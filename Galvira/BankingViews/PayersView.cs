@@ -21,6 +21,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The "new" command: the form of a payer, added to the model on submit.</summary>
+		public override CommandInfo GetNewButton(IBankingFormHost aHost)
+		{
+			return new ModelViewCommand("PayersView_New", "ToolNew", aHost, o => PayerPanel.ShowForm(aHost, new Payer { m_aModel = Model }, FormMode.New));
+		}
+
+
 		/// <summary>The columns.</summary>
 		public override TableLayout TableLayout
 		{

@@ -301,6 +301,21 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>Adds an object entered by hand: a statement entry (offline accounts; the balance follows), or a payment or standing order, which waits in the outbox.</summary>
+		internal void AddNew(Paymt aPaymt)
+		{
+			Model.BeginChange();
+			if (aPaymt is AcctStmtEntry aEntry) m_vEntries.Add(aEntry);
+			else if (aPaymt is AcctSto aSto) m_vStos.Add(aSto);
+			else if (aPaymt is AcctPaymt aOrder) m_vPaymts.Add(aOrder);
+			aPaymt.Attach(Model, this);
+			if (aPaymt is AcctPaymt aPaymtOrder) Model.SubmitOrders(new[] { aPaymtOrder });
+			else if (aPaymt is AcctSto aStoOrder) AcctSto.Submit(aStoOrder);
+			Model.OnModified();
+			Model.EndChange();
+		}
+
+
 		/// <summary>Joins the account and everything it holds to the model.</summary>
 		internal override void Attach(Model aModel, ModelObject aParent)
 		{

@@ -6,7 +6,7 @@ using System.Text.Json.Serialization;
 namespace Galvira.FinModel
 {
 	/// <summary>A payment entered for an account (credit transfer or direct debit); it waits in the outbox until it is sent.</summary>
-	public class AcctPaymt : Paymt
+	public class AcctPaymt : Paymt, ISubmitOrder
 	{
 		[JsonInclude, JsonPropertyName("scheme")] internal PaymtSchemeType m_Scheme;
 		[JsonInclude, JsonPropertyName("sent")] internal bool m_Sent;

@@ -130,6 +130,14 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>The gain: value minus purchase value.</summary>
+		[JsonIgnore]
+		public decimal Gain
+		{
+			get { return Value - m_Quantity * m_PurchasePrice; }
+		}
+
+
 		/// <summary>The depot account.</summary>
 		[JsonIgnore]
 		public Acct Acct
@@ -149,7 +157,7 @@ namespace Galvira.FinModel
 				case "Price": return m_Price;
 				case "Date": return m_PriceDate;
 				case "Value": return Value;
-				case "Revenue": return Value - m_Quantity * m_PurchasePrice;
+				case "Revenue": return Gain;
 				case "Currency": return m_Currency;
 			}
 			return base.GetTableValue(sColumn);

@@ -136,6 +136,18 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>Deletes entries of offline accounts (an online account's entries are the bank's); the balances follow.</summary>
+		public static void Delete(AcctStmtEntry[] vEntries)
+		{
+			foreach (AcctStmtEntry aEntry in vEntries.Where(e => e.Acct != null && !e.Acct.IsOnlineAccount))
+			{
+				aEntry.BeginUpdate();
+				aEntry.Acct.Entries.Remove(aEntry);
+				aEntry.EndUpdate();
+			}
+		}
+
+
 		/// <summary>The cells of a row: "BookBalanceValue", "Balance", "ValueDate", "Chevron", "SplitIcon", "FlagIcon", "Read".</summary>
 		public override object GetTableValue(string sColumn)
 		{

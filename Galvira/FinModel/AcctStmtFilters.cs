@@ -76,6 +76,7 @@ namespace Galvira.FinModel
 		{
 			AcctStmtFilter aFilter = new AcctStmtFilter(Model);
 			aFilter.m_FilterName = Txt.Get(sKey);
+			aFilter.m_nOID = -1 - (sKey.GetHashCode() & 0xFFFF);	// the filter menu tells presets apart by OID (saved filters have positive ones)
 			aSetup(aFilter);
 			return aFilter;
 		}

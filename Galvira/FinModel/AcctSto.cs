@@ -6,7 +6,7 @@ using System.Text.Json.Serialization;
 namespace Galvira.FinModel
 {
 	/// <summary>A standing order of an account: a payment repeated every few months from its first date until its last.</summary>
-	public class AcctSto : Paymt
+	public class AcctSto : Paymt, ISubmitOrder
 	{
 		[JsonInclude, JsonPropertyName("intervalMonths")] internal int m_IntervalMonths;
 		[JsonInclude, JsonPropertyName("lastDate")] internal DateTime? m_LastDate;
@@ -61,6 +61,44 @@ namespace Galvira.FinModel
 				}
 				return (m_LastDate.HasValue && tNext > m_LastDate.Value) ? (DateTime?)null : tNext;
 			}
+		}
+
+
+		/// <summary>A new standing order of an account (not yet added): monthly from today.</summary>
+		public AcctSto(Acct aAcct)
+		{
+			m_aModel = aAcct?.Model;
+			m_Date = DateTime.Today;
+			m_IntervalMonths = 1;
+			m_Currency = aAcct?.CurrencyCode;
+		}
+
+
+		/// <summary>True while the standing order waits in the outbox (not yet sent to the bank).</summary>
+		[JsonIgnore]
+		public bool IsInOutbox
+		{
+			get { return Model != null && Model.Data.Outbox.Any(o => o.m_OrderType == OutboxOrderType.Sto && o.PaymtOID == OID); }
+		}
+
+
+		/// <summary>Puts a standing order of an account into the outbox (an order of type Sto naming it); it waits there until send and receive.</summary>
+		internal static void Submit(AcctSto aSto)
+		{
+			Model aModel = aSto.Model;
+			if (aModel == null || aSto.Acct == null || aSto.IsInOutbox)
+			{
+				return;
+			}
+			OutboxOrder aOrder = new OutboxOrder
+			{
+				m_AcctOID = aSto.Acct.OID, m_PaymtOID = aSto.OID, m_OrderType = OutboxOrderType.Sto, m_Date = aSto.m_Date,
+				m_Name = aSto.m_Name, m_Purpose = aSto.m_Purpose, m_Amount = aSto.m_Amount, m_Currency = aSto.CurrencyCode
+			};
+			aModel.Data.Outbox.Add(aOrder);
+			aOrder.Attach(aModel, aModel.Accts);
+			aModel.OnModified();
+			aModel.ProduceNotifications();
 		}
 
 

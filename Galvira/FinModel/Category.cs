@@ -26,6 +26,7 @@ namespace Galvira.FinModel
 		public string FullName
 		{
 			get { return m_FullName; }
+			internal set { m_FullName = value; }
 		}
 
 

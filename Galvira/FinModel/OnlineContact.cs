@@ -14,12 +14,64 @@ namespace Galvira.FinModel
 		[JsonInclude, JsonPropertyName("userID")] internal string m_UserID;
 		[JsonInclude, JsonPropertyName("url")] internal string m_Url;
 		[JsonInclude, JsonPropertyName("lastSync")] internal DateTime? m_LastSync;
+		[JsonInclude, JsonPropertyName("hostID")] internal string m_HostID;
+		[JsonInclude, JsonPropertyName("partnerID")] internal string m_PartnerID;
+		[JsonInclude, JsonPropertyName("pin")] internal string m_Pin;
+		[JsonInclude, JsonPropertyName("entryIDs")] internal List<string> m_vEntryIDs = new List<string>();
+
+		/// <summary>"FinTS".</summary>
+		public const string KIND_FINTS = "FinTS";
+		/// <summary>"EBICS".</summary>
+		public const string KIND_EBICS = "EBICS";
 
 
 		/// <summary>For the JSON reader and the model.</summary>
 		[JsonConstructor]
 		internal OnlineContact()
 		{
+		}
+
+
+		/// <summary>A new contact of a kind (FinTS: bank code and login; EBICS: host, partner and user id).</summary>
+		internal OnlineContact(string sKind, string sBankCode, string sUserID, string sHostID, string sPartnerID)
+		{
+			m_Kind = sKind;
+			m_BankCode = sBankCode?.Trim();
+			m_UserID = sUserID?.Trim();
+			m_HostID = sHostID?.Trim();
+			m_PartnerID = sPartnerID?.Trim();
+		}
+
+
+		/// <summary>True for an EBICS contact.</summary>
+		[JsonIgnore]
+		public bool IsEbics
+		{
+			get { return m_Kind == KIND_EBICS; }
+		}
+
+
+		/// <summary>The EBICS host id (null for FinTS).</summary>
+		[JsonIgnore]
+		public string HostID
+		{
+			get { return m_HostID; }
+		}
+
+
+		/// <summary>The EBICS partner id (null for FinTS).</summary>
+		[JsonIgnore]
+		public string PartnerID
+		{
+			get { return m_PartnerID; }
+		}
+
+
+		/// <summary>True when the PIN is kept with the contact (in the encrypted wallet); else it is asked at each exchange.</summary>
+		[JsonIgnore]
+		public bool HasStoredPin
+		{
+			get { return !String.IsNullOrEmpty(m_Pin); }
 		}
 
 

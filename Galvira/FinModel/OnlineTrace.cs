@@ -21,6 +21,32 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>A record of an exchange: its docket lines and the dialogue's lines.</summary>
+		internal OnlineTrace(string sTitle, DateTime tTimeStamp, IEnumerable<OnlineDocketItem> vDocket, string sTraceText)
+		{
+			m_sTitle = sTitle;
+			m_tTimeStamp = tTimeStamp;
+			m_vDocket = vDocket.ToList();
+			m_sTraceText = sTraceText;
+		}
+
+
+		/// <summary>Keeps the record of an online exchange in the model (saved at once).</summary>
+		/// <param name="aModel">The model</param>
+		/// <param name="sTitle">The exchange's title</param>
+		/// <param name="sTraceText">The dialogue: what was asked and answered</param>
+		/// <param name="vDocket">The docket lines: text and icon ("Success", "Warning", "Failure", "Info")</param>
+		public static OnlineTrace Add(Model aModel, string sTitle, string sTraceText, params (string sText, string sIcon)[] vDocket)
+		{
+			OnlineTrace aTrace = new OnlineTrace { m_sTitle = sTitle, m_tTimeStamp = DateTime.Now, m_sTraceText = sTraceText };
+			aTrace.m_vDocket.AddRange(vDocket.Select(d => new OnlineDocketItem(d.sText, d.sIcon)));
+			aModel.Data.Traces.Add(aTrace);
+			aTrace.Attach(aModel, aModel.Contacts);
+			aModel.OnModified();
+			return aTrace;
+		}
+
+
 		/// <summary>The exchange's title.</summary>
 		[JsonIgnore]
 		public string Title

@@ -16,6 +16,7 @@ namespace Galvira.FinModel
 		[JsonInclude, JsonPropertyName("purpose")] internal string m_Purpose;
 		[JsonInclude, JsonPropertyName("amount")] internal decimal m_Amount;
 		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
+		[JsonInclude, JsonPropertyName("error")] internal string m_Error;
 
 
 		/// <summary>For the JSON reader and the model.</summary>
@@ -87,6 +88,14 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>Why the bank refused the order the last time it was sent (null while none refused it).</summary>
+		[JsonIgnore]
+		public string Error
+		{
+			get { return m_Error; }
+		}
+
+
 		/// <summary>Id of the payment the order sends.</summary>
 		[JsonIgnore]
 		internal long PaymtOID
@@ -114,7 +123,7 @@ namespace Galvira.FinModel
 		/// <summary>Waits to be sent.</summary>
 		public override ModelIconOverlay IconOverlay
 		{
-			get { return ModelIconOverlay.Sync; }
+			get { return m_Error == null ? ModelIconOverlay.Sync : ModelIconOverlay.Failure; }
 		}
 
 
@@ -130,6 +139,7 @@ namespace Galvira.FinModel
 				case "Currency": return m_Currency;
 				case "Acct": return Acct?.AcctName;
 				case "Type": return m_OrderType;
+				case "Error": return m_Error;
 			}
 			return base.GetTableValue(sColumn);
 		}

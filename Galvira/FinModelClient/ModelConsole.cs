@@ -10,7 +10,8 @@ namespace Galvira.FinModelClient
 	/// <summary>
 	/// The command mode (<c>-Cmd</c>): works on one wallet without the window.
 	/// Command line: <c>-Cmd -Wallet NameOrPath -Password Password</c>. The wallet is a name in the wallet folder
-	/// (the suffix may be left out) or a full path.
+	/// (the suffix may be left out) or a full path. It sends and receives with all bank contacts of the wallet
+	/// (their PINs kept in the wallet) and saves it.
 	/// </summary>
 	public class ModelConsole : IDisposable
 	{
@@ -24,6 +25,8 @@ namespace Galvira.FinModelClient
 		public const int RC_CREATEFAILED = 3;
 		/// <summary>The model could not be read from or written to the wallet.</summary>
 		public const int RC_MODELFAILED = 4;
+		/// <summary>Send and receive failed for a contact (refused log-in or order, no PIN kept, no bank folder).</summary>
+		public const int RC_ONLINEFAILED = 5;
 
 		private WalletInfo m_aWalletInfo;
 		private Model m_aModel;
@@ -101,8 +104,8 @@ namespace Galvira.FinModelClient
 		}
 
 		/// <summary>
-		/// Runs the command on the open wallet: for now the model is saved back into the wallet
-		/// (the online banking issue adds send and receive).
+		/// Runs the command on the open wallet: send and receive with all its bank contacts (progress on standard output,
+		/// errors on standard error), then the model is saved back into the wallet.
 		/// </summary>
 		/// <param name="vArgs">The command line</param>
 		/// <returns>0 on success, else one of the RC_ codes</returns>
@@ -112,8 +115,22 @@ namespace Galvira.FinModelClient
 			{
 				return RC_MODELFAILED;
 			}
+			int nRC = RC_OK;
 			try
 			{
+				if (m_aModel.Contacts.Count == 0)
+				{
+					Console.WriteLine("The wallet has no bank contact: nothing to send or receive.");
+				}
+				else
+				{
+					OnlineResult aResult = OnlineBanking.SendReceive(m_aModel, m_aModel.Contacts, null, OnlineSendReceiveFlags.None, null, new ConsoleDocket());
+					foreach (string sError in aResult.Errors)
+					{
+						Console.Error.WriteLine(sError);
+					}
+					nRC = aResult.Ok ? RC_OK : RC_ONLINEFAILED;
+				}
 				m_aModel.Save();
 			}
 			catch (Exception ex)
@@ -122,7 +139,7 @@ namespace Galvira.FinModelClient
 				Console.Error.WriteLine("cannot save the model: " + ex.Message);
 				return RC_MODELFAILED;
 			}
-			return RC_OK;
+			return nRC;
 		}
 
 		/// <summary>

@@ -260,6 +260,8 @@ namespace Galvira.MacBackingShared
 					m_aFilterMenuMenu.AddItem(NSMenuItem.SeparatorItem);
 				}
 			}
+			m_aFilterMenuMenu.AddItem(m_aFilterCreateMenuItem);	// the two items were built but never added
+			m_aFilterMenuMenu.AddItem(m_aFilterDisableMenuItem);
 
 		}
 

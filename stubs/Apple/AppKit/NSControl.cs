@@ -69,6 +69,7 @@ namespace AppKit
 
 		/// <summary>Raised when the control is used (a click, a choice, Return in a text field).</summary>
 		public event EventHandler Activated;
+		internal bool HasActivatedHandlers => Activated != null;
 
 		/// <summary>Raises Activated and sends the action to the target, as a click does (nothing when disabled).</summary>
 		public virtual void PerformClick(NSObject sender)

@@ -91,7 +91,19 @@ namespace AppKit
 		public virtual string Label { get; set; } = "";
 		public virtual string ToolTip { get; set; }
 		public virtual NSImage Image { get; set; }
-		public virtual NSView View { get; set; }
+		NSView m_aView;
+		public virtual NSView View
+		{
+			get => m_aView;
+			set
+			{
+				if (m_aView == value)
+					return;
+				Toolbar?.HostMoveView(m_aView, null);
+				m_aView = value;
+				Toolbar?.HostMoveView(m_aView, Toolbar.HostWindow);
+			}
+		}
 		public virtual bool Enabled { get; set; } = true;
 		public virtual string PaletteLabel { get; set; } = "";
 		public virtual CGSize MinSize { get; set; }
@@ -110,6 +122,8 @@ namespace AppKit
 		public virtual void Validate() { }
 		public event EventHandler Activated;
 		internal void Activate() => Activated?.Invoke(this, EventArgs.Empty);
+		/// <summary>True when the item has an action (AppKit forwards it to the item's control view: a click on the view sends it).</summary>
+		internal bool HostHasAction => Activated != null;
 	}
 
 	public class NSToolbar : NSObject
@@ -137,7 +151,30 @@ namespace AppKit
 				aItem.Label = "Print";
 			aItem.Toolbar = this;
 			m_aItems.Insert((int)Math.Min(Math.Max(index, 0), (nint)m_aItems.Count), aItem);
+			HostMoveView(aItem.View, HostWindow);
 			aItem.Validate();
+		}
+
+		/// <summary>The window whose toolbar this is (set by NSWindow.Toolbar).</summary>
+		internal NSWindow HostWindow { get; private set; }
+
+		/// <summary>Puts the items' views into the window (or out of it with null).</summary>
+		internal void HostSetWindow(NSWindow aWindow)
+		{
+			HostWindow = aWindow;
+			foreach (NSToolbarItem aItem in m_aItems)
+				HostMoveView(aItem.View, aWindow);
+		}
+
+		/// <summary>An item's view enters or leaves the toolbar's window; the window is its next responder.</summary>
+		internal void HostMoveView(NSView aView, NSWindow aWindow)
+		{
+			if (aView == null || aView.Superview != null)
+				return;
+			if (aWindow == null && aView.Window?.FirstResponder is NSView aFirst && (aFirst == aView || aFirst.IsDescendantOf(aView)))
+				aView.Window.MakeFirstResponder(null);
+			aView.NextResponder = aWindow;
+			aView.MoveToWindow(aWindow);
 		}
 
 		public virtual NSToolbarSizeMode SizeMode { get; set; }
@@ -165,6 +202,12 @@ namespace AppKit
 			}
 			return null;
 		}
-		public virtual void RemoveItem(nint index) => m_aItems.RemoveAt((int)index);
+		public virtual void RemoveItem(nint index)
+		{
+			NSToolbarItem aItem = m_aItems[(int)index];
+			m_aItems.RemoveAt((int)index);
+			HostMoveView(aItem.View, null);
+			aItem.Toolbar = null;
+		}
 	}
 }

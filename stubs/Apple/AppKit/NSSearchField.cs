@@ -4,7 +4,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A text field for a search term: typing raises Changed, EditingEnded and (as the search is sent) Activated.</summary>
+	/// <summary>A text field for a search term: typing raises Changed, then (as the search is sent) Activated, then EditingEnded.</summary>
 	public partial class NSSearchField : NSTextField
 	{
 		public NSSearchField() { }
@@ -15,6 +15,13 @@ namespace AppKit
 		public virtual bool SendsWholeSearchString { get; set; }
 		public virtual string RecentsAutosaveName { get; set; }
 		public virtual string[] RecentSearches { get; set; } = new string[0];
+
+		/// <summary>As the user types, the search field sends its action (unless it sends the whole search string, on Return only).</summary>
+		internal override void HostTextTyped()
+		{
+			if (!SendsWholeSearchString)
+				OnActivated();
+		}
 	}
 
 	/// <summary>A toolbar item holding a search field (macOS 11).</summary>

@@ -146,8 +146,15 @@ namespace AppKit
 			var aNotification = new NSNotification("NSControlTextDidChangeNotification", this);
 			Changed?.Invoke(this, new NSNotificationEventArgs(aNotification));
 			(Delegate as NSTextFieldDelegate)?.Changed(aNotification);
+			HostTextTyped();
 			EndEditing();
 		}
+
+		/// <summary>After typed text raised Changed (a search field sends its action here).</summary>
+		internal virtual void HostTextTyped() { }
+
+		/// <summary>True when the field has an action (Activated or Action) that Return sends.</summary>
+		internal bool HostHasAction => HasActivatedHandlers || Action != null;
 
 		public event EventHandler Changed;
 		public event EventHandler EditingBegan;

@@ -52,7 +52,20 @@ namespace AppKit
 		public virtual CGSize MaxSize { get; set; } = new CGSize(float.MaxValue, float.MaxValue);
 		public virtual CGSize ContentMinSize { get; set; }
 		public virtual CGSize ContentMaxSize { get; set; }
-		public virtual NSToolbar Toolbar { get; set; }
+		NSToolbar m_aToolbar;
+		/// <summary>The window's toolbar; its items' views are in the window (as in AppKit's title bar), so they have Window and take first responder.</summary>
+		public virtual NSToolbar Toolbar
+		{
+			get => m_aToolbar;
+			set
+			{
+				if (m_aToolbar == value)
+					return;
+				m_aToolbar?.HostSetWindow(null);
+				m_aToolbar = value;
+				value?.HostSetWindow(this);
+			}
+		}
 		public virtual NSWindowController WindowController { get; set; }
 		public virtual NSButton DefaultButtonCell { get; set; }
 		public virtual nint WindowNumber => (nint)(IntPtr)Handle;

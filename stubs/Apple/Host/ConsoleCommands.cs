@@ -19,12 +19,19 @@ namespace AppKit
 				Complain("click #n|text");
 				return;
 			}
-			NSView aView = FindView(sRest);
-			if (aView == null) {
+			ScreenEntry? aEntry = FindEntry(sRest);
+			if (aEntry == null) {
 				return;
 			}
-			if (aView is NSControl aControl && !aControl.Enabled) {
+			NSView aView = aEntry.Value.View;
+			NSToolbarItem aItem = aEntry.Value.Item;
+			if ((aView == null && !aItem.Enabled) || (aView is NSControl aControl && !aControl.Enabled)) {
 				Complain("disabled: " + sRest);
+				return;
+			}
+			// a toolbar item: its action (AppKit forwards an item's action to its control view), else a click on its view
+			if (aItem != null && (aView == null || (aItem.HostHasAction && aView is NSControl && !(aView is NSTextField)))) {
+				aItem.Activate();
 				return;
 			}
 			ClickView(aView);
@@ -548,6 +555,11 @@ namespace AppKit
 			var aEvent = NSEvent.KeyEvent(NSEventType.KeyDown, CGPoint.Empty, nMask, _Now(), aWindow.WindowNumber, null, aKey.Chars, aKey.Chars, false, aKey.Code);
 			aEvent.Window = aWindow;
 			aWindow.SendEvent(aEvent);
+			// Return in a text field sends its action (without one, Return goes on to the default button)
+			if (aKey.Code == 36 && nMask == 0 && aView is NSTextField aReturnField && aReturnField.Enabled && aReturnField.HostHasAction) {
+				aReturnField.OnActivated();
+				return;
+			}
 			if (aView != null && aView.PerformKeyEquivalent(aEvent)) {
 				return;
 			}

@@ -10,11 +10,13 @@ namespace AppKit
 {
 	internal static partial class ConsoleHost
 	{
-		/// <summary>One numbered line of `show`: a view and its depth.</summary>
+		/// <summary>One numbered line of `show`: a view and its depth; in the toolbar, the item on its first line (View null for an item without a view).</summary>
 		internal struct ScreenEntry
 		{
 			public NSView View;
 			public int Depth;
+			public NSToolbarItem Item;
+			public bool InToolbar;
 		}
 
 		/// <summary>The window the user looks at: the innermost modal window, alert or panel, else the key window; then its sheet.</summary>
@@ -61,6 +63,27 @@ namespace AppKit
 			}
 			if (aWindow.ContentView != null) {
 				_Collect(aWindow.ContentView, 1, vEntries);
+			}
+			// the toolbar after the content, so that the content's numbers stay the same
+			NSToolbar aToolbar = aWindow.Toolbar;
+			if (aToolbar != null && aToolbar.Visible) {
+				foreach (NSToolbarItem aItem in aToolbar.VisibleItems ?? new NSToolbarItem[0]) {
+					int nFirst = vEntries.Count;
+					if (aItem.View == null) {
+						if (aItem.Identifier != NSToolbar.NSToolbarSpaceItemIdentifier && aItem.Identifier != NSToolbar.NSToolbarFlexibleSpaceItemIdentifier) {
+							vEntries.Add(new ScreenEntry { Item = aItem, Depth = 2 });
+						}
+					}
+					else {
+						_Collect(aItem.View, 2, vEntries);
+					}
+					for (int i = nFirst; i < vEntries.Count; i++) {
+						ScreenEntry aEntry = vEntries[i];
+						aEntry.InToolbar = true;
+						aEntry.Item = i == nFirst ? aItem : null;
+						vEntries[i] = aEntry;
+					}
+				}
 			}
 			return vEntries;
 		}
@@ -148,6 +171,9 @@ namespace AppKit
 			}
 			List<ScreenEntry> vEntries = Entries(aWindow);
 			for (int i = 0; i < vEntries.Count; i++) {
+				if (vEntries[i].InToolbar && (i == 0 || !vEntries[i - 1].InToolbar)) {
+					WriteLine("  toolbar");
+				}
 				_PrintEntry(i + 1, vEntries[i]);
 			}
 		}
@@ -182,6 +208,15 @@ namespace AppKit
 			var sb = new StringBuilder();
 			sb.Append(' ', aEntry.Depth * 2);
 			sb.Append('#').Append(nNumber.ToString(CultureInfo.InvariantCulture)).Append(' ');
+			if (aView == null) {
+				// a toolbar item without a view: its label
+				sb.Append(aEntry.Item.GetType().Name).Append(" \"").Append(aEntry.Item.Label ?? string.Empty).Append('"');
+				if (!aEntry.Item.Enabled) {
+					sb.Append(" [off]");
+				}
+				WriteLine(sb.ToString());
+				return;
+			}
 			if (aView is NSTableRowView && aView.Superview is NSTableView aRowTable) {
 				nint nRow = aRowTable.RowForView(aView);
 				var vTexts = new List<string>();
@@ -226,6 +261,9 @@ namespace AppKit
 			string sExtra = _ViewExtra(aView);
 			if (!string.IsNullOrEmpty(sExtra)) {
 				sb.Append(' ').Append(sExtra);
+			}
+			if (aEntry.Item != null && !string.IsNullOrEmpty(aEntry.Item.Label) && aEntry.Item.Label != sText) {
+				sb.Append(" (label \"").Append(aEntry.Item.Label).Append("\")");
 			}
 			WriteLine(sb.ToString());
 		}
@@ -333,8 +371,19 @@ namespace AppKit
 
 		// ---- finding a view ----
 
-		/// <summary>Finds "#n" or a visible text in the front window; prints "? …" and returns null when there is none.</summary>
+		/// <summary>Finds "#n" or a visible text in the front window; prints "? …" and returns null when there is none (or it is a toolbar item without a view).</summary>
 		public static NSView FindView(string sWhat)
+		{
+			ScreenEntry? aEntry = FindEntry(sWhat);
+			if (aEntry != null && aEntry.Value.View == null) {
+				Complain("a toolbar item without a view: " + Unquote(sWhat));
+				return null;
+			}
+			return aEntry?.View;
+		}
+
+		/// <summary>Finds "#n" or a visible text (a toolbar item's label too) in the front window; prints "? …" and returns null when there is none.</summary>
+		public static ScreenEntry? FindEntry(string sWhat)
 		{
 			sWhat = Unquote(sWhat);
 			NSWindow aWindow = FrontWindow();
@@ -345,35 +394,48 @@ namespace AppKit
 			List<ScreenEntry> vEntries = Entries(aWindow);
 			if (sWhat.StartsWith("#", StringComparison.Ordinal)) {
 				if (int.TryParse(sWhat.Substring(1), NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) && n >= 1 && n <= vEntries.Count) {
-					return vEntries[n - 1].View;
+					return vEntries[n - 1];
 				}
 				Complain("no view " + sWhat);
 				return null;
 			}
+			string _Text(ScreenEntry e) => e.View != null ? ViewText(e.View, out _) : e.Item.Label ?? string.Empty;
 			// a button's title first, then any text, then the same ignoring case and a trailing ellipsis or colon
-			NSView aFound = vEntries.Select(e => e.View).FirstOrDefault(v => v is NSButton && ViewText(v, out _) == sWhat)
-				?? vEntries.Select(e => e.View).FirstOrDefault(v => ViewText(v, out _) == sWhat);
-			if (aFound == null) {
-				string sLoose = _Loose(sWhat);
-				aFound = vEntries.Select(e => e.View).FirstOrDefault(v => v is NSButton && _Loose(ViewText(v, out _)) == sLoose)
-					?? vEntries.Select(e => e.View).FirstOrDefault(v => _Loose(ViewText(v, out _)) == sLoose);
+			int nFound = vEntries.FindIndex(e => e.View is NSButton && _Text(e) == sWhat);
+			if (nFound < 0) {
+				nFound = vEntries.FindIndex(e => _Text(e) == sWhat);
 			}
-			if (aFound == null) {
-				// a view's class name, when it is the only one of its class
-				var vByClass = vEntries.Where(e => e.View.GetType().Name == sWhat).ToList();
-				if (vByClass.Count == 1) {
-					aFound = vByClass[0].View;
+			string sLoose = _Loose(sWhat);
+			if (nFound < 0) {
+				nFound = vEntries.FindIndex(e => e.View is NSButton && _Loose(_Text(e)) == sLoose);
+			}
+			if (nFound < 0) {
+				nFound = vEntries.FindIndex(e => _Loose(_Text(e)) == sLoose);
+			}
+			if (nFound < 0) {
+				// a toolbar item's label
+				nFound = vEntries.FindIndex(e => e.Item != null && e.Item.Label == sWhat);
+				if (nFound < 0 && sLoose.Length > 0) {
+					nFound = vEntries.FindIndex(e => e.Item != null && _Loose(e.Item.Label) == sLoose);
 				}
 			}
-			if (aFound == null && aWindow is NSPopover.PopoverWindow aPopoverWindow && aPopoverWindow.Popover.Behavior == NSPopoverBehavior.Transient) {
+			if (nFound < 0) {
+				// a view's class name, when it is the only one of its class
+				var vByClass = Enumerable.Range(0, vEntries.Count).Where(i => vEntries[i].View?.GetType().Name == sWhat).ToList();
+				if (vByClass.Count == 1) {
+					nFound = vByClass[0];
+				}
+			}
+			if (nFound < 0 && aWindow is NSPopover.PopoverWindow aPopoverWindow && aPopoverWindow.Popover.Behavior == NSPopoverBehavior.Transient) {
 				// a click outside a transient popover closes it and reaches the window below
 				aPopoverWindow.Popover.Close();
-				return FindView(sWhat);
+				return FindEntry(sWhat);
 			}
-			if (aFound == null) {
+			if (nFound < 0) {
 				Complain("no view \"" + sWhat + "\"");
+				return null;
 			}
-			return aFound;
+			return vEntries[nFound];
 		}
 
 		static string _Loose(string s)

@@ -168,9 +168,9 @@ namespace Galvira.MacBackingShared
 			{
 				Payments.EditPaymt(aPaymt);
 			}
-			else if (aObject is Category)
+			else
 			{
-				Payments.ShowCategory(aObject, Galvira.Forms.FormMode.EditOkCancel);
+				ModelListContextMenu.Show(Payments, aObject, Galvira.Forms.FormMode.EditOkCancel);
 			}
 		}
 

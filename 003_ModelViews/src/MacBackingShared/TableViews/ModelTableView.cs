@@ -174,6 +174,10 @@ namespace Galvira.MacBackingShared
 			{
 				return new NSMenu();
 			}
+			if (ClickedRow >= 0 && !IsRowSelected(ClickedRow))
+			{
+				SelectRow(ClickedRow, false);	// a right click on a row not selected acts on that row
+			}
 			aModelMenu.RefreshEnabledState(GetSelectedModelObjects());
 			var aMacMenu = new ModelContextMenuMac(aModelMenu, GetSelectedModelObjects);
 			aModelMenu.Activated -= ModelMenu_Activated;

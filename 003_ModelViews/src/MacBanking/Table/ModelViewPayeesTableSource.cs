@@ -97,6 +97,9 @@ namespace Galvira.MacBackingShared
 			return aPayee.GetTableValue(sColumnIdentifier);
 		}
 
+		/// <summary>Show, edit, delete, new.</summary>
+		public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
 		public override int GetRowCount()
 		{
 			return m_vPayees.Length;

@@ -335,6 +335,15 @@ namespace Galvira.MacBackingShared
 		public override void AwakeFromNib ()
 		{
 			base.AwakeFromNib ();
+			if (PrintButton == null) {
+				// a nib without the toolbar (the stand-in's nib reader makes none): its three items, a button each
+				Toolbar = new NSToolbar ("DocumentViewToolbar");
+				for (int i = 0; i < 3; i++) {
+					Toolbar.InsertItem ("DocumentViewItem" + i, i);
+					Toolbar.Items[i].View = new NSButton ();
+				}
+				(PrintButton, ExportButton, InformationButton) = (Toolbar.Items[0], Toolbar.Items[1], Toolbar.Items[2]);
+			}
 
 			_FormatToolbarButton (PrintButton, Txt.Get ("PDFViewWindow_PrintButton"), string.Empty, 
 				FormIconsSourceCollection.Singleton.GetImage ("FormImages.bin", "FormPrint"), OnPrintButton_Clicked);
@@ -432,6 +441,7 @@ namespace Galvira.MacBackingShared
 			aButton.SetButtonType(NSButtonType.MomentaryChange);
 			aButton.ImagePosition = NSCellImagePosition.ImageOnly;
 			aButton.Image = aImage;
+			aButton.Title = sLabel;
 			aButton.Activated += handler;
 
 			aToolbarItem.View.SetFrameSize(new CGSize(TOOLBARBUTTONWIDTH, aToolbarItem.View.Frame.Height));

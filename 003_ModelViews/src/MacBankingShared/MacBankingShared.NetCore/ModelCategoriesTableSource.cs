@@ -127,6 +127,9 @@ namespace Galvira.MacBackingShared
 			return vObjects;
 		}
 
+		/// <summary>Show, edit, delete, new.</summary>
+		public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
 		public override int GetRowCount()
 		{
 			return m_vCategory.Length;

@@ -22,7 +22,7 @@ namespace Galvira.StartForms
 			IStartUpdate vStartUpdate = (IStartUpdate) OwnerFormHost;
 			FormPanel vPanel = new StartUpdatePanel(vStartUpdate);
 			OwnerFormHost.ShowForm(vPanel,
-				null, FormMode.Show);
+				null, FormMode.Done);
 		}
 	}
 

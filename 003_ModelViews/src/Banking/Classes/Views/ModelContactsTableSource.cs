@@ -42,6 +42,9 @@ public class ModelContactsTableSource : BaseModelTableSource, IContextMenuTableA
 		return m_vContact[nRow];
 	}
 	
+	/// <summary>Show, edit, delete, new.</summary>
+	public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
 	public override int GetRowCount()
 	{
 		return m_vContact.Count;

@@ -93,6 +93,9 @@ internal class ModelInvoicesTableSource : BaseModelTableSource, IContextMenuTabl
 		return aInvoice.GetTableValue(sColumnIdentifier);
 	}
 	/// <inheritdoc/>
+	/// <summary>Show, edit, delete, new.</summary>
+	public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
 	public override int GetRowCount() {
 		return m_vInvoices.Length;
 	}

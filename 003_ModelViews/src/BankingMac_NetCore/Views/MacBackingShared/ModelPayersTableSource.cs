@@ -95,6 +95,9 @@ internal class ModelPayersTableSource : BaseModelTableSource, IContextMenuTableA
 		return aPayer.GetTableValue(sColumnIdentifier);
 	}
 	/// <inheritdoc/>
+	/// <summary>Show, edit, delete, new.</summary>
+	public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
 	public override int GetRowCount() {
 		return m_vPayers.Length;
 	}

@@ -85,6 +85,9 @@ namespace Galvira.MacBackingShared
             return m_vAcct;
         }
 
+        /// <summary>Show, edit, delete, new.</summary>
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override int GetRowCount()
         {
             return m_vAcct.Length;

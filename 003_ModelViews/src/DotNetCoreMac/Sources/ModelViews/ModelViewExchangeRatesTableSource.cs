@@ -49,6 +49,9 @@ namespace Galvira.MacBackingShared
             return m_vExchangeRate;
         }
 
+        /// <summary>Show, edit, delete, new.</summary>
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override int GetRowCount()
         {
             return m_vExchangeRate.Length;

@@ -167,7 +167,7 @@ namespace Galvira.MacBackingShared
                     foreach (NSUrl oURL in vURLs)
                     {
                         AcctFile aFile = m_aAcctFilesView.NewFile(oURL.Path);
-                        aFile.Acct.Files.Add(aFile);
+                        aFile?.Acct.Files.Add(aFile);
                     }
                 }
                 else
@@ -183,8 +183,22 @@ namespace Galvira.MacBackingShared
             }
         }
 
+        public override ContextMenu GetContextMenu()
+        {
+            ContextMenu aMenu = new ContextMenu("ContextMenuAcctFiles", FormHost);
+            aMenu.AddItem("ContextMenuItemAcctFilesShow", Txt.Get("ContextMenuItemAcctFilesShow"), v => v.Length == 1);
+            aMenu.AddItem("ContextMenuItemAcctFilesExport", Txt.Get("ContextMenuItemAcctFilesExport"), v => v.Length > 0);
+            aMenu.AddItem("ContextMenuItemAcctFilesInfo", Txt.Get("ContextMenuItemAcctFilesInfo"), v => v.Length == 1);
+            aMenu.AddItem("ContextMenuItemAcctFilesRead", Txt.Get("ContextMenuItemAcctFilesRead"), v => v.Length > 0);
+            CommandInfo aAdd = m_aAcctFilesView.GetNewButton(FormHost);
+            if (aAdd != null) aMenu.Add(aAdd);
+            return aMenu;
+        }
+
         protected override void OnContextMenu_Activated(ContextMenuItem aMenuItem, ModelObjectList vSelectedObjects)
         {
+            if (aMenuItem.ID == "ContextMenuItemAcctFilesInfo") Payments.ShowFile((AcctFile)vSelectedObjects[0], FormMode.EditOkCancel);
+            if (aMenuItem.ID == "ContextMenuItemAcctFilesRead") foreach (AcctFile aRead in vSelectedObjects) aRead.ReadStatus = true;
             base.OnContextMenu_Activated(aMenuItem, vSelectedObjects);
 
             string sMenuItemID = aMenuItem.ID;

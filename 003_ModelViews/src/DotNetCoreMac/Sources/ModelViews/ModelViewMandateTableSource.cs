@@ -83,6 +83,9 @@ namespace Galvira.MacBackingShared
         }
 
 
+        /// <summary>Show, edit, delete, new.</summary>
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override int GetRowCount()
         {
             return m_vMandate.Length;

@@ -41,6 +41,9 @@ namespace Galvira.MacBackingShared
          return m_vItems[nRow];
       }
 
+      /// <summary>Show, edit, delete, new.</summary>
+      public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
       public override int GetRowCount()
       {
          return m_vItems.Length;
@@ -101,10 +104,7 @@ namespace Galvira.MacBackingShared
                      aRatingImage = Image.CreateColorCircle(new CoreGraphics.CGSize(14, 14), AppTheme.Singleton.ShinyColorIconError, (NSColor)null);
                      break;
                }
-               if (aRatingImage != null && aRatingImage.IsValid)
-               {
-                  o = TableCellHelpers.GetImageButton(aRatingImage);
-               }
+               o = (aRatingImage != null && aRatingImage.IsValid) ? TableCellHelpers.GetImageButton(aRatingImage) : null;   // no dot without a budget
                break;
          }
 

@@ -75,6 +75,9 @@ namespace Galvira.MacBackingShared {
             return m_vSearchResult;
         }
 
+        /// <summary>Show, edit, delete, new.</summary>
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override int GetRowCount() {
             return m_vSearchResult.Length;
         }

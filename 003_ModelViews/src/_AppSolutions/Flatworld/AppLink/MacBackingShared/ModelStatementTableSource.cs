@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using AppKit;
 using Galvira.BankingForms;
 using Galvira.BankingViews;
@@ -176,6 +178,32 @@ namespace Galvira.MacBackingShared {
 
             }
             return base.RightArrowPressed();
+        }
+
+        // The rows' context menu: show, edit (category, flag; an offline account's entry fully), mark as read, a colour flag, delete an offline account's entry.
+        private ContextMenu m_aContextMenu;
+        public override ContextMenu GetContextMenu() {
+            if (m_aContextMenu == null) {
+                m_aContextMenu = new ContextMenu("ContextMenuStatement", FormHost);
+                Func<object[], bool> fnOne = v => v.Length == 1, fnAny = v => v.Length > 0;
+                m_aContextMenu.AddItem("Show", Txt.Get("ContextMenuStatement_Show"), fnOne);
+                m_aContextMenu.AddItem("Edit", Txt.Get("ContextMenuStatement_Edit"), fnOne);
+                m_aContextMenu.AddItem("Read", Txt.Get("ContextMenuStatement_MarkRead"), fnAny);
+                foreach (AcctStmtEntryFlag nFlag in Enum.GetValues<AcctStmtEntryFlag>().Distinct()) {
+                    m_aContextMenu.AddItem("Flag" + (int)nFlag, Txt.Get("ColorFlagMenu_" + nFlag), fnAny);
+                }
+                m_aContextMenu.AddItem("Delete", Txt.Get("ContextMenuStatement_Delete"), v => v.Length > 0 && v.All(o => o is AcctStmtEntry e && e.Acct != null && !e.Acct.IsOnlineAccount));
+            }
+            return m_aContextMenu;
+        }
+
+        protected override void OnContextMenu_Activated(ContextMenuItem aMenuItem, ModelObjectList vSelection) {
+            AcctStmtEntry aFirst = vSelection.Count > 0 ? vSelection[0] as AcctStmtEntry : null;
+            if (aMenuItem.ID == "Show") Payments.ShowPaymt(aFirst);
+            else if (aMenuItem.ID == "Edit") Payments.EditPaymt(aFirst);
+            else if (aMenuItem.ID == "Read") _MarkAsRead(vSelection);
+            else if (aMenuItem.ID == "Delete") FormHost.ShowConfirm(Txt.Get("ContextMenuStatement_Delete"), Txt.Get("ContextMenuStatement_DeleteQuestion"), () => AcctStmtEntry.Delete(vSelection.ToTypedArray<AcctStmtEntry>()), null);
+            else if (aMenuItem.ID.StartsWith("Flag")) foreach (AcctStmtEntry aEntry in vSelection) _SetFlagEntry(aEntry, (AcctStmtEntryFlag)int.Parse(aMenuItem.ID.Substring(4)));
         }
 
         private void _SelectedItemsMarkAsRead(ModelTableView aTable) {
