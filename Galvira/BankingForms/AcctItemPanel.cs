@@ -44,7 +44,7 @@ namespace Galvira.BankingForms
 		{
 			if (aHost != null && aObject != null)
 			{
-				nMode = (aObject.Parent == null) ? FormMode.New : (nMode == FormMode.Show ? FormMode.Show : FormMode.EditOkCancel);
+				nMode = (aObject.Parent == null) ? FormMode.New : (nMode == FormMode.Show ? FormMode.Show : FormMode.OkCancel);
 				aHost.ShowForm(new AcctItemPanel(aObject.GetType(), sTitle, nMode), aObject, nMode);
 			}
 		}

@@ -68,7 +68,7 @@ namespace Galvira.BankingForms
 				return null;
 			}
 			Chart aChart = new Chart(Txt.Get("BankingCharts_Portfolio"), sCurrencyCode);
-			_AddValueSeries(aChart, Txt.Get("BankingCharts_Portfolio"), vItems, vAccts.SelectMany(a => a.m_vPortfTxns).ToArray());
+			_AddValueSeries(aChart, Txt.Get("BankingCharts_Portfolio"), vItems, vAccts.SelectMany(a => a.m_vPortfTxns).ToArray(), sCurrencyCode);
 			return aChart;
 		}
 
@@ -84,7 +84,7 @@ namespace Galvira.BankingForms
 			foreach (AcctPortfItem aItem in vItems)
 			{
 				AcctPortfTxn[] vTxns = (aItem.Acct == null) ? new AcctPortfTxn[0] : aItem.Acct.m_vPortfTxns.Where(t => _SamePosition(t, aItem)).ToArray();
-				_AddValueSeries(aChart, aItem.Name, new AcctPortfItem[] { aItem }, vTxns);
+				_AddValueSeries(aChart, aItem.Name, new AcctPortfItem[] { aItem }, vTxns, sCurrencyCode);
 			}
 			return aChart;
 		}
@@ -139,29 +139,31 @@ namespace Galvira.BankingForms
 
 		/// <summary>A series of positions' value over the history days: today's value, and the value before each purchase or sale
 		/// (the holdings then, at today's prices).</summary>
-		private static void _AddValueSeries(Chart aChart, string sName, AcctPortfItem[] vItems, AcctPortfTxn[] vTxns)
+		private static void _AddValueSeries(Chart aChart, string sName, AcctPortfItem[] vItems, AcctPortfTxn[] vTxns, string sCurrency)
 		{
 			DateTime tFirst = DateTime.Today.AddDays(-Math.Max(1, ViewSettings.PortfolioChartHistoryDays));
 			ChartSeries aSeries = aChart.AddSeries(sName);
 			DateTime[] vDays = vTxns.Select(t => t.Date.Date).Where(d => d > tFirst && d <= DateTime.Today).Distinct().OrderBy(d => d).ToArray();
-			aSeries.AddPoint(tFirst, _ValueAt(vItems, vTxns, tFirst));
+			aSeries.AddPoint(tFirst, _ValueAt(vItems, vTxns, tFirst, sCurrency));
 			foreach (DateTime tDay in vDays)
 			{
-				aSeries.AddPoint(tDay, _ValueAt(vItems, vTxns, tDay));
+				aSeries.AddPoint(tDay, _ValueAt(vItems, vTxns, tDay, sCurrency));
 			}
-			aSeries.AddPoint(DateTime.Today, vItems.Sum(i => i.Value));
+			aSeries.AddPoint(DateTime.Today, _ValueAt(vItems, new AcctPortfTxn[0], DateTime.Today, sCurrency));
 		}
 
 
-		private static decimal _ValueAt(AcctPortfItem[] vItems, AcctPortfTxn[] vTxns, DateTime tDay)
+		/// <summary>The positions' value on a day in the chart's currency (at the model's exchange rates, unconverted where none is known).</summary>
+		private static decimal _ValueAt(AcctPortfItem[] vItems, AcctPortfTxn[] vTxns, DateTime tDay, string sCurrency)
 		{
 			decimal dValue = 0;
 			foreach (AcctPortfItem aItem in vItems)
 			{
 				decimal dLater = vTxns.Where(t => _SamePosition(t, aItem) && t.Date.Date > tDay).Sum(t => t.Quantity);
-				dValue += Math.Max(0, aItem.Quantity - dLater) * aItem.Price;
+				decimal dItem = Math.Max(0, aItem.Quantity - dLater) * aItem.Price;
+				dValue += ExchangeRate.Convert(aItem.Model, dItem, aItem.Currency ?? sCurrency, sCurrency) ?? dItem;
 			}
-			return dValue;
+			return Math.Round(dValue, 2);
 		}
 
 

@@ -6,30 +6,19 @@ namespace Galvira.BankingForms
 	/// <summary>
 	/// The submenu of new payments: each kind opens the payments of the selected account, where new ones are entered.
 	/// </summary>
-	public class MenuNewPayments : CommandStrip
+	public class MenuNewPayments : BankingMenu
 	{
 		/// <summary>The strip's ID.</summary>
 		public const string TYPE = "MenuNewPayments";
-
-		private readonly CommandCollection m_vCommands;
-		private readonly IMainWindow m_aMainWindow;
 
 		/// <summary>
 		/// Creates the menu of the banking window.
 		/// </summary>
 		/// <param name="vCommands">The window's commands (may be null: the commands are then the menu's own)</param>
 		/// <param name="aMainWindow">The banking window</param>
-		public MenuNewPayments(CommandCollection vCommands, IMainWindow aMainWindow) : base(TYPE, aMainWindow)
+		public MenuNewPayments(CommandCollection vCommands, IMainWindow aMainWindow) : base(TYPE, vCommands, aMainWindow)
 		{
-			m_vCommands = vCommands;
-			m_aMainWindow = aMainWindow;
-			CaptionAccessText = Txt.Get(TYPE + "_Caption");
 			_Create();
-		}
-
-		private CommandInfo _Get(string sID, System.Func<CommandInfo> fnCreate)
-		{
-			return BankingCommands.Get(m_vCommands, sID, fnCreate);
 		}
 
 		private void _Create()

@@ -150,5 +150,160 @@ namespace BankingZV.Tests
 			AcctStmtEntry.Delete(aView.GetObjects().Where(e => e.Name == "Shop").ToArray());
 			Assert.Equal(new[] { 3000m, 2200m }, aView.GetObjects().Select(e => e.BookBalance));
 		}
+			/// <summary>An object put into an account's list the way the online layer's receive does (list, then Attach).</summary>
+		static T _Put<T>(Acct aAcct, string sList, Action<T> fnSet) where T : ModelObject
+		{
+			const System.Reflection.BindingFlags nFlags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			T aObject = (T)Activator.CreateInstance(typeof(T), true);
+			fnSet(aObject);
+			((System.Collections.IList)typeof(Acct).GetField(sList, nFlags).GetValue(aAcct)).Add(aObject);
+			typeof(ModelObject).GetMethod("Attach", nFlags).Invoke(aObject, new object[] { aAcct.Model, aAcct });
+			return aObject;
+		}
+
+		/// <summary>A banking window with anna's bank contact on a copy of the sample bank (her giro has a paycheck, her depot two positions).</summary>
+		static BankingHost _WithAnna()
+		{
+			string sBank = TestHost.NewFolder();
+			foreach (string sFile in System.IO.Directory.GetFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "BankSample"), "*.json")) {
+				System.IO.File.Copy(sFile, System.IO.Path.Combine(sBank, System.IO.Path.GetFileName(sFile)));
+			}
+			Galvira.AppBase.App.Singleton.Settings.SetValue(OnlineBanking.SETTING_BANKFOLDER, sBank);
+			BankingHost aHost = BankingHost.Open();
+			aHost.Answer("type \"Bank code:\" 10020030", "type Login: anna", "type PIN: 12345", "click Add");
+			aHost.Run("menu \"Account/New Bank Contact…\"", "wait");
+			return aHost;
+		}
+
+		static Acct _Acct(BankingHost aHost, string sName) => aHost.Model.Accts.GetAccts(AcctTypes.All, true, true).Single(a => a.AcctName == sName);
+
+		[Fact]
+		public void PayChecks_FromTheBank_ListedAndShownInTheirForm()
+		{
+			using BankingHost aHost = _WithAnna();
+			aHost.OpenAcct(_Acct(aHost, "Girokonto"), ViewID.Checks);
+			aHost.Answer("show", "click Close");
+			string sShown = aHost.Run("show", "open ModelTableView 0");
+			m_aOut.WriteLine(sShown);
+
+			Assert.Contains("Becker Consulting | 4,870.00 | 3,150.00", sShown);
+			Assert.Contains("modal window \"Paycheck\"", sShown);
+			Assert.Contains("TextField \"Employer:\"", sShown);
+			Assert.Contains("TextField \"Becker Consulting\"", sShown);
+			Assert.Contains("TextField \"3,150.00\"", sShown);
+		}
+
+		[Fact]
+		public void Portfolio_FromTheBank_TotalsHistoryDaysChartAndPositionForm()
+		{
+			using BankingHost aHost = _WithAnna();
+			Acct aDepot = _Acct(aHost, "Depot");
+			aHost.OpenAcct(aDepot, ViewID.Portfolio);
+			ViewSettings.PortfolioChartHistoryDays = 90;
+			aHost.Answer("pick \"30 days\"");
+			aHost.Run("rightclick \"Last 90 days\"");
+			aHost.Answer("show", "click Close");
+			string sShown = aHost.Run("show", "open ModelTableView 0");
+			m_aOut.WriteLine(sShown);
+
+			Assert.Contains("Apple Inc. | US0378331005 | 15", sShown);
+			Assert.Contains("Portfolio value 15,890.35 EUR", sShown);	// 120 × 104.32 EUR + 15 × 243.50 USD at 1.0832
+			Assert.Contains("Gain 3,545.74 EUR", sShown);
+			Assert.Equal(30, ViewSettings.PortfolioChartHistoryDays);
+			Assert.Contains("Last 30 days", sShown);
+			Assert.Contains("modal window \"Position\"", sShown);
+			Assert.Contains("TextField \"Purchase Price:\"", sShown);
+
+			// the chart: the depot's value from 30 days ago to today, in the account's currency
+			var aChart = new Galvira.BankingForms.BankingCharts().CreatePortfolioChart(new[] { aDepot }, "EUR");
+			Assert.Equal(15890.35m, aChart.Series.Single().Points.Last().Value);
+			Assert.Equal(DateTime.Today.AddDays(-30), aChart.Series.Single().Points.First().Date);
+		}
+
+		[Fact]
+		public void AssetsAndPortfolioTxns_ListWhatTheModelHolds_AndAnAssetIsEdited()
+		{
+			using var aHost = BankingHost.Open();
+			Acct aAcct = aHost.AddOfflineAcct("Holdings", 0m);
+			_Put<AcctAsset>(aAcct, "m_vAssets", a => { a.Name = "Flat Elm Street"; a.Date = new DateTime(2026, 6, 1); a.Value = 250000m; a.Currency = "EUR"; });
+			_Put<AcctPortfTxn>(aAcct, "m_vPortfTxns", t => { t.Date = new DateTime(2026, 3, 2); t.Name = "Apple Inc."; t.ISIN = "US0378331005"; t.Quantity = 15m; t.Price = 180m; t.Currency = "USD"; });
+			aHost.OpenAcct(aAcct, ViewID.Assets);
+			aHost.Answer("pick Edit…", "type \"Value:\" 260000", "click OK");
+			string sShown = aHost.Run("show", "select ModelTableView 0", "click \"More actions\"", "show");
+			m_aOut.WriteLine(sShown);
+			Assert.Contains("Flat Elm Street | 06/01/2026 | 250,000.00", sShown.Replace("01/06/2026", "06/01/2026"));
+			Assert.Equal(260000m, new AcctAssetsView(aAcct).StatusValue);
+			Assert.Contains("260,000.00 EUR", sShown);
+
+			aHost.OpenAcct(aAcct, ViewID.PortfolioTxns);
+			aHost.Answer("show", "click Close");
+			sShown = aHost.Run("show", "open ModelTableView 0");
+			Assert.Contains("Apple Inc. | US0378331005 | 15", sShown);
+			Assert.Contains("modal window \"Depot Transaction\"", sShown);
+			Assert.Contains("TextField \"2,700.00\"", sShown);	// its value
+		}
+
+		[Fact]
+		public void Files_AddedPreviewedExportedAndKeptInTheWallet()
+		{
+			string sFolder = TestHost.NewFolder();
+			string sPdf = System.IO.Path.Combine(sFolder, "statement.pdf"), sText = System.IO.Path.Combine(sFolder, "notes.txt");
+			System.IO.File.WriteAllText(sPdf, "%PDF-1.4\n%%EOF\n");
+			System.IO.File.WriteAllText(sText, "hello notes");
+			string sOut = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(sFolder, "out")).FullName;
+			using var aHost = BankingHost.Open();
+			Acct aAcct = aHost.AddOfflineAcct("Checking", 0m);
+			aHost.OpenAcct(aAcct, ViewID.Files);
+
+			// add: the open panel, then the file's form (its title)
+			aHost.Answer("choose " + sPdf, "type \"File Title:\" \"Statement May\"", "click OK", "choose " + sText, "click OK");
+			string sShown = aHost.Run("click \"Add Document…\"", "click \"Add Document…\"", "show");
+			m_aOut.WriteLine(sShown);
+			Assert.Contains("Statement May | statement.pdf", sShown);
+			Assert.Equal("2", new AcctFilesView(aAcct).BadgeText);
+
+			// preview: the PDF in the document viewer (read now), whose Export writes it out
+			aHost.Answer("choose " + System.IO.Path.Combine(sOut, "viewer.pdf"));
+			sShown = aHost.Run("open ModelTableView 0", "show", "click Export", "close");
+			Assert.Contains("window \"statement.pdf\" (DocumentViewWindow)", sShown);
+			Assert.Contains("PdfView", sShown);
+			Assert.Equal("1", new AcctFilesView(aAcct).BadgeText);
+			Assert.Equal("%PDF-1.4\n%%EOF\n", System.IO.File.ReadAllText(System.IO.Path.Combine(sOut, "viewer.pdf")));
+
+			// export of one file (save panel) and of several (ExportFilesPanel into a folder)
+			aHost.Answer("pick Export…", "choose " + System.IO.Path.Combine(sOut, "one.txt"));
+			aHost.Run("rightclick ModelTableView 1");
+			Assert.Equal("hello notes", System.IO.File.ReadAllText(System.IO.Path.Combine(sOut, "one.txt")));
+			string sAll = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(sOut, "all")).FullName;
+			aHost.Answer("type Folder: " + sAll, "click OK");
+			var vAll = new ModelObjectList();
+			foreach (AcctFile aFile in new AcctFilesView(aAcct).GetObjects()) vAll.Add(aFile);
+			Galvira.BankingForms.ExportFilesPanel.ExportFiles(aHost.Controller, vAll);
+			Assert.Equal(new[] { "notes.txt", "statement.pdf" }, System.IO.Directory.GetFiles(sAll).Select(System.IO.Path.GetFileName).OrderBy(s => s));
+			Assert.Null(new AcctFilesView(aAcct).BadgeText);	// exported = read
+
+			// the wallet keeps the files' bytes
+			Acct aAgain = aHost.ReopenModel().Accts.GetAccts(AcctTypes.All, true, true).Single();
+			AcctFile aNotes = new AcctFilesView(aAgain).GetObjects().Single(f => f.FileName == "notes.txt");
+			var aStream = new System.IO.MemoryStream();
+			Assert.True(AcctFiles.ExportFile(aNotes, aStream, false));
+			Assert.Equal("hello notes", System.Text.Encoding.UTF8.GetString(aStream.ToArray()));
+		}
+
+		[Fact]
+		public void Rules_PortfolioTotalsInTheAccountsCurrency()
+		{
+			using var aHost = BankingHost.Open();
+			Acct aDepot = aHost.AddOfflineAcct("Depot", 0m);
+			_Put<AcctPortfItem>(aDepot, "m_vPortfItems", i => { i.Name = "World ETF"; i.Quantity = 10m; i.Price = 110m; i.PurchasePrice = 100m; i.Currency = "EUR"; });
+			_Put<AcctPortfItem>(aDepot, "m_vPortfItems", i => { i.Name = "Bond"; i.Quantity = 2m; i.Price = 90m; i.PurchasePrice = 95m; i.Currency = "EUR"; });
+			var aView = new AcctPortfView(aDepot);
+			Assert.Equal((1280m, 90m), (aView.StatusValue, aView.TotalRevenueValue));	// 1100 + 180; +100 − 10
+			Assert.Equal("EUR", aView.CurrencyCode);
+			Assert.Equal(new[] { -10m, 100m }, aView.GetObjects().Select(i => i.Gain));
+			// a position in another currency counts at the model's rate; without a rate, as it is
+			_Put<AcctPortfItem>(aDepot, "m_vPortfItems", i => { i.Name = "Swiss"; i.Quantity = 1m; i.Price = 50m; i.PurchasePrice = 50m; i.Currency = "CHF"; });
+			Assert.Equal(1330m, new AcctPortfView(aDepot).StatusValue);
+		}
 	}
 }

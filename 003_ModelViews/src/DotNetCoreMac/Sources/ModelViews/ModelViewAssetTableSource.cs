@@ -77,6 +77,19 @@ namespace Galvira.MacBackingShared
             ShowAsset(aAcctAsset, false);
         }
 
+        public override ContextMenu GetContextMenu()
+        {
+            ContextMenu aMenu = new ContextMenu("ContextMenuAssets", FormHost);
+            aMenu.AddItem("ContextMenuItemShow", Txt.Get("ContextMenuItemShow"), v => v.Length == 1);
+            aMenu.AddItem("ContextMenuItemEdit", Txt.Get("ContextMenuItemEdit"), v => v.Length == 1 && !((AcctAsset)v[0]).Acct.IsOnlineAccount);
+            return aMenu;
+        }
+
+        protected override void OnContextMenu_Activated(ContextMenuItem aMenuItem, ModelObjectList vSelectedObjects)
+        {
+            ShowAsset(vSelectedObjects[0] as AcctAsset, aMenuItem.ID == "ContextMenuItemEdit");
+        }
+
         public void EditMenuItem_Click(ModelTableView sortableTableView)
         {
             AcctAsset aAcctAsset = sortableTableView.GetFirstSelectedObject() as AcctAsset;
