@@ -118,8 +118,7 @@ namespace Galvira.BankingForms
 			}
 			if (aProperty.PropertyType == typeof(DateTime))
 			{
-				return DateTime.TryParse(sText, CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime tDate)
-					|| DateTime.TryParse(sText, CultureInfo.InvariantCulture, DateTimeStyles.None, out tDate) ? tDate : null;
+				return BankingFormsHelper.TryParseDate(sText, out DateTime tDate) ? tDate : null;
 			}
 			return sText.Length == 0 ? null : sText;
 		}

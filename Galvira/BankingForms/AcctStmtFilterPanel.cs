@@ -13,7 +13,7 @@ namespace Galvira.BankingForms
 	/// </summary>
 	public class AcctStmtFilterPanel : FormPanelImpl
 	{
-		private static readonly AcctStmtEntryFlag[] g_vFlags = Enum.GetValues<AcctStmtEntryFlag>().Distinct().ToArray();
+		private static readonly AcctStmtEntryFlag[] g_vFlags = BankingFormsHelper.StmtEntryFlags;
 		private readonly Action<AcctStmtFilter> m_fnApply;
 		private FormTextComponent m_aNameComp, m_aTextComp, m_aFromComp, m_aToComp, m_aMinComp, m_aMaxComp, m_aCategoryComp;
 		private FormSelectorComponent m_aFlagComp;
@@ -38,10 +38,7 @@ namespace Galvira.BankingForms
 			m_aMaxComp = AddTextComponent(Txt.Get("AcctStmtFilterPanel_Max"));
 			m_aFlagComp = AddSelectorComponent(Txt.Get("PaymtPanel_Flag"));
 			m_aFlagComp.AddString(Txt.Get("AcctStmtFilterPanel_AnyFlag"));
-			foreach (AcctStmtEntryFlag nFlag in g_vFlags)
-			{
-				m_aFlagComp.AddString(AcctStmtEntryFlagConverter.GetDescription(null, nFlag) ?? nFlag.ToString());
-			}
+			BankingFormsHelper.AddStmtEntryFlags(m_aFlagComp);
 			m_aFlagComp.SelectedIndexChanged += (s, e) => _Apply();
 			m_aCategoryComp = AddTextComponent(Txt.Get("PaymtPanel_Category"));
 			AddButtonComponent(null, Txt.Get("AcctStmtFilterPanel_Save")).Click += (s, e) => _Save();
@@ -107,7 +104,7 @@ namespace Galvira.BankingForms
 		private static DateTime? _Date(FormTextComponent aComp)
 		{
 			string s = _Text(aComp);
-			return s != null && (DateTime.TryParse(s, CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime t) || DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out t)) ? t : null;
+			return s != null && BankingFormsHelper.TryParseDate(s, out DateTime t) ? t : null;
 		}
 
 		private static decimal? _Amount(FormTextComponent aComp)

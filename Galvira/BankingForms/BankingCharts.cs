@@ -102,7 +102,7 @@ namespace Galvira.BankingForms
 				aYAxisChart = null;
 				return new BankingChartsBarChart[0];
 			}
-			string sCurrency = aView.ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault();
+			string sCurrency = aView.ChosenCurrencyCode;
 			string sCategory = aView.SelectedItem?.Category?.FullName;
 			AcctStmtEntry[] vEntries = aView.ChosenAccts.SelectMany(a => a.Entries)
 				.Where(e => sCategory == null || e.UserCategory == sCategory || (e.UserCategory != null && e.UserCategory.StartsWith(sCategory + ":", StringComparison.Ordinal)))

@@ -1,10 +1,15 @@
+using System;
+using System.Globalization;
+using System.Linq;
 using AppKit;
+using Galvira.FinModel;
+using Galvira.Forms;
 
 namespace Galvira.BankingForms
 {
 	/// <summary>
 	/// The banking window as the banking forms reach it: the window sets itself here when it shows its content and
-	/// clears it when the content goes.
+	/// clears it when the content goes; and what several banking forms share (the colour flags' selector, dates typed in).
 	/// </summary>
 	public static class BankingFormsHelper
 	{
@@ -27,6 +32,34 @@ namespace Galvira.BankingForms
 				}
 				return (aWindow.WindowController as IBankingFormHost) ?? new BankingFormHost(aWindow);
 			}
+		}
+
+		/// <summary>
+		/// The statement's colour flags in the order of their selector (each value once).
+		/// </summary>
+		public static readonly AcctStmtEntryFlag[] StmtEntryFlags = Enum.GetValues<AcctStmtEntryFlag>().Distinct().ToArray();
+
+		/// <summary>
+		/// Adds the colour flags' names to a selector, in the order of <see cref="StmtEntryFlags"/>.
+		/// </summary>
+		/// <param name="aComp">The selector</param>
+		public static void AddStmtEntryFlags(FormSelectorComponent aComp)
+		{
+			foreach (AcctStmtEntryFlag nFlag in StmtEntryFlags)
+			{
+				aComp.AddString(AcctStmtEntryFlagConverter.GetDescription(null, nFlag) ?? nFlag.ToString());
+			}
+		}
+
+		/// <summary>
+		/// Reads a date typed in: in the user's culture, else in the invariant one.
+		/// </summary>
+		/// <param name="sText">The text</param>
+		/// <param name="tDate">The date (default when the text is none)</param>
+		public static bool TryParseDate(string sText, out DateTime tDate)
+		{
+			return DateTime.TryParse(sText, CultureInfo.CurrentCulture, DateTimeStyles.None, out tDate)
+				|| DateTime.TryParse(sText, CultureInfo.InvariantCulture, DateTimeStyles.None, out tDate);
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Galvira.BankingForms
 		private readonly Acct m_aAcct;
 		private readonly bool m_fReadOnly;
 		private FormTextComponent m_aDateComp, m_aNameComp, m_aIBANComp, m_aPurposeComp, m_aAmountComp, m_aCategoryComp, m_aIntervalComp;
-		private static readonly AcctStmtEntryFlag[] g_vFlags = Enum.GetValues<AcctStmtEntryFlag>().Distinct().ToArray();
+		private static readonly AcctStmtEntryFlag[] g_vFlags = BankingFormsHelper.StmtEntryFlags;
 		private FormSelectorComponent m_aFlagComp;
 		private Paymt m_aPaymt;
 
@@ -42,10 +42,7 @@ namespace Galvira.BankingForms
 			m_aIntervalComp = AddTextComponent(Txt.Get("PaymtPanel_Interval"));
 			m_aCategoryComp = AddTextComponent(Txt.Get("PaymtPanel_Category"));
 			m_aFlagComp = AddSelectorComponent(Txt.Get("PaymtPanel_Flag"));
-			foreach (AcctStmtEntryFlag nFlag in g_vFlags)
-			{
-				m_aFlagComp.AddString(AcctStmtEntryFlagConverter.GetDescription(null, nFlag) ?? nFlag.ToString());
-			}
+			BankingFormsHelper.AddStmtEntryFlags(m_aFlagComp);
 			m_aDateComp.Enabled = m_aNameComp.Enabled = m_aIBANComp.Enabled = m_aPurposeComp.Enabled = m_aAmountComp.Enabled = m_aIntervalComp.Enabled = !m_fReadOnly;
 			m_aCategoryComp.Enabled = m_aFlagComp.Enabled = !m_fReadOnly;
 		}
@@ -148,8 +145,7 @@ namespace Galvira.BankingForms
 		private bool _TryDate(out DateTime tDate)
 		{
 			string sText = m_aDateComp.Text?.Trim();
-			return DateTime.TryParse(sText, CultureInfo.CurrentCulture, DateTimeStyles.None, out tDate)
-				|| DateTime.TryParse(sText, CultureInfo.InvariantCulture, DateTimeStyles.None, out tDate);
+			return BankingFormsHelper.TryParseDate(sText, out tDate);
 		}
 	}
 }

@@ -61,7 +61,7 @@ namespace Galvira.BankingViews
 		/// <summary>The currency of the totals.</summary>
 		public string CurrencyCode
 		{
-			get { return ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault() ?? GetObjects().Select(p => p.Currency).FirstOrDefault(); }
+			get { return ChosenCurrencyCode ?? GetObjects().Select(p => p.Currency).FirstOrDefault(); }
 		}
 
 

@@ -39,7 +39,7 @@ namespace Galvira.BankingViews
 		/// <summary>The status value with its currency.</summary>
 		public override string StatusValueDisplayString
 		{
-			get { return ModelAmount.FormatBalance(StatusValue, ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault()); }
+			get { return ModelAmount.FormatBalance(StatusValue, ChosenCurrencyCode); }
 		}
 
 

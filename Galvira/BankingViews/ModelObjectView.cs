@@ -244,6 +244,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>The currency of the view's chosen accounts (the first one's; null when none is chosen).</summary>
+		internal string ChosenCurrencyCode
+		{
+			get { return ChosenAccts.Select(a => a.CurrencyCode).FirstOrDefault(); }
+		}
+
+
 		/// <summary>The view's objects, before the quick search.</summary>
 		protected abstract IEnumerable<T> ProduceObjects();
 

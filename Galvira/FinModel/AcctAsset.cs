@@ -26,12 +26,7 @@ namespace Galvira.FinModel
 		public string Name
 		{
 			get { return m_Name; }
-			set
-			{
-				BeginUpdate();
-				m_Name = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Name, value); }
 		}
 
 
@@ -40,12 +35,7 @@ namespace Galvira.FinModel
 		public DateTime Date
 		{
 			get { return m_Date; }
-			set
-			{
-				BeginUpdate();
-				m_Date = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Date, value); }
 		}
 
 
@@ -54,12 +44,7 @@ namespace Galvira.FinModel
 		public decimal Value
 		{
 			get { return m_Value; }
-			set
-			{
-				BeginUpdate();
-				m_Value = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Value, value); }
 		}
 
 
@@ -68,12 +53,7 @@ namespace Galvira.FinModel
 		public string Currency
 		{
 			get { return m_Currency; }
-			set
-			{
-				BeginUpdate();
-				m_Currency = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Currency, value); }
 		}
 
 

@@ -37,12 +37,7 @@ namespace Galvira.FinModel
 		public string FileTitle
 		{
 			get { return m_FileTitle; }
-			set
-			{
-				BeginUpdate();
-				m_FileTitle = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_FileTitle, value); }
 		}
 
 
@@ -75,12 +70,7 @@ namespace Galvira.FinModel
 		public bool ReadStatus
 		{
 			get { return m_ReadStatus; }
-			set
-			{
-				BeginUpdate();
-				m_ReadStatus = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_ReadStatus, value); }
 		}
 
 

@@ -26,12 +26,7 @@ namespace Galvira.FinModel
 		public DateTime Date
 		{
 			get { return m_Date; }
-			set
-			{
-				BeginUpdate();
-				m_Date = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Date, value); }
 		}
 
 
@@ -40,12 +35,7 @@ namespace Galvira.FinModel
 		public string Employer
 		{
 			get { return m_Employer; }
-			set
-			{
-				BeginUpdate();
-				m_Employer = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Employer, value); }
 		}
 
 
@@ -54,12 +44,7 @@ namespace Galvira.FinModel
 		public decimal Gross
 		{
 			get { return m_Gross; }
-			set
-			{
-				BeginUpdate();
-				m_Gross = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Gross, value); }
 		}
 
 
@@ -68,12 +53,7 @@ namespace Galvira.FinModel
 		public decimal Net
 		{
 			get { return m_Net; }
-			set
-			{
-				BeginUpdate();
-				m_Net = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Net, value); }
 		}
 
 

@@ -25,12 +25,7 @@ namespace Galvira.FinModel
 		public AcctStmtEntryFlag Flag
 		{
 			get { return m_Flag; }
-			set
-			{
-				BeginUpdate();
-				m_Flag = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Flag, value); }
 		}
 
 
@@ -39,12 +34,7 @@ namespace Galvira.FinModel
 		public bool ReadStatus
 		{
 			get { return m_ReadStatus; }
-			set
-			{
-				BeginUpdate();
-				m_ReadStatus = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_ReadStatus, value); }
 		}
 
 
@@ -53,12 +43,7 @@ namespace Galvira.FinModel
 		public DateTime ValueDate
 		{
 			get { return m_ValueDate; }
-			set
-			{
-				BeginUpdate();
-				m_ValueDate = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_ValueDate, value); }
 		}
 
 

@@ -30,12 +30,7 @@ namespace Galvira.FinModel
 		public string FilterName
 		{
 			get { return m_FilterName; }
-			set
-			{
-				BeginUpdate();
-				m_FilterName = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_FilterName, value); }
 		}
 
 
@@ -44,12 +39,7 @@ namespace Galvira.FinModel
 		public string Text
 		{
 			get { return m_Text; }
-			set
-			{
-				BeginUpdate();
-				m_Text = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Text, value); }
 		}
 
 
@@ -58,12 +48,7 @@ namespace Galvira.FinModel
 		public decimal? MinAmount
 		{
 			get { return m_MinAmount; }
-			set
-			{
-				BeginUpdate();
-				m_MinAmount = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_MinAmount, value); }
 		}
 
 
@@ -72,12 +57,7 @@ namespace Galvira.FinModel
 		public decimal? MaxAmount
 		{
 			get { return m_MaxAmount; }
-			set
-			{
-				BeginUpdate();
-				m_MaxAmount = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_MaxAmount, value); }
 		}
 
 
@@ -86,12 +66,7 @@ namespace Galvira.FinModel
 		public DateTime? FromDate
 		{
 			get { return m_FromDate; }
-			set
-			{
-				BeginUpdate();
-				m_FromDate = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_FromDate, value); }
 		}
 
 
@@ -100,12 +75,7 @@ namespace Galvira.FinModel
 		public DateTime? ToDate
 		{
 			get { return m_ToDate; }
-			set
-			{
-				BeginUpdate();
-				m_ToDate = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_ToDate, value); }
 		}
 
 
@@ -114,12 +84,7 @@ namespace Galvira.FinModel
 		public AcctStmtEntryFlag? Flag
 		{
 			get { return m_Flag; }
-			set
-			{
-				BeginUpdate();
-				m_Flag = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Flag, value); }
 		}
 
 
@@ -128,12 +93,7 @@ namespace Galvira.FinModel
 		public string Category
 		{
 			get { return m_Category; }
-			set
-			{
-				BeginUpdate();
-				m_Category = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Category, value); }
 		}
 
 

@@ -24,12 +24,7 @@ namespace Galvira.FinModel
 		public int IntervalMonths
 		{
 			get { return m_IntervalMonths; }
-			set
-			{
-				BeginUpdate();
-				m_IntervalMonths = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_IntervalMonths, value); }
 		}
 
 
@@ -38,12 +33,7 @@ namespace Galvira.FinModel
 		public DateTime? LastDate
 		{
 			get { return m_LastDate; }
-			set
-			{
-				BeginUpdate();
-				m_LastDate = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_LastDate, value); }
 		}
 
 

@@ -35,12 +35,7 @@ namespace Galvira.FinModel
 		public decimal? Budget
 		{
 			get { return m_Budget; }
-			set
-			{
-				BeginUpdate();
-				m_Budget = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Budget, value); }
 		}
 
 

@@ -29,12 +29,7 @@ namespace Galvira.FinModel
 		public string Number
 		{
 			get { return m_Number; }
-			set
-			{
-				BeginUpdate();
-				m_Number = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Number, value); }
 		}
 
 
@@ -43,12 +38,7 @@ namespace Galvira.FinModel
 		public string Name
 		{
 			get { return m_Name; }
-			set
-			{
-				BeginUpdate();
-				m_Name = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Name, value); }
 		}
 
 
@@ -57,12 +47,7 @@ namespace Galvira.FinModel
 		public DateTime Date
 		{
 			get { return m_Date; }
-			set
-			{
-				BeginUpdate();
-				m_Date = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Date, value); }
 		}
 
 
@@ -71,12 +56,7 @@ namespace Galvira.FinModel
 		public DateTime? DueDate
 		{
 			get { return m_DueDate; }
-			set
-			{
-				BeginUpdate();
-				m_DueDate = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_DueDate, value); }
 		}
 
 
@@ -85,12 +65,7 @@ namespace Galvira.FinModel
 		public decimal Amount
 		{
 			get { return m_Amount; }
-			set
-			{
-				BeginUpdate();
-				m_Amount = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Amount, value); }
 		}
 
 
@@ -99,12 +74,7 @@ namespace Galvira.FinModel
 		public string Currency
 		{
 			get { return m_Currency; }
-			set
-			{
-				BeginUpdate();
-				m_Currency = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Currency, value); }
 		}
 
 
@@ -113,12 +83,7 @@ namespace Galvira.FinModel
 		public bool Paid
 		{
 			get { return m_Paid; }
-			set
-			{
-				BeginUpdate();
-				m_Paid = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Paid, value); }
 		}
 
 

@@ -29,12 +29,7 @@ namespace Galvira.FinModel
 		public string MandateID
 		{
 			get { return m_MandateID; }
-			set
-			{
-				BeginUpdate();
-				m_MandateID = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_MandateID, value); }
 		}
 
 
@@ -43,12 +38,7 @@ namespace Galvira.FinModel
 		public string Name
 		{
 			get { return m_Name; }
-			set
-			{
-				BeginUpdate();
-				m_Name = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Name, value); }
 		}
 
 
@@ -57,12 +47,7 @@ namespace Galvira.FinModel
 		public string IBAN
 		{
 			get { return m_IBAN; }
-			set
-			{
-				BeginUpdate();
-				m_IBAN = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_IBAN, value); }
 		}
 
 
@@ -71,12 +56,7 @@ namespace Galvira.FinModel
 		public DateTime SignedDate
 		{
 			get { return m_SignedDate; }
-			set
-			{
-				BeginUpdate();
-				m_SignedDate = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_SignedDate, value); }
 		}
 
 
@@ -85,12 +65,7 @@ namespace Galvira.FinModel
 		public DateTime? LastUsed
 		{
 			get { return m_LastUsed; }
-			set
-			{
-				BeginUpdate();
-				m_LastUsed = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_LastUsed, value); }
 		}
 
 
@@ -99,12 +74,7 @@ namespace Galvira.FinModel
 		public bool Single
 		{
 			get { return m_Single; }
-			set
-			{
-				BeginUpdate();
-				m_Single = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Single, value); }
 		}
 
 
@@ -113,12 +83,7 @@ namespace Galvira.FinModel
 		public bool Hidden
 		{
 			get { return m_Hidden; }
-			set
-			{
-				BeginUpdate();
-				m_Hidden = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Hidden, value); }
 		}
 
 

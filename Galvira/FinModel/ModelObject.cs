@@ -169,6 +169,17 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>Sets a data field of the object as one change (BeginUpdate, the new value, EndUpdate): the setter of the model's properties.</summary>
+		/// <param name="rField">The field</param>
+		/// <param name="value">Its new value</param>
+		protected void SetField<T>(ref T rField, T value)
+		{
+			BeginUpdate();
+			rField = value;
+			EndUpdate();
+		}
+
+
 		/// <summary>True when the object belongs to the model's data (changes are saved).</summary>
 		internal virtual bool IsAttached
 		{

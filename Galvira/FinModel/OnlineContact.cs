@@ -80,12 +80,7 @@ namespace Galvira.FinModel
 		public string Name
 		{
 			get { return m_Name; }
-			set
-			{
-				BeginUpdate();
-				m_Name = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Name, value); }
 		}
 
 
@@ -94,12 +89,7 @@ namespace Galvira.FinModel
 		public string Kind
 		{
 			get { return m_Kind; }
-			set
-			{
-				BeginUpdate();
-				m_Kind = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Kind, value); }
 		}
 
 
@@ -108,12 +98,7 @@ namespace Galvira.FinModel
 		public string BankCode
 		{
 			get { return m_BankCode; }
-			set
-			{
-				BeginUpdate();
-				m_BankCode = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_BankCode, value); }
 		}
 
 
@@ -122,12 +107,7 @@ namespace Galvira.FinModel
 		public string UserID
 		{
 			get { return m_UserID; }
-			set
-			{
-				BeginUpdate();
-				m_UserID = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_UserID, value); }
 		}
 
 
@@ -136,12 +116,7 @@ namespace Galvira.FinModel
 		public string Url
 		{
 			get { return m_Url; }
-			set
-			{
-				BeginUpdate();
-				m_Url = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Url, value); }
 		}
 
 
@@ -150,12 +125,7 @@ namespace Galvira.FinModel
 		public DateTime? LastSync
 		{
 			get { return m_LastSync; }
-			set
-			{
-				BeginUpdate();
-				m_LastSync = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_LastSync, value); }
 		}
 
 

@@ -6,11 +6,8 @@ using System.Text.Json.Serialization;
 namespace Galvira.FinModel
 {
 	/// <summary>A payee: someone the user pays (name, IBAN, BIC, kind).</summary>
-	public class Payee : ModelObject
+	public class Payee : PaymtParty
 	{
-		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("iBAN")] internal string m_IBAN;
-		[JsonInclude, JsonPropertyName("bIC")] internal string m_BIC;
 		[JsonInclude, JsonPropertyName("payeeType")] internal PayeeTypes m_PayeeType;
 
 
@@ -21,59 +18,12 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>The payee's name.</summary>
-		[JsonIgnore]
-		public string Name
-		{
-			get { return m_Name; }
-			set
-			{
-				BeginUpdate();
-				m_Name = value;
-				EndUpdate();
-			}
-		}
-
-
-		/// <summary>The payee's IBAN.</summary>
-		[JsonIgnore]
-		public string IBAN
-		{
-			get { return m_IBAN; }
-			set
-			{
-				BeginUpdate();
-				m_IBAN = value;
-				EndUpdate();
-			}
-		}
-
-
-		/// <summary>The payee's BIC.</summary>
-		[JsonIgnore]
-		public string BIC
-		{
-			get { return m_BIC; }
-			set
-			{
-				BeginUpdate();
-				m_BIC = value;
-				EndUpdate();
-			}
-		}
-
-
 		/// <summary>Person or company.</summary>
 		[JsonIgnore]
 		public PayeeTypes PayeeType
 		{
 			get { return m_PayeeType; }
-			set
-			{
-				BeginUpdate();
-				m_PayeeType = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_PayeeType, value); }
 		}
 
 
@@ -101,9 +51,6 @@ namespace Galvira.FinModel
 		{
 			switch (sColumn)
 			{
-				case "Name": return m_Name;
-				case "IBAN": return m_IBAN;
-				case "BIC": return m_BIC;
 				case "Picture": return Initials;
 				case "Initials": return Initials;
 			}

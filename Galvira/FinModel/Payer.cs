@@ -6,11 +6,8 @@ using System.Text.Json.Serialization;
 namespace Galvira.FinModel
 {
 	/// <summary>A payer: someone who pays the user by direct debit (name, IBAN, BIC, mandate).</summary>
-	public class Payer : ModelObject
+	public class Payer : PaymtParty
 	{
-		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("iBAN")] internal string m_IBAN;
-		[JsonInclude, JsonPropertyName("bIC")] internal string m_BIC;
 		[JsonInclude, JsonPropertyName("mandateID")] internal string m_MandateID;
 
 
@@ -21,59 +18,12 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>The payer's name.</summary>
-		[JsonIgnore]
-		public string Name
-		{
-			get { return m_Name; }
-			set
-			{
-				BeginUpdate();
-				m_Name = value;
-				EndUpdate();
-			}
-		}
-
-
-		/// <summary>The payer's IBAN.</summary>
-		[JsonIgnore]
-		public string IBAN
-		{
-			get { return m_IBAN; }
-			set
-			{
-				BeginUpdate();
-				m_IBAN = value;
-				EndUpdate();
-			}
-		}
-
-
-		/// <summary>The payer's BIC.</summary>
-		[JsonIgnore]
-		public string BIC
-		{
-			get { return m_BIC; }
-			set
-			{
-				BeginUpdate();
-				m_BIC = value;
-				EndUpdate();
-			}
-		}
-
-
 		/// <summary>The mandate reference.</summary>
 		[JsonIgnore]
 		public string MandateID
 		{
 			get { return m_MandateID; }
-			set
-			{
-				BeginUpdate();
-				m_MandateID = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_MandateID, value); }
 		}
 
 
@@ -82,9 +32,6 @@ namespace Galvira.FinModel
 		{
 			switch (sColumn)
 			{
-				case "Name": return m_Name;
-				case "IBAN": return m_IBAN;
-				case "BIC": return m_BIC;
 				case "MandateID": return m_MandateID;
 			}
 			return base.GetTableValue(sColumn);

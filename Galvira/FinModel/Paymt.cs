@@ -6,12 +6,9 @@ using System.Text.Json.Serialization;
 namespace Galvira.FinModel
 {
 	/// <summary>A payment or booking: date, counterparty (name, IBAN, BIC), purpose, amount and currency; the base of statement entries, payments and standing orders.</summary>
-	public class Paymt : ModelObject
+	public class Paymt : PaymtParty
 	{
 		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
-		[JsonInclude, JsonPropertyName("name")] internal string m_Name;
-		[JsonInclude, JsonPropertyName("iBAN")] internal string m_IBAN;
-		[JsonInclude, JsonPropertyName("bIC")] internal string m_BIC;
 		[JsonInclude, JsonPropertyName("purpose")] internal string m_Purpose;
 		[JsonInclude, JsonPropertyName("amount")] internal decimal m_Amount;
 		[JsonInclude, JsonPropertyName("currency")] internal string m_Currency;
@@ -29,54 +26,7 @@ namespace Galvira.FinModel
 		public DateTime Date
 		{
 			get { return m_Date; }
-			set
-			{
-				BeginUpdate();
-				m_Date = value;
-				EndUpdate();
-			}
-		}
-
-
-		/// <summary>The counterparty's name.</summary>
-		[JsonIgnore]
-		public string Name
-		{
-			get { return m_Name; }
-			set
-			{
-				BeginUpdate();
-				m_Name = value;
-				EndUpdate();
-			}
-		}
-
-
-		/// <summary>The counterparty's IBAN.</summary>
-		[JsonIgnore]
-		public string IBAN
-		{
-			get { return m_IBAN; }
-			set
-			{
-				BeginUpdate();
-				m_IBAN = value;
-				EndUpdate();
-			}
-		}
-
-
-		/// <summary>The counterparty's BIC.</summary>
-		[JsonIgnore]
-		public string BIC
-		{
-			get { return m_BIC; }
-			set
-			{
-				BeginUpdate();
-				m_BIC = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Date, value); }
 		}
 
 
@@ -85,12 +35,7 @@ namespace Galvira.FinModel
 		public string Purpose
 		{
 			get { return m_Purpose; }
-			set
-			{
-				BeginUpdate();
-				m_Purpose = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Purpose, value); }
 		}
 
 
@@ -99,12 +44,7 @@ namespace Galvira.FinModel
 		public decimal Amount
 		{
 			get { return m_Amount; }
-			set
-			{
-				BeginUpdate();
-				m_Amount = value;
-				EndUpdate();
-			}
+			set { SetField(ref m_Amount, value); }
 		}
 
 
@@ -145,9 +85,6 @@ namespace Galvira.FinModel
 			switch (sColumn)
 			{
 				case "Date": return m_Date;
-				case "Name": return m_Name;
-				case "IBAN": return m_IBAN;
-				case "BIC": return m_BIC;
 				case "Purpose": return m_Purpose;
 				case "Value": return m_Amount;
 				case "Currency": return CurrencyCode;
