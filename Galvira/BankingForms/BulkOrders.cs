@@ -9,7 +9,8 @@ namespace Galvira.BankingForms
 	public static class BulkOrders
 	{
 		/// <summary>
-		/// Puts the payments into the outbox (those not waiting there yet) and returns their outbox orders, for Banking.SendOrders.
+		/// Puts the payments into the outbox (those not sent and not waiting there yet) and returns their outbox orders, for Banking.SendOrders.
+		/// Several payments of one account submitted together make a batch (the Payments view shows it as one row that expands to them).
 		/// </summary>
 		/// <param name="aModel">The model</param>
 		/// <param name="vPaymts">The payments</param>
@@ -19,7 +20,16 @@ namespace Galvira.BankingForms
 			{
 				return new OutboxOrder[0];
 			}
-			aModel.SubmitOrders(vPaymts.Where(p => !p.Sent));
+			AcctPaymt[] vNew = vPaymts.Where(p => !p.Sent && p.Acct != null && !aModel.IsInOutbox(p)).ToArray();
+			foreach (IGrouping<Acct, AcctPaymt> vBatch in vNew.GroupBy(p => p.Acct).Where(g => g.Count() > 1))
+			{
+				long nBatch = aModel.NewOID();
+				foreach (AcctPaymt aPaymt in vBatch)
+				{
+					aPaymt.m_Batch = nBatch;
+				}
+			}
+			aModel.SubmitOrders(vNew);
 			return aModel.Data.Outbox.Where(o => vPaymts.Any(p => p.OID == o.PaymtOID)).ToArray();
 		}
 	}

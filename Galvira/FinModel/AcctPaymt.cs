@@ -52,33 +52,70 @@ namespace Galvira.FinModel
 		internal long m_nAcctOID;
 
 
-		/// <summary>No chevron: payments are not batches here.</summary>
+		[JsonInclude, JsonPropertyName("batch")] internal long m_Batch;
+		[JsonIgnore] internal AcctPaymt[] m_vBatchParts;
+		[JsonIgnore] private bool m_fBatchExpanded;
+
+
+		/// <summary>The row of a batch of payments submitted together (BulkOrders.BulkSubmitOrder); it expands to them.</summary>
+		/// <param name="vParts">The batch's payments</param>
+		internal AcctPaymt(AcctPaymt[] vParts)
+			: this(vParts[0].Acct, vParts[0].m_Scheme)
+		{
+			SetBatchParts(vParts);
+		}
+
+
+		/// <summary>A batch row's payments: its values are theirs (the sum, the first date, their names).</summary>
+		internal void SetBatchParts(AcctPaymt[] vParts)
+		{
+			m_vBatchParts = vParts;
+			m_Batch = vParts[0].m_Batch;
+			m_Currency = vParts[0].CurrencyCode;
+			m_Date = vParts.Min(p => p.m_Date);
+			m_Amount = vParts.Sum(p => p.m_Amount);
+			m_Sent = vParts.All(p => p.m_Sent);
+			m_Name = Txt.Format("AcctPaymt_Batch", vParts.Length);
+			m_Purpose = String.Join(", ", vParts.Select(p => p.m_Name));
+		}
+
+
+		/// <summary>Raised when a batch row is expanded or collapsed.</summary>
+		internal event EventHandler BatchExpandedChanged;
+
+
+		/// <summary>A batch row's chevron: collapsed or expanded; none for a payment.</summary>
 		[JsonIgnore]
 		public ModelChevronType ChevronType
 		{
-			get { return ModelChevronType.None; }
+			get { return IsBatchMaster ? (m_fBatchExpanded ? ModelChevronType.MasterExpanded : ModelChevronType.MasterCollapsed) : ModelChevronType.None; }
 		}
 
 
-		/// <summary>False: payments are not batches here.</summary>
+		/// <summary>True for the row of a batch.</summary>
 		[JsonIgnore]
 		public bool IsBatchMaster
 		{
-			get { return false; }
+			get { return m_vBatchParts != null; }
 		}
 
 
-		/// <summary>False: payments are not batches here.</summary>
+		/// <summary>True when a batch row shows its payments.</summary>
 		[JsonIgnore]
 		public bool IsBatchExpanded
 		{
-			get { return false; }
+			get { return m_fBatchExpanded; }
 		}
 
 
-		/// <summary>Expands or collapses a batch (payments are not batches here: nothing to do).</summary>
+		/// <summary>Expands or collapses a batch row (nothing for a payment); its view shows or hides the batch's payments.</summary>
 		public void Expand(bool fExpand)
 		{
+			if (IsBatchMaster && m_fBatchExpanded != fExpand)
+			{
+				m_fBatchExpanded = fExpand;
+				BatchExpandedChanged?.Invoke(this, EventArgs.Empty);
+			}
 		}
 
 
@@ -96,7 +133,7 @@ namespace Galvira.FinModel
 			{
 				case "Scheme": return m_Scheme;
 				case "Status": return m_Sent;
-				case "Chevron": return ChevronType;
+				case "Chevron": return IsBatchMaster ? ChevronType : null;
 			}
 			return base.GetTableValue(sColumn);
 		}

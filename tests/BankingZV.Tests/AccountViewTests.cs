@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using AppKit;
 using Galvira.BankingViews;
 using Galvira.FinModel;
 using Xunit;
@@ -108,6 +110,105 @@ namespace BankingZV.Tests
 			AcctSto aSto = new AcctStosView(aAcct).GetObjects().Single();
 			Assert.True(aSto.IsInOutbox);
 			Assert.Equal(OutboxOrderType.Sto, ModelViewFactory.CreateModelView<OutboxView>(ViewID.Outbox, null, aHost.Model).GetObjects().Single().OrderType);
+		}
+
+		/// <summary>The console's output; when a file is printed (`print &lt;path&gt;`), it keeps the file's text (the viewer deletes its file when it closes).</summary>
+		sealed class PrintCatcher : StringWriter
+		{
+			public string Path, Pdf;
+			public override void WriteLine(string sLine)
+			{
+				base.WriteLine(sLine);
+				if (sLine != null && sLine.StartsWith("print /")) {
+					Path = sLine.Substring(6).Trim();
+					Pdf = File.ReadAllText(Path, System.Text.Encoding.Latin1);
+				}
+			}
+		}
+
+		[Fact]
+		public void Print_TheStatement_IsAPdfWithItsRows_ShownAndPrinted()
+		{
+			using BankingHost aHost = _CheckingWithTwoEntries(out Acct aAcct);
+			var aOutput = new PrintCatcher();
+			NSApplication.ConsoleOutput = aOutput;
+			aHost.Answer("show", "click Print", "close");
+			aHost.Run("click Print");
+			string sShown = aOutput.ToString(), sPdf = aOutput.Pdf;
+			m_aOut.WriteLine(sShown);
+			m_aOut.WriteLine(sPdf);
+
+			Assert.Contains("modal window \"\" (Panel)", sShown);
+			Assert.Contains("PdfView", sShown);
+			Assert.Equal(Path.Combine(Path.GetTempPath(), "Statement - Checking.pdf"), aOutput.Path);
+			Assert.StartsWith("%PDF-", sPdf);
+			Assert.Contains("/BaseFont/Helvetica/Encoding/WinAnsiEncoding", sPdf);
+			Assert.Contains("(Statement \u0096 Checking) Tj", sPdf);		// the title, the en dash in WinAnsi
+			Assert.Contains("(Balance 2,200.00 EUR) Tj", sPdf);
+			foreach (string sCell in new[] { "Date", "Name", "Purpose", "Employer Ltd", "Salary January", "2,000.00", "3,000.00", "Landlord", "Rent", "-800.00", "2,200.00", "No category" }) {
+				Assert.Contains("(" + sCell + ") Tj", sPdf);
+			}
+			Assert.False(File.Exists(aOutput.Path));	// the viewer's temporary file goes when it closes
+		}
+
+		[Fact]
+		public void Print_ALongList_TakesSeveralPages()
+		{
+			var aReport = new Galvira.Printing.ReportDocument { DocumentName = "Long", ColumnTitles = new[] { "No", "Text (a)" }, ColumnWidths = new[] { 1.0, 3.0 } };
+			for (int i = 0; i < 120; i++) {
+				aReport.Rows.Add(new[] { i.ToString(), "Line " + i + " with \\ and (brackets) and a very long text that does not fit into its column of the page at all, so it is cut" });
+			}
+			string sPath = Path.Combine(TestHost.NewFolder(), "Long.pdf");
+			aReport.WritePDF(null, sPath);
+			string sPdf = File.ReadAllText(sPath, System.Text.Encoding.Latin1);
+			Assert.Equal(3, (int)new PdfKit.PdfDocument(Foundation.NSUrl.FromFilename(sPath)).PageCount);	// 120 rows of 13 pt on A4
+			Assert.Contains("(Line 0 with \\\\ and \\(brackets\\) and", sPdf);
+			Assert.Equal(3, sPdf.Split("(Text \\(a\\)) Tj").Length - 1);	// the column titles on each page
+		}
+
+		[Fact]
+		public void Rules_SplitAndBatchExpansion()
+		{
+			// the bank books every transfer as an entry of its own (also a batch's), so statement entries are neither batches nor splits
+			using var aHost = BankingHost.Open();
+			Acct aAcct = aHost.AddOfflineAcct("Checking", 1000m);
+			aHost.AddOfflineAcct("Savings", 0m);
+			aHost.OpenAcct(aAcct, ViewID.StandingOrders);
+			string[] fnSto(string sName, string sAmount) => new[] { "type \"Name:\" " + sName, "type \"IBAN:\" DE02120300000000202051", "type \"Purpose:\" Monthly", "type \"Amount:\" " + sAmount, "type \"Every (months):\" 1", "click OK" };
+			aHost.Answer(fnSto("Gym", "30").Concat(fnSto("Landlord", "800")).ToArray());
+			aHost.Run("click \"New Standing Order…\"", "click \"New Standing Order…\"", "click \"Make payments\"");
+			aHost.OpenAcct(aAcct, ViewID.Payments);
+			Assert.Contains("ModelTableView (2 rows)", aHost.Run("show"));		// two payments, not yet in the outbox
+
+			// submitted together: one batch row that expands to its payments
+			string sShown = aHost.Run("click \"Submit to outbox\"", "show");
+			m_aOut.WriteLine(sShown);
+			Assert.Contains("row 0: Expand | " + DateTime.Today.ToShortDateString() + " | Batch of 2 payments | Gym, Landlord | Category: No category | -830.00", sShown);
+			Assert.Contains("ModelTableView (1 rows)", sShown);
+			Assert.Contains("Total -830.00 EUR", sShown);
+			var aView = new AcctPaymtsView(aAcct);
+			AcctPaymt aBatch = aView.GetObjects().Single();
+			Assert.Equal((true, false, ModelChevronType.MasterCollapsed), (aBatch.IsBatchMaster, aBatch.IsBatchExpanded, aBatch.ChevronType));
+			Assert.Equal(2, ModelViewFactory.CreateModelView<OutboxView>(ViewID.Outbox, null, aHost.Model).GetObjects().Count(o => o.OrderType == OutboxOrderType.Paymt));
+
+			// the chevron expands, the left key collapses, the right key expands the selected batch row
+			sShown = aHost.Run("click Expand", "show");
+			Assert.Contains("row 0: Collapse | ", sShown);
+			Assert.Contains("row 1: " + DateTime.Today.ToShortDateString() + " | Gym | ", sShown);
+			Assert.Contains("row 2: " + DateTime.Today.ToShortDateString() + " | Landlord | ", sShown);
+			Assert.Contains("Total -830.00 EUR", sShown);
+			sShown = aHost.Run("key ModelTableView left", "show");
+			Assert.Contains("row 0: Expand | ", sShown);
+			Assert.Contains("ModelTableView (1 rows)", sShown);
+			Assert.Contains("ModelTableView (3 rows)", aHost.Run("key ModelTableView right", "show"));
+			aBatch.Expand(true);
+			Assert.Equal(new[] { "Batch of 2 payments", "Gym", "Landlord" }, aView.GetObjects().Select(p => p.Name));
+			Assert.Equal(-830m, aView.StatusValue);
+			Assert.Equal(ModelChevronType.None, aView.GetObjects()[1].ChevronType);
+
+			// the wallet keeps the batch; once sent, its payments are shown with the sent ones only
+			Acct aAgain = aHost.ReopenModel().Accts.GetAccts(AcctTypes.All, true, true).Single(a => a.AcctName == "Checking");
+			Assert.Equal("Batch of 2 payments", new AcctPaymtsView(aAgain).GetObjects().Single().Name);
 		}
 
 		[Fact]

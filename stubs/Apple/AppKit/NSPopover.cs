@@ -147,12 +147,24 @@ namespace AppKit
 		public virtual void InsertItem(string itemIdentifier, nint index)
 		{
 			NSToolbarItem aItem = _AskDelegate(itemIdentifier) ?? new NSToolbarItem(itemIdentifier);
-			if (itemIdentifier == NSToolbarPrintItemIdentifier)
+			if (itemIdentifier == NSToolbarPrintItemIdentifier) {
 				aItem.Label = "Print";
+				aItem.Activated += (s, e) => _PrintDocument(HostWindow?.ContentView, aItem);
+			}
 			aItem.Toolbar = this;
 			m_aItems.Insert((int)Math.Min(Math.Max(index, 0), (nint)m_aItems.Count), aItem);
 			HostMoveView(aItem.View, HostWindow);
 			aItem.Validate();
+		}
+
+		/// <summary>The print item's printDocument: (AppKit sends it to the first responder): here the window's first view that has that action takes it.</summary>
+		static bool _PrintDocument(NSView aView, NSObject aSender)
+		{
+			if (aView == null)
+				return false;
+			if (NSControl.FindActionMethod(aView.GetType(), "printDocument:") != null)
+				return NSApplication.SharedApplication.SendAction(new Selector("printDocument:"), aView, aSender);
+			return System.Linq.Enumerable.Any(aView.Subviews ?? new NSView[0], v => _PrintDocument(v, aSender));
 		}
 
 		/// <summary>The window whose toolbar this is (set by NSWindow.Toolbar).</summary>

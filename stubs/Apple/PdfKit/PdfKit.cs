@@ -49,6 +49,9 @@ namespace PdfKit
 		public virtual PdfDocument Document { get; set; }
 		/// <summary>Prints the document: the print panel is the host's, printed as one line (`print <file>`).</summary>
 		public virtual void Print(NSPrintInfo printInfo, bool autoRotate, PdfPrintScalingMode scale) => ConsoleHost.WriteLine("print " + (Document?.DocumentUrl?.Path ?? GetType().Name));
+		/// <summary>The action of the standard print item: prints the document.</summary>
+		[Export("printDocument:")]
+		public virtual void PrintDocument(NSObject sender) => Print(NSPrintInfo.SharedPrintInfo, true, PdfPrintScalingMode.DownToFit);
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual bool AutoScales { get; set; }
 		public virtual nfloat ScaleFactor { get; set; } = 1;
