@@ -68,6 +68,8 @@ namespace Galvira.MacBackingShared
 			Add(ProduceCommand(vOwnerCollection, aMainWindow, CommandMacHide.COMMANDID));
 			Add(ProduceCommand(vOwnerCollection, aMainWindow, CommandMacHideOthers.COMMANDID));
 			Add(ProduceCommand(vOwnerCollection, aMainWindow, CommandMacUnhide.COMMANDID));
+			AddDivider();
+			Add(ProduceCommand(vOwnerCollection, aMainWindow, CommandAppExit.COMMANDID));
 		}
 
 		private static CommandInfo ProduceCommand(CommandCollection vOwnerCollection, IMainWindow aMainWindow, string sCommandId)

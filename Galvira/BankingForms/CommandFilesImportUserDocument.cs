@@ -27,7 +27,6 @@ namespace Galvira.BankingForms
 			Name = Txt.Get(COMMANDID + "_Name");
 			Description = Name;
 			IconName = "ToolAddFile";
-			OpensDialog = true;
 			SetEnabled(true);
 		}
 

@@ -1,3 +1,4 @@
+using Galvira.BankingViews;
 using Galvira.FinModel;
 using Galvira.Forms;
 
@@ -11,6 +12,7 @@ namespace Galvira.BankingForms
 	{
 		private readonly IMainWindow m_aMainWindow;
 		private readonly ViewID m_nViewID;
+		private readonly string m_sIDPrefix;
 
 		/// <summary>
 		/// Creates the command of a view.
@@ -28,7 +30,8 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>
-		/// Creates a command that shows a view under an ID and name of its own (e.g. "new payment" opening the payments).
+		/// Creates a command that shows a view under an ID and name of its own, then runs the view's "new" command
+		/// (e.g. "new payment" opening the payments and the new payment's form of the selected account).
 		/// </summary>
 		/// <param name="aMainWindow">The banking window</param>
 		/// <param name="nViewID">The view</param>
@@ -37,6 +40,7 @@ namespace Galvira.BankingForms
 		{
 			m_aMainWindow = aMainWindow;
 			m_nViewID = nViewID;
+			m_sIDPrefix = sIDPrefix;
 			Name = Txt.Get(sIDPrefix + "_Name");
 			Description = Name;
 			SetEnabled(true);
@@ -49,11 +53,21 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>
-		/// Shows the view.
+		/// Shows the view (and runs its "new" command, see the constructor with an ID prefix).
 		/// </summary>
 		public override void Execute()
 		{
 			m_aMainWindow.CommandNavigate(m_nViewID);
+			if (m_sIDPrefix != null)
+			{
+				ModelSession aSession = ModelSession.Singleton;
+				using (IModelObjectView aView = m_nViewID == ViewID.Payments
+					? ModelViewFactory.CreateModelView<AcctPaymtsView>(m_nViewID, aSession.SelectedAcctChoice, aSession.Model)
+					: ModelViewFactory.CreateModelView<AcctStosView>(m_nViewID, aSession.SelectedAcctChoice, aSession.Model))
+				{
+					(aView.GetNewButton(m_aMainWindow) as Command)?.Execute(null);
+				}
+			}
 		}
 	}
 }

@@ -193,5 +193,36 @@ namespace BankingZV.Tests
 			Assert.Equal(100M, aRead.Balance);
 			Assert.Equal("Private", aRead.Group.GroupName);
 		}
+
+		[Fact]
+		public void PaymentsMenu_NewPaymentAndStandingOrder_OpenTheFormsOfTheSelectedAccount()
+		{
+			using BankingHost aHost = BankingHost.Open();
+			aHost.OpenAcct(aHost.AddOfflineAcct("Checking", 100m), ViewID.Statement);
+			aHost.Answer("show", "click Cancel", "show", "click Cancel");
+			string sShown = aHost.Run("menu \"Payments/New Payment/Transfer…\"", "menu \"Payments/New Standing Order/Standing Order…\"", "menus");
+
+			Assert.Contains("modal window \"Payment\"", sShown);
+			Assert.Contains("modal window \"Standing Order\"", sShown);
+			Assert.Contains("  Quit BankingZV", sShown);
+			Assert.DoesNotContain("\n! ", "\n" + aHost.Console);
+		}
+
+		[Fact]
+		public void MoreActions_OfThePaymentsTab_ShowTheRow_AndTheItemsTheCodeDisablesAreOff()
+		{
+			using BankingHost aHost = BankingHost.Open();
+			Acct aAcct = aHost.AddOfflineAcct("Checking", 500m);
+			aHost.OpenAcct(aAcct, ViewID.Payments);
+			aHost.Answer("type \"Name:\" \"Power Co\"", "type \"IBAN:\" DE02120300000000202051", "type \"Amount:\" 55.20", "click OK");
+			aHost.Run("click \"New Payment…\"", "select ModelTableView 0");
+			aHost.Answer("pick Show…", "show", "click Close");
+			string sShown = aHost.Run("click \"More actions\"");
+
+			Assert.Contains("0: Show…\n", sShown);
+			Assert.Contains("1: Edit… [off]", sShown);		// the menu's validateMenuItem: (a private export) disables it
+			Assert.Contains("modal window \"Payment\"", sShown);
+			Assert.Contains("TextField \"Power Co\"", sShown);
+		}
 	}
 }

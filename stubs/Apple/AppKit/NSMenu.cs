@@ -250,7 +250,7 @@ namespace AppKit
 			}
 			if (aTarget != null)
 			{
-				var aValidate = aTarget.GetType().GetMethod("ValidateMenuItem", new[] { typeof(NSMenuItem) });
+				var aValidate = NSControl.FindActionMethod(aTarget.GetType(), "validateMenuItem:");	// AppKit calls the exported selector, whatever its visibility
 				m_fEnabled = NSControl.FindActionMethod(aTarget.GetType(), Action.Name) != null
 					&& (aValidate == null || (bool)aValidate.Invoke(aTarget, new object[] { this }));
 			}

@@ -54,6 +54,9 @@ namespace Galvira.MacBackingShared
 				case OnlineContact aContact: ContactPanel.ShowContact(aPayments.FormHost, aContact, nMode); break;
 				case Acct aAcct: aPayments.ShowAcctDetails(aAcct, nMode); break;
 				case Paymt aPaymt: aPayments.ShowPaymt(aPaymt); break;
+				case AcctPortfItem aPortfItem: aPayments.ShowPortfItem(aPortfItem, FormMode.Show); break;
+				case AcctPortfTxn aPortfTxn: PortfTxnPanel.Show(aPayments.FormHost, aPortfTxn); break;
+				case AcctPayCheck aPayCheck: aPayments.ShowPayCheck(aPayCheck); break;
 			}
 		}
 

@@ -113,6 +113,13 @@ namespace Galvira.Forms
                     NSMenuItem aItem = new NSMenuItem();
                     aItem.Title = aCommand.Name;
                     aItem.ToolTip = aCommand.Description ?? string.Empty;
+
+                    if (aCommand.Type == CommandInfo.CommandType.Menu)
+                    {
+                        aItem.Submenu = _CreateMainMenu(new CommandStrip[] { (CommandStrip)aCommand });
+                        aMenu.AddItem(aItem);
+                        continue;
+                    }
                     
                     if (!string.IsNullOrEmpty(aCommand.IconName) && m_fShowIcons)
                     {

@@ -87,7 +87,10 @@ namespace Galvira.MacBackingShared
 
         protected override void OnContextMenu_Activated(ContextMenuItem aMenuItem, ModelObjectList vSelectedObjects)
         {
-            ShowAsset(vSelectedObjects[0] as AcctAsset, aMenuItem.ID == "ContextMenuItemEdit");
+            if (aMenuItem.ID == "ContextMenuItemEdit")
+                EditMenuItem_Click(Table);
+            else
+                DoubleClick(Table);
         }
 
         public void EditMenuItem_Click(ModelTableView sortableTableView)

@@ -92,6 +92,8 @@ namespace Galvira.MacBackingShared
 
         #region ITableActionInterface
 
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override void DoubleClick(ModelTableView sortableTableView)
         {
             AcctPayCheck aAcctPayCheck = sortableTableView.GetFirstSelectedObject() as AcctPayCheck;

@@ -124,6 +124,8 @@ namespace Galvira.MacBackingShared {
             return "Value";
         }
 
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override void DoubleClick(ModelTableView aTable) {
             ShowFormForSelectedRow(aTable, true);
         }

@@ -66,6 +66,8 @@ namespace Galvira.MacBackingShared {
             Payments.ShowPortfItem(aPortfItem, FormMode.Show);
         }
 
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override void DoubleClick(ModelTableView aTable) {
             if (aTable.SelectedRowCount != 1) {
                 return;

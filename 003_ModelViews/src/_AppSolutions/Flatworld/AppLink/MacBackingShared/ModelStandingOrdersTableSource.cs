@@ -94,6 +94,8 @@ namespace Galvira.MacBackingShared {
             return m_vStos.Length;
         }
 
+        public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
         public override void DoubleClick(ModelTableView sortableTableView) {
             ShowFormForSelectedRow(sortableTableView);
         }

@@ -73,6 +73,8 @@ namespace Galvira.MacBackingShared
 			PortfTxnPanel.Show(BankingMainWindowController.Shared, aPortfTxn);
 		}
 
+		public override ContextMenu GetContextMenu() { return ModelListContextMenu.Create(this); }
+
 		public override void DoubleClick(ModelTableView aTable)
 		{
 			if (aTable.SelectedRowCount != 1) return;
