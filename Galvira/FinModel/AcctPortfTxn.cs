@@ -9,6 +9,7 @@ namespace Galvira.FinModel
 	public class AcctPortfTxn : AcctPortfSecurity
 	{
 		[JsonInclude, JsonPropertyName("date")] internal DateTime m_Date;
+		[JsonInclude, JsonPropertyName("bankID")] internal string m_BankID;
 
 
 		/// <summary>For the JSON reader and the model.</summary>

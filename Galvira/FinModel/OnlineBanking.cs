@@ -10,7 +10,7 @@ namespace Galvira.FinModel
 	/// <summary>
 	/// The model's online layer: it logs the bank contacts in at the bank (the replacement bank of stubs/Bank, whose folder
 	/// the setting <c>BankFolder</c> names), sends the outbox's orders, receives accounts, balances, statement entries,
-	/// standing orders, paychecks, depot positions and exchange rates, merges them into the wallet and keeps each exchange
+	/// standing orders, paychecks, depot positions and transactions, assets and exchange rates, merges them into the wallet and keeps each exchange
 	/// as an online trace. Runs on the caller's thread; no user interface (the PIN comes from the contact or from fnAskPin).
 	/// </summary>
 	public static class OnlineBanking
@@ -229,7 +229,7 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>Receives the contact's accounts: new ones join the wallet; balances, entries (without doubles), standing orders, paychecks and depots.</summary>
+		/// <summary>Receives the contact's accounts: new ones join the wallet; balances, entries (without doubles), assets, standing orders, paychecks and depots.</summary>
 		private static void _Receive(Model aModel, OnlineResult aResult, OnlineContact aContact, BankSession aSession, Acct[] vAccts, IOnlineDocket aDocket)
 		{
 			BankAnswer<BankAccount[]> aAccts = aSession.GetAccounts();
@@ -254,6 +254,17 @@ namespace Galvira.FinModel
 				else if ((vAccts != null && !vAccts.Contains(aAcct)) || (aAcct.Flags & AcctFlags.OffDuty) != 0)
 				{
 					continue;
+				}
+				BankAnswer<BankAsset[]> aAssets = aSession.GetAssets(aBankAcct.IBAN);
+				if (_Check(aAssets, aResult, aDocket))
+				{
+					aAcct.m_vAssets.Clear();
+					foreach (BankAsset aBankAsset in aAssets.Value)
+					{
+						AcctAsset aAsset = new AcctAsset { m_Name = aBankAsset.Name, m_Date = aBankAsset.Date, m_Value = aBankAsset.Value, m_Currency = aBankAsset.Currency };
+						aAcct.m_vAssets.Add(aAsset);
+						aAsset.Attach(aModel, aAcct);
+					}
 				}
 				if (aBankAcct.Kind == BankAccountKind.Depot)
 				{
@@ -324,7 +335,7 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>The depot's positions replace the account's; its balance is their value in the account's currency.</summary>
+		/// <summary>The depot's positions replace the account's; its balance is their value in the account's currency; its new transactions join (each once).</summary>
 		private static void _ReceiveDepot(Model aModel, OnlineResult aResult, Acct aAcct, BankSession aSession, IOnlineDocket aDocket)
 		{
 			BankAnswer<BankDepotPosition[]> aDepot = aSession.GetDepot(aAcct.IBAN);
@@ -344,6 +355,17 @@ namespace Galvira.FinModel
 				dValue += Math.Round(ExchangeRate.Convert(aModel, aPosition.Value, aPosition.Currency, aAcct.CurrencyCode) ?? 0m, 2);
 			}
 			aAcct.m_dBankBalance = dValue;
+			BankAnswer<BankDepotTxn[]> aTxns = aSession.GetDepotTxns(aAcct.IBAN);
+			if (_Check(aTxns, aResult, aDocket))
+			{
+				foreach (BankDepotTxn aBankTxn in aTxns.Value.Where(t => !aAcct.m_vPortfTxns.Any(p => p.m_BankID == t.Id)))
+				{
+					AcctPortfTxn aTxn = new AcctPortfTxn { m_BankID = aBankTxn.Id, m_Date = aBankTxn.Date, m_Name = aBankTxn.Name, m_ISIN = aBankTxn.ISIN,
+						m_Quantity = aBankTxn.Quantity, m_Price = aBankTxn.Price, m_Currency = aBankTxn.Currency };
+					aAcct.m_vPortfTxns.Add(aTxn);
+					aTxn.Attach(aModel, aAcct);
+				}
+			}
 		}
 
 

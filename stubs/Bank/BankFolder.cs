@@ -10,7 +10,7 @@ namespace Galvira.StandIn.Bank
 {
 	/// <summary>
 	/// The bank: the folder of JSON files that holds its banks, customers, accounts, booked entries, standing orders, paychecks,
-	/// depot positions and exchange rates. Customers log in here; a session then asks and orders. Every change is written back
+	/// depot positions and transactions, assets and exchange rates. Customers log in here; a session then asks and orders. Every change is written back
 	/// to the folder at once, so the bank survives restarts. One object per folder in a process.
 	/// </summary>
 	public class BankFolder
@@ -25,6 +25,8 @@ namespace Galvira.StandIn.Bank
 		internal const string STANDINGORDERSFILE = "standingorders.json";
 		internal const string PAYCHECKSFILE = "paychecks.json";
 		internal const string DEPOTFILE = "depot.json";
+		internal const string DEPOTTXNSFILE = "depottxns.json";
+		internal const string ASSETSFILE = "assets.json";
 		internal const string RATESFILE = "rates.json";
 		internal const string STATEFILE = "state.json";
 
@@ -38,6 +40,8 @@ namespace Galvira.StandIn.Bank
 		internal List<BankStandingOrder> m_vStos;
 		internal List<BankPayCheck> m_vPayChecks;
 		internal List<BankDepotPosition> m_vPositions;
+		internal List<BankDepotTxn> m_vDepotTxns;
+		internal List<BankAsset> m_vAssets;
 		internal List<BankRate> m_vRates;
 		internal BankState m_aState;
 
@@ -256,6 +260,8 @@ namespace Galvira.StandIn.Bank
 			m_vStos = BankJson.Read<List<BankStandingOrder>>(m_sFolder, STANDINGORDERSFILE, false);
 			m_vPayChecks = BankJson.Read<List<BankPayCheck>>(m_sFolder, PAYCHECKSFILE, false);
 			m_vPositions = BankJson.Read<List<BankDepotPosition>>(m_sFolder, DEPOTFILE, false);
+			m_vDepotTxns = BankJson.Read<List<BankDepotTxn>>(m_sFolder, DEPOTTXNSFILE, false);
+			m_vAssets = BankJson.Read<List<BankAsset>>(m_sFolder, ASSETSFILE, false);
 			m_vRates = BankJson.Read<List<BankRate>>(m_sFolder, RATESFILE, false);
 			m_aState = BankJson.Read<BankState>(m_sFolder, STATEFILE, false);
 			m_vBanks.RemoveAll(b => b == null);
@@ -265,6 +271,8 @@ namespace Galvira.StandIn.Bank
 			m_vStos.RemoveAll(o => o == null);
 			m_vPayChecks.RemoveAll(p => p == null);
 			m_vPositions.RemoveAll(p => p == null);
+			m_vDepotTxns.RemoveAll(t => t == null);
+			m_vAssets.RemoveAll(a => a == null);
 			m_vRates.RemoveAll(r => r == null);
 			if (m_aState.Answered == null) m_aState.Answered = new Dictionary<string, long>();
 			if (m_vBanks.Count == 0) throw new InvalidDataException("The bank folder " + m_sFolder + " names no bank in " + BANKSFILE + ".");
@@ -312,6 +320,8 @@ namespace Galvira.StandIn.Bank
 			}
 			foreach (BankPayCheck aPayCheck in m_vPayChecks) aPayCheck.IBAN = BankIban.Normalize(aPayCheck.IBAN);
 			foreach (BankDepotPosition aPosition in m_vPositions) aPosition.IBAN = BankIban.Normalize(aPosition.IBAN);
+			foreach (BankDepotTxn aTxn in m_vDepotTxns) aTxn.IBAN = BankIban.Normalize(aTxn.IBAN);
+			foreach (BankAsset aAsset in m_vAssets) aAsset.IBAN = BankIban.Normalize(aAsset.IBAN);
 			if (fChanged) Save();
 		}
 

@@ -8,7 +8,7 @@ using System.Linq;
 namespace Galvira.StandIn.Bank
 {
 	/// <summary>
-	/// A logged-in customer's dialogue with the bank: it asks for accounts, entries, standing orders, paychecks, depots and rates,
+	/// A logged-in customer's dialogue with the bank: it asks for accounts, entries, standing orders, paychecks, depots, assets and rates,
 	/// and sends orders. Each request is answered from the folder's data and kept as a trace (Traces, the log-in first).
 	/// </summary>
 	public class BankSession
@@ -139,6 +139,38 @@ namespace Galvira.StandIn.Bank
 						+ BankFolder.Money(aPosition.Price, aPosition.Currency) + " (" + BankFolder.Day(aPosition.PriceDate) + ") = " + BankFolder.Money(aPosition.Value, aPosition.Currency));
 				}
 				return BankFolder.Take(aTrace, vPositions, BankFolder.Count(vPositions.Length, "position", "positions") + ".");
+			}
+		}
+
+
+		/// <summary>The transactions of a depot (purchases and sales), oldest first.</summary>
+		public BankAnswer<BankDepotTxn[]> GetDepotTxns(string sIBAN)
+		{
+			lock (m_aFolder.SyncRoot) {
+				BankTrace aTrace = Begin("Depot transactions " + BankIban.Format(sIBAN), "Depot transactions of " + BankIban.Format(sIBAN));
+				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<BankDepotTxn[]> aRefused);
+				if (aAcct == null) return aRefused;
+				if (aAcct.Kind != BankAccountKind.Depot) return BankFolder.Refuse<BankDepotTxn[]>(aTrace, BankError.WrongAccountKind, "The account " + aAcct.IBAN + " is not a depot.");
+				BankDepotTxn[] vTxns = m_aFolder.m_vDepotTxns.Where(t => t.IBAN == aAcct.IBAN).OrderBy(t => t.Date).Select(t => t.Clone()).ToArray();
+				foreach (BankDepotTxn aTxn in vTxns) {
+					aTrace.Response.Add(aTxn.Id + " " + BankFolder.Day(aTxn.Date) + " " + aTxn.ISIN + " " + aTxn.Name + ": " + aTxn.Quantity.ToString("0.####", CultureInfo.InvariantCulture)
+						+ " at " + BankFolder.Money(aTxn.Price, aTxn.Currency) + " = " + BankFolder.Money(aTxn.Amount, aTxn.Currency));
+				}
+				return BankFolder.Take(aTrace, vTxns, BankFolder.Count(vTxns.Length, "transaction", "transactions") + ".");
+			}
+		}
+
+
+		/// <summary>The assets the bank reports with an account (its latest valuation of each).</summary>
+		public BankAnswer<BankAsset[]> GetAssets(string sIBAN)
+		{
+			lock (m_aFolder.SyncRoot) {
+				BankTrace aTrace = Begin("Assets " + BankIban.Format(sIBAN), "Assets of " + BankIban.Format(sIBAN));
+				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<BankAsset[]> aRefused);
+				if (aAcct == null) return aRefused;
+				BankAsset[] vAssets = m_aFolder.m_vAssets.Where(a => a.IBAN == aAcct.IBAN).OrderBy(a => a.Name).Select(a => a.Clone()).ToArray();
+				foreach (BankAsset aAsset in vAssets) aTrace.Response.Add(aAsset.Name + ": " + BankFolder.Money(aAsset.Value, aAsset.Currency) + " (" + BankFolder.Day(aAsset.Date) + ")");
+				return BankFolder.Take(aTrace, vAssets, BankFolder.Count(vAssets.Length, "asset", "assets") + ".");
 			}
 		}
 

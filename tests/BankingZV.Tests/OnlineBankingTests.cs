@@ -193,6 +193,38 @@ namespace BankingZV.Tests
 		}
 
 		[Fact]
+		public void ContactForm_RenamesTheContact_AndForgetsItsPin()
+		{
+			using BankingHost aHost = _WithAnna(out _);
+			aHost.Answer("type Name: \"Anna's bank\"", "click \"Keep the PIN in the wallet (else it is asked at each send and receive)\"", "click OK", "click Done");
+			string sShown = aHost.Run("menu \"View/Bank contacts\"", "open ModelTableView 0", "show");
+			Assert.Contains("row 0: Anna's bank | FinTS", sShown);
+
+			aHost.Answer("show", "click Cancel");
+			sShown = aHost.Run("menu \"Payments/Send and Receive\"", "wait");
+			Assert.Contains("PIN for Anna's bank", sShown);
+			OnlineContact aSaved = aHost.ReopenModel().Contacts.Single();
+			Assert.Equal("Anna's bank", aSaved.Name);
+			Assert.False(aSaved.HasStoredPin);
+		}
+
+		[Fact]
+		public void Depot_BringsItsTransactionsOnce_AndTheGiroItsAssets()
+		{
+			using BankingHost aHost = _WithAnna(out _);
+			aHost.Run("menu \"Payments/Send and Receive\"", "wait");
+			aHost.OpenAcct(_Acct(aHost.Model, "DE19100200300009000001"), ViewID.PortfolioTxns);
+			string sShown = aHost.Run("show");
+			Assert.Contains("ModelTableView (3 rows)", sShown);
+			Assert.Contains("Apple Inc. | US0378331005 | 15.00 | 180.00 | 2,700.00", sShown);
+
+			aHost.OpenAcct(_Acct(aHost.Model, GIRO), ViewID.Assets);
+			sShown = aHost.Run("show");
+			Assert.Contains("Bausparvertrag 4711 | ", sShown);
+			Assert.Contains("Total value 20,550.00 EUR", sShown);
+		}
+
+		[Fact]
 		public void CommandMode_ReceivesTheEntries_AndExitsNonZeroOnAWrongPassword()
 		{
 			string sBank;
