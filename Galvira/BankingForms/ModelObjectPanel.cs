@@ -86,7 +86,7 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>
-		/// The text of a value: amounts with two decimals, dates without the time when it is midnight.
+		/// The text of a value: numbers with the decimals they have (at least two), dates without the time when it is midnight.
 		/// </summary>
 		public static string FormatValue(object oValue)
 		{
@@ -95,7 +95,7 @@ namespace Galvira.BankingForms
 				case null:
 					return string.Empty;
 				case decimal decValue:
-					return decValue.ToString("N2", CultureInfo.CurrentCulture);
+					return decValue.ToString("N" + Math.Max(2, (int)decValue.Scale), CultureInfo.CurrentCulture);
 				case DateTime dtValue:
 					return dtValue.TimeOfDay == TimeSpan.Zero ? dtValue.ToShortDateString() : dtValue.ToString(CultureInfo.CurrentCulture);
 				case bool fValue:

@@ -43,10 +43,10 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>AcctStmtView_Balance: computed from the rows.</summary>
+		/// <summary>AcctStmtView_Balance: computed from the rows, in the chosen currency (converted by the wallet's rates).</summary>
 		public override decimal StatusValue
 		{
-			get { return ChosenAccts.Where(a => !a.ExcludeFromTotals || ChosenAccts.Length == 1).Sum(a => a.Balance); }
+			get { return ChosenAccts.Where(a => !a.ExcludeFromTotals || ChosenAccts.Length == 1).Sum(a => ToChosenCurrency(a.Balance, a.CurrencyCode)); }
 		}
 
 
@@ -101,10 +101,10 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>The opening balance of the chosen accounts.</summary>
+		/// <summary>The opening balance of the chosen accounts, in the chosen currency (converted by the wallet's rates).</summary>
 		public decimal OpeningBalanceValue
 		{
-			get { return ChosenAccts.Sum(a => a.OpeningBalance); }
+			get { return ChosenAccts.Sum(a => ToChosenCurrency(a.OpeningBalance, a.CurrencyCode)); }
 		}
 
 

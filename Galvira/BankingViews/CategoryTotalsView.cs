@@ -85,10 +85,10 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>Income minus expenses of the period.</summary>
+		/// <summary>Income minus expenses of the period, in the chosen currency.</summary>
 		public override decimal StatusValue
 		{
-			get { return _Entries().Sum(e => e.Amount); }
+			get { return _Sum(_Entries()); }
 		}
 
 
@@ -205,14 +205,14 @@ namespace Galvira.BankingViews
 			{
 				CategoryTotalsItemType nType = (nBucket == CategoryTotalsBucket.Income) ? CategoryTotalsItemType.Income : CategoryTotalsItemType.Expense;
 				AcctStmtEntry[] vBucket = vEntries.Where(e => (nBucket == CategoryTotalsBucket.Income) == (e.Amount > 0)).ToArray();
-				vItems.Add(new CategoryTotalsItem(nType, nBucket, null, null, Txt.Get("CategoryTotalsView_" + nBucket.ToString()), vBucket.Sum(e => e.Amount), 0, true, CategoryTotalsBudgetRating.None));
+				vItems.Add(new CategoryTotalsItem(nType, nBucket, null, null, Txt.Get("CategoryTotalsView_" + nBucket.ToString()), _Sum(vBucket), 0, true, CategoryTotalsBudgetRating.None));
 				_AddLevel(vItems, nBucket, nType, vBucket, null, 0);
 				if (vBucket.Length == 0)
 				{
 					vItems.Add(new CategoryTotalsItem(CategoryTotalsItemType.PlaceholderItem, nBucket, null, null, Txt.Get("CategoryTotalsView_Nothing"), 0, 1, false, CategoryTotalsBudgetRating.None));
 				}
 			}
-			vItems.Add(new CategoryTotalsItem(CategoryTotalsItemType.Summary, CategoryTotalsBucket.Income, null, null, Txt.Get("CategoryTotalsView_Balance"), vEntries.Sum(e => e.Amount), 0, false, CategoryTotalsBudgetRating.None));
+			vItems.Add(new CategoryTotalsItem(CategoryTotalsItemType.Summary, CategoryTotalsBucket.Income, null, null, Txt.Get("CategoryTotalsView_Balance"), _Sum(vEntries), 0, false, CategoryTotalsBudgetRating.None));
 			return vItems;
 		}
 
@@ -225,7 +225,7 @@ namespace Galvira.BankingViews
 			{
 				string sFullName = (vGroup.Key == null) ? null : (sParent == null ? vGroup.Key : sParent + ":" + vGroup.Key);
 				Category aCategory = (sFullName == null) ? new Category(Categories.NeedCategoryName) : (Model.Categories.Find(sFullName) ?? new Category(sFullName));
-				decimal dTotal = vGroup.Sum(e => e.Amount);
+				decimal dTotal = _Sum(vGroup);
 				vItems.Add(new CategoryTotalsItem(nType, nBucket, aCategory, null, (sFullName == null) ? Categories.NeedCategoryName : vGroup.Key, dTotal, nLevel + 1, false, _Rating(aCategory, dTotal)));
 				if (!m_vExpanded.Contains(_Key(nBucket, aCategory)))
 				{
@@ -277,6 +277,14 @@ namespace Galvira.BankingViews
 		{
 			Acct[] vAccts = TotalsAccts;
 			return vAccts.Where(a => !a.ExcludeFromTotals || vAccts.Length == 1 || m_vChosenAccts != null).SelectMany(a => a.Entries).Where(e => e.Date >= m_tStart && e.Date <= m_tEnd);
+		}
+
+
+		/// <summary>The entries' sum in the chosen currency (the first added-up account's), converted by the wallet's rates.</summary>
+		private decimal _Sum(IEnumerable<AcctStmtEntry> vEntries)
+		{
+			string sCurrency = TotalsAccts.Select(a => a.CurrencyCode).FirstOrDefault();
+			return vEntries.Sum(e => ExchangeRate.Convert(Model, e.Amount, e.CurrencyCode, sCurrency) ?? 0m);
 		}
 
 

@@ -251,6 +251,13 @@ namespace Galvira.BankingViews
 		}
 
 
+		/// <summary>An amount in the chosen currency, converted as the all-accounts total converts (nothing when no rate converts it).</summary>
+		internal decimal ToChosenCurrency(decimal dAmount, string sCurrency)
+		{
+			return ExchangeRate.Convert(Model, dAmount, sCurrency, ChosenCurrencyCode) ?? 0m;
+		}
+
+
 		/// <summary>The view's objects, before the quick search.</summary>
 		protected abstract IEnumerable<T> ProduceObjects();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Serialization;
 
@@ -95,7 +96,7 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>The cells of a row: "BaseCurrency", "Currency", "CountryIcon", "Value", "Rate", "Date", "Fixed".</summary>
+		/// <summary>The cells of a row: "BaseCurrency", "Currency", "CountryIcon", "Value", "Rate" (as text, with the rate's decimals), "Date", "Fixed".</summary>
 		public override object GetTableValue(string sColumn)
 		{
 			switch (sColumn)
@@ -104,7 +105,7 @@ namespace Galvira.FinModel
 				case "Currency": return m_Currency;
 				case "CountryIcon": return m_Currency;
 				case "Value": return m_Rate;
-				case "Rate": return m_Rate;
+				case "Rate": return m_Rate.ToString("N" + Math.Max(2, (int)m_Rate.Scale), CultureInfo.CurrentCulture);
 				case "Date": return m_Date;
 				case "Fixed": return m_Fixed;
 			}

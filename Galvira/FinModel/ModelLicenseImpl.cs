@@ -16,7 +16,7 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>Without a licence: a hint that opens the licence panel.</summary>
+		/// <summary>Without a licence: a hint whose click checks the licence status again.</summary>
 		public override void ProduceNotifications(Model aModel)
 		{
 			if (aModel == null)

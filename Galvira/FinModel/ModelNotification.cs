@@ -6,6 +6,7 @@ namespace Galvira.FinModel
 	public class ModelNotification
 	{
 		private readonly ModelNotifications m_aOwner;
+		private bool m_fCollapsed = true;
 
 
 		/// <summary>A notification.</summary>
@@ -33,7 +34,6 @@ namespace Galvira.FinModel
 			Action = nAction;
 			ActionContext = oActionContext;
 			Dismissable = true;
-			IsCollapsed = true;
 		}
 
 
@@ -76,8 +76,16 @@ namespace Galvira.FinModel
 			get { return !String.IsNullOrEmpty(BodyText); }
 		}
 
-		/// <summary>True while only the subject is shown.</summary>
-		public bool IsCollapsed { get; set; }
+		/// <summary>True while only the subject is shown; a change is told to the list (the sidebar shows it at once).</summary>
+		public bool IsCollapsed
+		{
+			get { return m_fCollapsed; }
+			set
+			{
+				m_fCollapsed = value;
+				m_aOwner?.OnChanged();
+			}
+		}
 
 
 		/// <summary>Runs an Exec action (the others are run by the window).</summary>

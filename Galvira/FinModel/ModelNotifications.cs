@@ -90,6 +90,13 @@ namespace Galvira.FinModel
 		}
 
 
+		/// <summary>Tells the listeners that a notification changed (e.g. it was expanded).</summary>
+		internal void OnChanged()
+		{
+			Changed?.Invoke(this, EventArgs.Empty);
+		}
+
+
 		/// <summary>Dismisses a notification: off the list, and its key kept in the wallet.</summary>
 		internal void Dismiss(ModelNotification aNotification)
 		{

@@ -88,7 +88,7 @@ namespace Galvira.FinModel
 
 		/// <summary>
 		/// Send and receive with bank contacts: sends their accounts' outbox orders (unless ReceiveOnly), then receives
-		/// (unless SendOnly); fetches the exchange rates. vAccts limits it to those accounts (null: all of the contacts').
+		/// (unless SendOnly) with the exchange rates. vAccts limits it to those accounts (null: all of the contacts').
 		/// fnAskPin is asked for the PIN of a contact that keeps none (null answer: the contact is skipped).
 		/// </summary>
 		public static OnlineResult SendReceive(Model aModel, IEnumerable<OnlineContact> vContacts, Acct[] vAccts, OnlineSendReceiveFlags nFlags,
@@ -115,10 +115,6 @@ namespace Galvira.FinModel
 					{
 						_Exchange(aModel, aResult, aContact, aSession, vAccts, nFlags, aDocket);
 					}
-				}
-				if ((nFlags & OnlineSendReceiveFlags.SendOnly) == 0)
-				{
-					_FetchRates(aModel, aResult, aDocket);
 				}
 			});
 			return aResult;
@@ -222,6 +218,7 @@ namespace Galvira.FinModel
 			}
 			if ((nFlags & OnlineSendReceiveFlags.SendOnly) == 0)
 			{
+				_FetchRates(aModel, aResult, aSession, aDocket);
 				_Receive(aModel, aResult, aContact, aSession, vAccts, aDocket);
 				aContact.m_LastSync = DateTime.Now;
 			}
@@ -332,7 +329,6 @@ namespace Galvira.FinModel
 			{
 				return;
 			}
-			_FetchRates(aModel, aResult, null);
 			aAcct.m_vPortfItems.Clear();
 			decimal dValue = 0m;
 			foreach (BankDepotPosition aPosition in aDepot.Value)
@@ -344,6 +340,7 @@ namespace Galvira.FinModel
 				dValue += Math.Round(ExchangeRate.Convert(aModel, aPosition.Value, aPosition.Currency, aAcct.CurrencyCode) ?? 0m, 2);
 			}
 			aAcct.m_dBankBalance = dValue;
+			aAcct.m_dOpeningBalance = dValue - aAcct.Entries.Sum(e => e.Amount);
 		}
 
 
@@ -404,10 +401,10 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>The bank's exchange rates replace the fetched ones (the user's fixed rates stay).</summary>
-		private static void _FetchRates(Model aModel, OnlineResult aResult, IOnlineDocket aDocket)
+		/// <summary>The bank's exchange rates (kept in the session's traces) replace the fetched ones (the user's fixed rates stay).</summary>
+		private static void _FetchRates(Model aModel, OnlineResult aResult, BankSession aSession, IOnlineDocket aDocket)
 		{
-			BankAnswer<BankRate[]> aRates = BankFolder.Open(BankFolderPath).GetExchangeRates();
+			BankAnswer<BankRate[]> aRates = aSession.GetExchangeRates();
 			if (!_Check(aRates, aResult, aDocket))
 			{
 				return;

@@ -79,7 +79,7 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>The cells of a row: "Date", "Name", "IBAN", "BIC", "Purpose", "Value", "Currency".</summary>
+		/// <summary>The cells of a row: "Date", "Name", "IBAN", "BIC", "Purpose", "Value", "Currency", "Acct".</summary>
 		public override object GetTableValue(string sColumn)
 		{
 			switch (sColumn)
@@ -88,6 +88,7 @@ namespace Galvira.FinModel
 				case "Purpose": return m_Purpose;
 				case "Value": return m_Amount;
 				case "Currency": return CurrencyCode;
+				case "Acct": return Acct?.AcctName;
 			}
 			return base.GetTableValue(sColumn);
 		}

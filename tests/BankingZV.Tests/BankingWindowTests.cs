@@ -113,6 +113,15 @@ namespace BankingZV.Tests
 		}
 
 		[Fact]
+		public void Notification_ExpandsAndCollapsesAtOnce_ItsButtonSaysWhatItWillDo()
+		{
+			using BankingHost aHost = BankingHost.Open();
+			Assert.Contains("row 0: Add your first account Show more", aHost.Run("show"));
+			Assert.Contains("row 0: Add your first account Click here to add an account kept by hand, with its opening balance. Show less", aHost.Run("click \"Show more\"", "show"));
+			Assert.Contains("row 0: Add your first account Show more", aHost.Run("click \"Show less\"", "show"));
+		}
+
+		[Fact]
 		public void EveryView_OpensFromTheSidebarAndTheTabBar()
 		{
 			using BankingHost aHost = BankingHost.Open();

@@ -155,7 +155,7 @@ namespace BankingZV.Tests
 			string sShown = aHost.Run("wait", "show");
 			m_aOut.WriteLine(sShown);
 			Assert.Contains("ModelTableView (1 rows)", sShown);
-			Assert.Contains("Stadtwerke", sShown);
+			Assert.Contains("| Checking | Stadtwerke |", sShown);	// the row names its account
 
 			aField.StringValue = "42.10";
 			aField.PerformClick(null);

@@ -122,6 +122,35 @@ namespace BankingZV.Tests
 
 			// exchange rates came with it, and the USD account counts in the total
 			Assert.Equal(3, ModelViewFactory.CreateModelView<ExchangeRatesView>(ViewID.NavExchangeRates_V0, null, aHost.Model).GetObjects().Length);
+			Assert.Contains("< 1 EUR = 1.0832 USD", new OnlineTracesView(aHost.Model).GetObjects().First().LoadTraceData().TraceText);	// in the send and receive's trace
+		}
+
+		[Fact]
+		public void AllAccounts_StatementSums_AreConvertedToTheChosenCurrency()
+		{
+			using BankingHost aHost = _WithAnna(out _);
+			string sShown = aHost.Run("menu View/Account", "show");
+			Assert.Contains("Balance 23,171.29 EUR", sShown);				// 2,480.35 + 5,200.00 USD / 1.0832 + 15,890.35 (the depot)
+			Assert.Contains("Opening balance 21,816.91 EUR", sShown);		// 1,137.42 + 5,187.60 USD / 1.0832 + 15,890.35 (the depot has no entries)
+		}
+
+		[Fact]
+		public void CategoryTotals_OverAllAccounts_AreConvertedByTheRates()
+		{
+			using BankingHost aHost = _WithAnna(out _);
+			var aView = ModelViewFactory.CreateModelView<CategoryTotalsView>(ViewID.NavCategoryTotals_V0, null, aHost.Model);
+			aView.SelectRange(new DateTime(2026, 11, 1), new DateTime(2026, 11, 30), null);
+			Assert.Equal(3161.45m, Math.Round((decimal)aView.CategoryTotals.First().GetTableValue("Value"), 2));	// 3,150.00 EUR + 12.40 USD / 1.0832
+			Assert.Equal(2246.55m, Math.Round(aView.StatusValue, 2));					// less 850.00 and 64.90 EUR
+		}
+
+		[Fact]
+		public void ExchangeRates_ShowTheDecimalsTheBankGave_InTheListAndTheForm()
+		{
+			using BankingHost aHost = _WithAnna(out _);
+			Assert.Contains("USD | EUR | 1.0832 |", aHost.Run("menu \"View/Exchange rates\"", "show"));
+			aHost.Answer("show", "close");
+			Assert.Contains("TextField \"1.0832\"", aHost.Run("open #48 2"));
 		}
 
 		[Fact]
