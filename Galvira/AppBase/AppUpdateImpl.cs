@@ -1,24 +1,22 @@
 using AppKit;
+using Galvira.MacBackingShared;
 
 namespace Galvira.AppBase
 	{
 	/// <summary>
-	/// The Mac update: installing opens the new version's download (the installer package) through the workspace.
+	/// The Mac update: installing downloads the new version's installer package, checks its signature and installs it (<see cref="NonAppStoreUpdate"/>).
 	/// </summary>
 	public class AppUpdateImpl : AppUpdate
 		{
-		private readonly App m_aApp;
-
 		/// <summary>
 		/// The Mac update check of the app.
 		/// </summary>
 		public AppUpdateImpl(App aApp) : base(aApp)
 			{
-			m_aApp = aApp;
 			}
 
 		/// <summary>
-		/// Installs the update at the download link: opens it (the window is the one that asked).
+		/// Installs the update at the download link (the window that asked shows the download sheet).
 		/// </summary>
 		public void Update(NSWindow aWindow, string sUpdateUrl)
 			{
@@ -26,10 +24,7 @@ namespace Galvira.AppBase
 				{
 				return;
 				}
-			if (!m_aApp.LaunchWebPage(sUpdateUrl))
-				{
-				m_aApp.Logging.Message("update: can't open " + sUpdateUrl);
-				}
+			NonAppStoreUpdate.DoUpdate(aWindow, sUpdateUrl);
 			}
 		}
 	}

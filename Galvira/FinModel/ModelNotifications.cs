@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Galvira.AppBase;
 
 namespace Galvira.FinModel
 {
@@ -10,6 +11,8 @@ namespace Galvira.FinModel
 	{
 		private readonly Model m_aModel;
 		private readonly List<ModelNotification> m_vItems = new List<ModelNotification>();
+		private bool m_fUpdateChecked;
+		private string m_sUpdateVersion;
 
 
 		internal ModelNotifications(Model aModel)
@@ -72,7 +75,7 @@ namespace Galvira.FinModel
 		}
 
 
-		/// <summary>Makes the list from the model's state: a first account, orders waiting in the outbox, the licence.</summary>
+		/// <summary>Makes the list from the model's state: a first account, orders waiting in the outbox, the licence, a newer version of the app.</summary>
 		internal void Produce()
 		{
 			m_vItems.Clear();
@@ -86,7 +89,32 @@ namespace Galvira.FinModel
 				AddNotification(new ModelNotification("Model.Outbox." + nOrders, ModelNotificationSeverity.Hint, "NotificationOutbox", Txt.Format("ModelNotification_OutboxSubject", nOrders), null, ModelNotificationAction.ShowOutbox, null) { Dismissable = false });
 			}
 			ModelLicense.Singleton?.ProduceNotifications(m_aModel);
+			_ProduceAppUpdate();
 			Changed?.Invoke(this, EventArgs.Empty);
+		}
+
+
+		/// <summary>Unless the user switched the check off: checks for a newer version in the background the first time; a newer version is a notification that opens the update panel.</summary>
+		private void _ProduceAppUpdate()
+		{
+			App aApp = App.Singleton;
+			if (aApp == null || !aApp.SupportsUpdates || aApp.Update.UpdateDisableCheck)
+			{
+				return;
+			}
+			if (!m_fUpdateChecked)
+			{
+				m_fUpdateChecked = true;
+				aApp.Update.DownloadUpdateXmlAsync(nResult =>
+				{
+					m_sUpdateVersion = nResult != AppUpdate.DownloadUpdateResult.UpdateAvailable ? null : aApp.Update.BetaUpdateAvailable ? aApp.Update.BetaUpdateVersion : aApp.Update.UpdateVersion;
+					_ProduceAppUpdate();
+				});
+			}
+			else if (m_sUpdateVersion != null)
+			{
+				AddNotification(new ModelNotification("App.Update." + m_sUpdateVersion, ModelNotificationSeverity.Info, "NotificationUpdate", Txt.Format("StartUpdatePanel_VersionBodyText", m_sUpdateVersion), null, ModelNotificationAction.InformAppUpdate, null));
+			}
 		}
 
 

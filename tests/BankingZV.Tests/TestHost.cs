@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using AppKit;
+using Galvira.AppBase;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,6 +19,7 @@ namespace BankingZV.Tests
 			string sRoot = Path.Combine(Path.GetTempPath(), "BankingZV.Tests." + Environment.ProcessId);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(sRoot, "data"));
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(sRoot, "config"));
+			App.Singleton.Settings.SetBoolValue(AppUpdate.SETTING_UPDATEDISABLECHECK, true);	// only UpdateTests check for updates (the README's update server may be running)
 		}
 
 		static int g_nFolder;

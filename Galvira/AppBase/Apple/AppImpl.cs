@@ -47,7 +47,7 @@ namespace Galvira.AppBase.Apple
 			}
 
 		/// <summary>
-		/// The Mac update, which installs by opening the download.
+		/// The Mac update, which downloads, checks and installs the installer package.
 		/// </summary>
 		protected override AppUpdate CreateUpdate()
 			{

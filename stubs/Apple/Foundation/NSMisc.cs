@@ -95,5 +95,7 @@ namespace Foundation
 		public byte[] ToArray() => (byte[])m_vBytes.Clone();
 		public Stream AsStream() => new MemoryStream(m_vBytes, false);
 		public bool Save(string file, bool auxiliaryFile) { File.WriteAllBytes(file, m_vBytes); return true; }
+		/// <summary>The bytes as UTF-8 text (as .NET for macOS gives them).</summary>
+		public override string ToString() => System.Text.Encoding.UTF8.GetString(m_vBytes);
 	}
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 namespace Foundation
 {
@@ -17,9 +18,14 @@ namespace Foundation
 		/// <summary>Where the output goes: an <see cref="NSPipe"/> (null: the program's own output).</summary>
 		public virtual NSObject StandardOutput { get; set; }
 
-		/// <summary>Starts the process; a path that can't be started throws, as on macOS.</summary>
+		/// <summary>Starts the process; a path that can't be started throws, as on macOS. A macOS tool not on this machine
+		/// is a host effect: printed as `run <path> <arguments>`, with empty output.</summary>
 		public virtual void Launch()
 		{
+			if (LaunchPath != null && !File.Exists(LaunchPath)) {
+				AppKit.ConsoleHost.WriteLine(string.Join(" ", new[] { "run", LaunchPath }.Concat(Arguments ?? new string[0])));
+				return;
+			}
 			var aInfo = new ProcessStartInfo(LaunchPath ?? throw new InvalidOperationException("launch path not set"))
 			{
 				UseShellExecute = false,
