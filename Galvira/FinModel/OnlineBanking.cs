@@ -252,17 +252,8 @@ namespace Galvira.FinModel
 				{
 					continue;
 				}
-				BankAnswer<BankAsset[]> aAssets = aSession.GetAssets(aBankAcct.IBAN);
-				if (_Check(aAssets, aResult, aDocket))
-				{
-					aAcct.m_vAssets.Clear();
-					foreach (BankAsset aBankAsset in aAssets.Value)
-					{
-						AcctAsset aAsset = new AcctAsset { m_Name = aBankAsset.Name, m_Date = aBankAsset.Date, m_Value = aBankAsset.Value, m_Currency = aBankAsset.Currency };
-						aAcct.m_vAssets.Add(aAsset);
-						aAsset.Attach(aModel, aAcct);
-					}
-				}
+				_Replace(aModel, aResult, aAcct, aSession.GetAssets(aBankAcct.IBAN), aAcct.m_vAssets,
+					b => new AcctAsset { m_Name = b.Name, m_Date = b.Date, m_Value = b.Value, m_Currency = b.Currency }, aDocket);
 				if (aBankAcct.Kind == BankAccountKind.Depot)
 				{
 					_ReceiveDepot(aModel, aResult, aAcct, aSession, aDocket);
@@ -284,17 +275,8 @@ namespace Galvira.FinModel
 						aSto.Attach(aModel, aAcct);
 					}
 				}
-				BankAnswer<BankPayCheck[]> aChecks = aSession.GetPayChecks(aBankAcct.IBAN);
-				if (_Check(aChecks, aResult, aDocket))
-				{
-					aAcct.m_vPayChecks.Clear();
-					foreach (BankPayCheck aBankCheck in aChecks.Value)
-					{
-						AcctPayCheck aCheck = new AcctPayCheck { m_Date = aBankCheck.Date, m_Employer = aBankCheck.Employer, m_Gross = aBankCheck.Gross, m_Net = aBankCheck.Net };
-						aAcct.m_vPayChecks.Add(aCheck);
-						aCheck.Attach(aModel, aAcct);
-					}
-				}
+				_Replace(aModel, aResult, aAcct, aSession.GetPayChecks(aBankAcct.IBAN), aAcct.m_vPayChecks,
+					b => new AcctPayCheck { m_Date = b.Date, m_Employer = b.Employer, m_Gross = b.Gross, m_Net = b.Net }, aDocket);
 			}
 		}
 
@@ -328,6 +310,24 @@ namespace Galvira.FinModel
 			if (nNew > 0)
 			{
 				aDocket?.AddLine(Txt.Format("OnlineBanking_NewEntries", aAcct.AcctName, nNew), "Success");
+			}
+		}
+
+
+		/// <summary>When the bank answered: its report (made into the model's objects by fnCreate) replaces the account's list.</summary>
+		private static void _Replace<TBank, TItem>(Model aModel, OnlineResult aResult, Acct aAcct, BankAnswer<TBank[]> aAnswer, List<TItem> vItems,
+			Func<TBank, TItem> fnCreate, IOnlineDocket aDocket) where TItem : ModelObject
+		{
+			if (!_Check(aAnswer, aResult, aDocket))
+			{
+				return;
+			}
+			vItems.Clear();
+			foreach (TBank aBank in aAnswer.Value)
+			{
+				TItem aItem = fnCreate(aBank);
+				vItems.Add(aItem);
+				aItem.Attach(aModel, aAcct);
 			}
 		}
 
