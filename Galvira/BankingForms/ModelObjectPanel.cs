@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using Galvira.FinModel;
 using Galvira.Forms;
 
 namespace Galvira.BankingForms
@@ -95,7 +96,7 @@ namespace Galvira.BankingForms
 				case null:
 					return string.Empty;
 				case decimal decValue:
-					return decValue.ToString("N" + Math.Max(2, (int)decValue.Scale), CultureInfo.CurrentCulture);
+					return ModelAmount.FormatAmount(decValue, Math.Max(2, (int)decValue.Scale));
 				case DateTime dtValue:
 					return dtValue.TimeOfDay == TimeSpan.Zero ? dtValue.ToShortDateString() : dtValue.ToString(CultureInfo.CurrentCulture);
 				case bool fValue:

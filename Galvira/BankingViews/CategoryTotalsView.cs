@@ -81,7 +81,7 @@ namespace Galvira.BankingViews
 		/// <summary>The period's balance with its currency.</summary>
 		public override string StatusValueDisplayString
 		{
-			get { return ModelAmount.FormatBalance(StatusValue, TotalsAccts.Select(a => a.CurrencyCode).FirstOrDefault()); }
+			get { return ModelAmount.FormatBalance(StatusValue, _TotalsCurrency); }
 		}
 
 
@@ -280,10 +280,17 @@ namespace Galvira.BankingViews
 		}
 
 
-		/// <summary>The entries' sum in the chosen currency (the first added-up account's), converted by the wallet's rates.</summary>
+		/// <summary>The currency of the totals: the first added-up account's.</summary>
+		private string _TotalsCurrency
+		{
+			get { return TotalsAccts.Select(a => a.CurrencyCode).FirstOrDefault(); }
+		}
+
+
+		/// <summary>The entries' sum in the currency of the totals, converted by the wallet's rates.</summary>
 		private decimal _Sum(IEnumerable<AcctStmtEntry> vEntries)
 		{
-			string sCurrency = TotalsAccts.Select(a => a.CurrencyCode).FirstOrDefault();
+			string sCurrency = _TotalsCurrency;
 			return vEntries.Sum(e => ExchangeRate.Convert(Model, e.Amount, e.CurrencyCode, sCurrency) ?? 0m);
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.Json.Serialization;
 
@@ -105,7 +104,7 @@ namespace Galvira.FinModel
 				case "Currency": return m_Currency;
 				case "CountryIcon": return m_Currency;
 				case "Value": return m_Rate;
-				case "Rate": return m_Rate.ToString("N" + Math.Max(2, (int)m_Rate.Scale), CultureInfo.CurrentCulture);
+				case "Rate": return ModelAmount.FormatAmount(m_Rate, Math.Max(2, (int)m_Rate.Scale));
 				case "Date": return m_Date;
 				case "Fixed": return m_Fixed;
 			}
