@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using AppKit;
 using Galvira.AppBase;
 using Xunit;
@@ -14,7 +15,9 @@ namespace BankingZV.Tests
 	/// </summary>
 	public static class TestHost
 	{
-		static TestHost()
+		/// <summary>Runs before any test, so that no test reaches the user's own data and settings.</summary>
+		[ModuleInitializer]
+		internal static void Initialize()
 		{
 			string sRoot = Path.Combine(Path.GetTempPath(), "BankingZV.Tests." + Environment.ProcessId);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(sRoot, "data"));
