@@ -97,81 +97,50 @@ namespace Galvira.StandIn.Bank
 		/// <summary>The standing orders of an account.</summary>
 		public BankAnswer<BankStandingOrder[]> GetStandingOrders(string sIBAN)
 		{
-			lock (m_aFolder.SyncRoot) {
-				BankTrace aTrace = Begin("Standing orders " + BankIban.Format(sIBAN), "Standing orders of " + BankIban.Format(sIBAN));
-				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<BankStandingOrder[]> aRefused);
-				if (aAcct == null) return aRefused;
-				BankStandingOrder[] vStos = m_aFolder.m_vStos.Where(o => o.IBAN == aAcct.IBAN).OrderBy(o => o.NextDate).Select(o => o.Clone()).ToArray();
-				foreach (BankStandingOrder aSto in vStos) aTrace.Response.Add(FormatSto(aSto));
-				return BankFolder.Take(aTrace, vStos, BankFolder.Count(vStos.Length, "standing order", "standing orders") + ".");
-			}
+			return AnswerList(sIBAN, "Standing orders", "Standing orders", false,
+				a => m_aFolder.m_vStos.Where(o => o.IBAN == a.IBAN).OrderBy(o => o.NextDate).Select(o => o.Clone()),
+				(a, o) => FormatSto(o), "standing order", "standing orders");
 		}
 
 
 		/// <summary>The paychecks of the salaries paid to an account.</summary>
 		public BankAnswer<BankPayCheck[]> GetPayChecks(string sIBAN)
 		{
-			lock (m_aFolder.SyncRoot) {
-				BankTrace aTrace = Begin("Paychecks " + BankIban.Format(sIBAN), "Paychecks of " + BankIban.Format(sIBAN));
-				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<BankPayCheck[]> aRefused);
-				if (aAcct == null) return aRefused;
-				BankPayCheck[] vPayChecks = m_aFolder.m_vPayChecks.Where(p => p.IBAN == aAcct.IBAN).OrderBy(p => p.Date).Select(p => p.Clone()).ToArray();
-				foreach (BankPayCheck aPayCheck in vPayChecks) {
-					aTrace.Response.Add(aPayCheck.Id + " " + BankFolder.Day(aPayCheck.Date) + " " + aPayCheck.Employer + ": gross "
-						+ BankFolder.Money(aPayCheck.Gross, aAcct.Currency) + ", net " + BankFolder.Money(aPayCheck.Net, aAcct.Currency));
-				}
-				return BankFolder.Take(aTrace, vPayChecks, BankFolder.Count(vPayChecks.Length, "paycheck", "paychecks") + ".");
-			}
+			return AnswerList(sIBAN, "Paychecks", "Paychecks", false,
+				a => m_aFolder.m_vPayChecks.Where(p => p.IBAN == a.IBAN).OrderBy(p => p.Date).Select(p => p.Clone()),
+				(a, p) => p.Id + " " + BankFolder.Day(p.Date) + " " + p.Employer + ": gross " + BankFolder.Money(p.Gross, a.Currency) + ", net " + BankFolder.Money(p.Net, a.Currency),
+				"paycheck", "paychecks");
 		}
 
 
 		/// <summary>The positions of a depot.</summary>
 		public BankAnswer<BankDepotPosition[]> GetDepot(string sIBAN)
 		{
-			lock (m_aFolder.SyncRoot) {
-				BankTrace aTrace = Begin("Depot " + BankIban.Format(sIBAN), "Depot positions of " + BankIban.Format(sIBAN));
-				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<BankDepotPosition[]> aRefused);
-				if (aAcct == null) return aRefused;
-				if (aAcct.Kind != BankAccountKind.Depot) return BankFolder.Refuse<BankDepotPosition[]>(aTrace, BankError.WrongAccountKind, "The account " + aAcct.IBAN + " is not a depot.");
-				BankDepotPosition[] vPositions = m_aFolder.m_vPositions.Where(p => p.IBAN == aAcct.IBAN).OrderBy(p => p.Name).Select(p => p.Clone()).ToArray();
-				foreach (BankDepotPosition aPosition in vPositions) {
-					aTrace.Response.Add(aPosition.ISIN + " " + aPosition.Name + ": " + aPosition.Quantity.ToString("0.####", CultureInfo.InvariantCulture) + " at "
-						+ BankFolder.Money(aPosition.Price, aPosition.Currency) + " (" + BankFolder.Day(aPosition.PriceDate) + ") = " + BankFolder.Money(aPosition.Value, aPosition.Currency));
-				}
-				return BankFolder.Take(aTrace, vPositions, BankFolder.Count(vPositions.Length, "position", "positions") + ".");
-			}
+			return AnswerList(sIBAN, "Depot", "Depot positions", true,
+				a => m_aFolder.m_vPositions.Where(p => p.IBAN == a.IBAN).OrderBy(p => p.Name).Select(p => p.Clone()),
+				(a, p) => p.ISIN + " " + p.Name + ": " + p.Quantity.ToString("0.####", CultureInfo.InvariantCulture) + " at "
+					+ BankFolder.Money(p.Price, p.Currency) + " (" + BankFolder.Day(p.PriceDate) + ") = " + BankFolder.Money(p.Value, p.Currency),
+				"position", "positions");
 		}
 
 
 		/// <summary>The transactions of a depot (purchases and sales), oldest first.</summary>
 		public BankAnswer<BankDepotTxn[]> GetDepotTxns(string sIBAN)
 		{
-			lock (m_aFolder.SyncRoot) {
-				BankTrace aTrace = Begin("Depot transactions " + BankIban.Format(sIBAN), "Depot transactions of " + BankIban.Format(sIBAN));
-				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<BankDepotTxn[]> aRefused);
-				if (aAcct == null) return aRefused;
-				if (aAcct.Kind != BankAccountKind.Depot) return BankFolder.Refuse<BankDepotTxn[]>(aTrace, BankError.WrongAccountKind, "The account " + aAcct.IBAN + " is not a depot.");
-				BankDepotTxn[] vTxns = m_aFolder.m_vDepotTxns.Where(t => t.IBAN == aAcct.IBAN).OrderBy(t => t.Date).Select(t => t.Clone()).ToArray();
-				foreach (BankDepotTxn aTxn in vTxns) {
-					aTrace.Response.Add(aTxn.Id + " " + BankFolder.Day(aTxn.Date) + " " + aTxn.ISIN + " " + aTxn.Name + ": " + aTxn.Quantity.ToString("0.####", CultureInfo.InvariantCulture)
-						+ " at " + BankFolder.Money(aTxn.Price, aTxn.Currency) + " = " + BankFolder.Money(aTxn.Amount, aTxn.Currency));
-				}
-				return BankFolder.Take(aTrace, vTxns, BankFolder.Count(vTxns.Length, "transaction", "transactions") + ".");
-			}
+			return AnswerList(sIBAN, "Depot transactions", "Depot transactions", true,
+				a => m_aFolder.m_vDepotTxns.Where(t => t.IBAN == a.IBAN).OrderBy(t => t.Date).Select(t => t.Clone()),
+				(a, t) => t.Id + " " + BankFolder.Day(t.Date) + " " + t.ISIN + " " + t.Name + ": " + t.Quantity.ToString("0.####", CultureInfo.InvariantCulture)
+					+ " at " + BankFolder.Money(t.Price, t.Currency) + " = " + BankFolder.Money(t.Amount, t.Currency),
+				"transaction", "transactions");
 		}
 
 
 		/// <summary>The assets the bank reports with an account (its latest valuation of each).</summary>
 		public BankAnswer<BankAsset[]> GetAssets(string sIBAN)
 		{
-			lock (m_aFolder.SyncRoot) {
-				BankTrace aTrace = Begin("Assets " + BankIban.Format(sIBAN), "Assets of " + BankIban.Format(sIBAN));
-				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<BankAsset[]> aRefused);
-				if (aAcct == null) return aRefused;
-				BankAsset[] vAssets = m_aFolder.m_vAssets.Where(a => a.IBAN == aAcct.IBAN).OrderBy(a => a.Name).Select(a => a.Clone()).ToArray();
-				foreach (BankAsset aAsset in vAssets) aTrace.Response.Add(aAsset.Name + ": " + BankFolder.Money(aAsset.Value, aAsset.Currency) + " (" + BankFolder.Day(aAsset.Date) + ")");
-				return BankFolder.Take(aTrace, vAssets, BankFolder.Count(vAssets.Length, "asset", "assets") + ".");
-			}
+			return AnswerList(sIBAN, "Assets", "Assets", false,
+				a => m_aFolder.m_vAssets.Where(x => x.IBAN == a.IBAN).OrderBy(x => x.Name).Select(x => x.Clone()),
+				(a, x) => x.Name + ": " + BankFolder.Money(x.Value, x.Currency) + " (" + BankFolder.Day(x.Date) + ")", "asset", "assets");
 		}
 
 
@@ -322,6 +291,22 @@ namespace Galvira.StandIn.Bank
 			BankAccount aAcct = FindCustomerAcct(sIBAN);
 			if (aAcct == null) aRefused = BankFolder.Refuse<T>(aTrace, BankError.UnknownAccount, "The account " + sIBAN + " is not one of " + Name + "'s accounts.");
 			return aAcct;
+		}
+
+
+		/// <summary>Answers a list that the bank keeps per account (a depot's lists only for a depot), an item a response line.</summary>
+		private BankAnswer<T[]> AnswerList<T>(string sIBAN, string sTitle, string sRequest, bool fDepot,
+			Func<BankAccount, IEnumerable<T>> fnItems, Func<BankAccount, T, string> fnLine, string sOne, string sMany)
+		{
+			lock (m_aFolder.SyncRoot) {
+				BankTrace aTrace = Begin(sTitle + " " + BankIban.Format(sIBAN), sRequest + " of " + BankIban.Format(sIBAN));
+				BankAccount aAcct = CheckAcct(aTrace, sIBAN, out BankAnswer<T[]> aRefused);
+				if (aAcct == null) return aRefused;
+				if (fDepot && aAcct.Kind != BankAccountKind.Depot) return BankFolder.Refuse<T[]>(aTrace, BankError.WrongAccountKind, "The account " + aAcct.IBAN + " is not a depot.");
+				T[] vItems = fnItems(aAcct).ToArray();
+				foreach (T aItem in vItems) aTrace.Response.Add(fnLine(aAcct, aItem));
+				return BankFolder.Take(aTrace, vItems, BankFolder.Count(vItems.Length, sOne, sMany) + ".");
+			}
 		}
 
 
