@@ -917,7 +917,7 @@ namespace Galvira.Forms
 		{
 			get
 			{
-				if (this.FormEnabled)
+				if (!this.FormEnabled)
 					return false;
 
 				foreach (FormToolbarComponent aComponent in m_vToolbarComponents)
