@@ -143,7 +143,7 @@ namespace Galvira.Forms
 
 		public override NSView GetKeyView()
 		{
-			return m_aDateView.DateField.NextKeyView;
+			return m_aDateView.DateField;
 		}
 
 		public override void SetNextKeyView(NSView aView)
