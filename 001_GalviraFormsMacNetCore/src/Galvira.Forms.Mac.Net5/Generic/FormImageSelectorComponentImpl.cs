@@ -162,6 +162,7 @@ namespace Galvira.Forms
           var aSeparatorItem = NSMenuItem.SeparatorItem;
           aSeparatorItem.Title = anImageItem.PrimaryText ?? String.Empty;
           aMenu.AddItem(aSeparatorItem);
+          continue;
         }
 
         var anItem = new NSMenuItem();
@@ -170,8 +171,8 @@ namespace Galvira.Forms
         if (sImageName != null)
         {
           anItem.Image = _GetImage(sImageName);
-          aMenu.AddItem(anItem);
         }
+        aMenu.AddItem(anItem);
       }
 
 			m_aCombo.Menu = aMenu;
