@@ -199,7 +199,7 @@ namespace Galvira.Forms {
 			}
 			if (aImage != null) {
 				if (nHeight < aImage.Size.Height) {
-					nHeight+= aImage.Size.Height;
+					nHeight= aImage.Size.Height;
 				}
 			}
 			return new CGSize(nWidth, nHeight);
