@@ -245,7 +245,7 @@ namespace Galvira.Forms
           _DrawString((sValue ?? string.Empty), g_aFont, AppThemeImplBase<NSColor>.Singleton.ShinyColorTextPrimary, new CGRect(inView.Frame.Width - HMARGIN - aSize.Width, (inView.Frame.Height - aSize.Height) / 2, aSize.Width, aSize.Height));
         }
 
-        var aPrimarySize = _FittedString((sValue == null ? string.Empty : sValue), g_aFont);
+        var aPrimarySize = _FittedString((sPrimary == null ? string.Empty : sPrimary), g_aFont);
         var aSecondarySize = _FittedString((sSecondary == null ? string.Empty : sSecondary), g_aSubTitleFont);
         var nTotalHeight = !string.IsNullOrWhiteSpace(sSecondary) ? aPrimarySize.Height + 2 + aSecondarySize.Height : aPrimarySize.Height;
 
