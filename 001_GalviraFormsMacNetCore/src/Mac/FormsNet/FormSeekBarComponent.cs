@@ -89,6 +89,7 @@ namespace Galvira.Forms
                 m_nMinValue = nMinValue;
                 m_nMaxValue = nMaxValue;
                 OnRangeChanged(EventArgs.Empty);
+                Value = m_nValue;
                 Form.FormRevalidateComponents();
             }
         }
