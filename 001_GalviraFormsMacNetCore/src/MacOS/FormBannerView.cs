@@ -192,12 +192,13 @@ namespace Galvira.Forms
 		{
 			nfloat nheight = VMARGIN * 2 + VEXTRASPACING;
 				
-			CGRect aTitleRect = _FittedString(Title, m_aTitleFont, (int)_TextWidth);
+			int nTextWidth = (int)(nWidth - _TextStartLocation - HMARGIN);
+			CGRect aTitleRect = _FittedString(Title, m_aTitleFont, nTextWidth);
 			nheight += aTitleRect.Height;
 				
 			if (!String.IsNullOrEmpty(m_sSubTitle))
 			{
-				CGRect aSubTitleRect = _FittedString(m_sSubTitle, m_aSubTitleFont, (int)_TextWidth);
+				CGRect aSubTitleRect = _FittedString(m_sSubTitle, m_aSubTitleFont, nTextWidth);
 				// Quatro nudge
 				nheight += aSubTitleRect.Height + 4;
 			}
