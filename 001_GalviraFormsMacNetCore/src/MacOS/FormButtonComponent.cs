@@ -52,7 +52,7 @@ namespace Galvira.Forms
 		
 		public override NSView GetKeyView()
 		{
-			return m_aButton.NextKeyView;
+			return m_aButton;
 		}
 		
 		public override void SetNextKeyView(NSView aView)
