@@ -137,7 +137,7 @@ namespace Galvira.Forms
 				{
 				nfloat nValueWidth = TextView.WidthOfText(m_sValue, _PrimaryFont);
 				nRight -= nValueWidth;
-				_DrawString(m_sValue, _PrimaryFont, aTheme.ShinyColorTextSecondary, new CGRect(nRight, (Bounds.Height - TextView.HeightOfText(m_sValue, 9999, _PrimaryFont)) / 2, nValueWidth, Bounds.Height));
+				_DrawString(m_sValue, _PrimaryFont, aTheme.ShinyColorTextSecondary, new CGRect(nRight, (Bounds.Height - TextView.HeightOfText(m_sValue, 9999, _PrimaryFont)) / 2, nValueWidth, TextView.HeightOfText(m_sValue, 9999, _PrimaryFont)));
 				nRight -= PADDING;
 				}
 
