@@ -72,6 +72,8 @@ namespace AppKit
 		}
 	}
 
+	public delegate bool NSOpenSavePanelUrl(NSSavePanel panel, NSUrl url);
+
 	public partial class NSSavePanel : NSPanel
 	{
 		public NSSavePanel() : base(new CGRect(0, 0, 640, 420), NSWindowStyle.Titled | NSWindowStyle.Resizable, NSBackingStore.Buffered, false) { }
@@ -93,6 +95,8 @@ namespace AppKit
 		public virtual bool CanSelectHiddenExtension { get; set; }
 		public virtual bool TreatsFilePackagesAsDirectories { get; set; }
 		public virtual NSView AccessoryView { get; set; }
+		/// <summary>Asked whether a file may be chosen (nothing is greyed out here).</summary>
+		public virtual NSOpenSavePanelUrl ShouldEnableUrl { get; set; }
 
 		/// <summary>The path the user chose (the console's `choose /path`).</summary>
 		internal virtual void HostSetChosenPath(string sPath)

@@ -106,6 +106,16 @@ namespace Galvira.Forms {
                 }
             }
 
+            if (vsAllowedFileTypes != null && vsAllowedFileTypes.Length > 0) {
+                aOpenPanel.AllowedFileTypes = vsAllowedFileTypes;
+            }
+            if (vsExcludeFileTypes != null && vsExcludeFileTypes.Length > 0) {
+                aOpenPanel.ShouldEnableUrl = (aPanel, aUrl) => {
+                    var sExt = Path.GetExtension (aUrl?.Path ?? string.Empty).TrimStart ('.');
+                    return Array.FindIndex (vsExcludeFileTypes, s => string.Equals ((s ?? string.Empty).TrimStart ('.'), sExt, StringComparison.OrdinalIgnoreCase)) < 0;
+                };
+            }
+
             if (aOpenPanel.RunModal() < 1) {
                 // Cancelled
                 if (fnCancel != null) fnCancel();
@@ -144,7 +154,7 @@ namespace Galvira.Forms {
             
             aAlert.MessageText = sCaption ?? string.Empty;
             aAlert.AddButton ("nobutton");
-            aAlert.Buttons[0].Hidden = true;
+            aAlert.Buttons[aAlert.Buttons.Length - 1].Hidden = true;
             aAlert.InformativeText = sDescription ?? string.Empty;
             aAlert.AlertStyle = NSAlertStyle.Warning;
             if (aWindow.AttachedSheet == null) {
@@ -171,15 +181,16 @@ namespace Galvira.Forms {
 				aAlert.AddButton (sCancel);
 			} else {
 				aAlert.AddButton ("nobutton");
-				aAlert.Buttons[0].Hidden = true;
+				aAlert.Buttons[aAlert.Buttons.Length - 1].Hidden = true;
 			}
             aAlert.InformativeText = sDescription ?? string.Empty;
             aAlert.AlertStyle = NSAlertStyle.Warning;
             if (aWindow.AttachedSheet == null) {
                 
+                int nCancelIndex = aAlert.Buttons.Length - 1;
                 aAlert.BeginSheetForResponse (aWindow, nAction => {
                     //expected response: https://developer.apple.com/documentation/appkit/nsalertfirstbuttonreturn?changes=_1
-                    int nResponseCancel = 1000;
+                    int nResponseCancel = 1000 + nCancelIndex;
                     if (nAction == nResponseCancel && aOnCancel != null) {
                         aOnCancel ();
                     }
