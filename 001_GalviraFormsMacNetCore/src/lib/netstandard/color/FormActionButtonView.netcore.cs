@@ -39,6 +39,7 @@ namespace Galvira.Forms {
             get => m_aImageSource;
             set {
                 m_aImageSource = value;
+                m_aTintedImage = null;
                 ControlView.SetNeedsDisplayInRect (ControlView.Bounds);
             }
         }
