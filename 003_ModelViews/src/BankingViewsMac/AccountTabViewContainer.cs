@@ -487,6 +487,10 @@ namespace Galvira.MacBackingShared
 
     private void ShowPreviousView()
     {
+      if (m_vSections.Count == 0)
+      {
+        return;
+      }
       ViewID eOrderFirst = ViewID.Statement;
       int iCurrentIndex = m_vSections.FindIndex((ViewID nView) => { return nView == m_nCurrentSection; });
       if (iCurrentIndex <= 0)
@@ -503,6 +507,10 @@ namespace Galvira.MacBackingShared
 
     private void ShowNextView()
     {
+      if (m_vSections.Count == 0)
+      {
+        return;
+      }
       ViewID eOrderFirst = ViewID.Statement;
       int iCurrentIndex = m_vSections.FindIndex((ViewID nView) => { return nView == m_nCurrentSection; });
       if (iCurrentIndex < 0 || iCurrentIndex == (m_vSections.Count - 1))
@@ -519,6 +527,10 @@ namespace Galvira.MacBackingShared
 
     private void ShowView(int nNumber)
     {
+      if (m_vSections.Count == 0)
+      {
+        return;
+      }
       if (nNumber != 9) // Special case for last item (exactly 9)
       {
         if (nNumber > m_vSections.Count) // Skip key if not enough items: 1..9
