@@ -90,6 +90,7 @@ namespace Galvira.MacBackingShared
 			}
 			catch (Exception ex)
 			{
+				NSApplication.SharedApplication.EndSheet(g_aBusyWindow.Window);
 				MsgBox.ShowError(Txt.Get("NonAppStoreUpdate_Error"), ex.ToString ());
 			}
 		}
