@@ -33,7 +33,7 @@ namespace Galvira.MacBackingShared
 		}
 		private void _CreateTrackingArea()
 		{
-			NSTrackingAreaOptions aOptions = NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveInActiveApp | NSTrackingAreaOptions.AssumeInside | NSTrackingAreaOptions.InVisibleRect | NSTrackingAreaOptions.EnabledDuringMouseDrag;
+			NSTrackingAreaOptions aOptions = NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.MouseMoved | NSTrackingAreaOptions.ActiveInActiveApp | NSTrackingAreaOptions.AssumeInside | NSTrackingAreaOptions.InVisibleRect | NSTrackingAreaOptions.EnabledDuringMouseDrag;
 			NSTrackingArea aTrackingArea = new NSTrackingArea(this.Bounds, aOptions, this, null);
 			this.AddTrackingArea(aTrackingArea);
 		}
@@ -132,7 +132,8 @@ namespace Galvira.MacBackingShared
 			CGPoint aCurrentPoint = ConvertPointFromView(theEvent.LocationInWindow, null);
 			CGRect aRect = CGRect.Union(new CGRect(m_tDragStartPoint, new CGSize(1, 1)), new CGRect(aCurrentPoint, new CGSize(1, 1)));
 
-			_SelectCellsAtRect(aRect, false);
+			if (m_tDragStartPoint != CGPoint.Empty)
+				_SelectCellsAtRect(aRect, false);
 
 			m_tDragStartPoint = CGPoint.Empty;
 
@@ -183,7 +184,7 @@ namespace Galvira.MacBackingShared
 			if (aIndexSet != null)
 			{
 				aNewIndexSet = new NSMutableIndexSet();
-				for (int nIndex = (int)aIndexSet.FirstIndex; nIndex <= (int)aIndexSet.LastIndex; nIndex++)
+				for (int nIndex = (int)aIndexSet.FirstIndex; aIndexSet.Count > 0 && nIndex <= (int)aIndexSet.LastIndex; nIndex++)
 				{
 					aNewIndexSet.Add(new NSIndexSet(nIndex));
 				}
