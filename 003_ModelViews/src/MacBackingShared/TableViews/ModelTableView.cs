@@ -169,6 +169,7 @@ namespace Galvira.MacBackingShared
 		/// <summary>The context menu of the selected rows (the source's), or an empty menu.</summary>
 		public override NSMenu MenuForEvent(NSEvent theEvent)
 		{
+			base.MenuForEvent(theEvent);
 			ContextMenu aModelMenu = m_aTableSource.GetContextMenu();
 			if (aModelMenu == null)
 			{
