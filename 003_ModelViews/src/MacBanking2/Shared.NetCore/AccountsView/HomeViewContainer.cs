@@ -222,7 +222,7 @@ namespace Galvira.MacBackingShared {
 				}
 			} else {
 				List<Acct> vAccts = new List<Acct> ();
-				foreach (AcctChoice vObject in vObjects) {
+				foreach (object vObject in vObjects) {
 					Acct vAcct = vObject as Acct;
 					if (vAcct != null) {
 						if (vAccts.Contains (vAcct)) continue;
