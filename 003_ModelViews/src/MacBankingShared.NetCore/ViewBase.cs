@@ -716,7 +716,7 @@ namespace Galvira.MacBackingShared {
 
 			if ((m_aSideExpander != null) && ! m_aSideExpander.Hidden) {
 				return new CGRect(ViewMargin.TableLeftRightMargins, (1.0f * ShinyToolbar.DEFAULTHEIGHT) + nChartHeight, Frame.Width - 2 * ViewMargin.TableLeftRightMargins - m_aSideExpander.Frame.Width,
-					Frame.Height - ShinyToolbar.DEFAULTHEIGHT - TopSectionHeight - nChartHeight );
+					Frame.Height - ShinyToolbar.DEFAULTHEIGHT - TopSectionHeight - nChartHeight - nInfoViewHeight);
 			}
 
 			return new CGRect(ViewMargin.TableLeftRightMargins, ShinyToolbar.DEFAULTHEIGHT + nChartHeight, Frame.Width - 2 * ViewMargin.TableLeftRightMargins,
