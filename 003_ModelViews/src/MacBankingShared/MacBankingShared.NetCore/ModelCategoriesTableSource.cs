@@ -179,7 +179,7 @@ namespace Galvira.MacBackingShared
 		bool _ExpandSelectedItem()
 		{
 			Category aCategory = (Category)Table.GetFirstSelectedObject ();
-			if (aCategory.HasChildCategories && !aCategory.IsExpanded)
+			if (aCategory != null && aCategory.HasChildCategories && !aCategory.IsExpanded)
 			{
 				aCategory.Expand ();
 				return true;
@@ -190,7 +190,7 @@ namespace Galvira.MacBackingShared
 		bool _CollapseSelectedItem()
 		{
 		    Category aCategory = (Category)Table.GetFirstSelectedObject ();
-			if (aCategory.HasChildCategories && aCategory.IsExpanded)
+			if (aCategory != null && aCategory.HasChildCategories && aCategory.IsExpanded)
 			{
 				aCategory.Collapse ();
 				return true;
