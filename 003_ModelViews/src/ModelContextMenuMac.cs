@@ -57,12 +57,7 @@ namespace Galvira.MacBackingShared
 
 			if (m_aModelMenu != null && m_aModelMenu.Count > 0)
 			{
-				foreach (ContextMenuItem aMenuItem in m_aModelMenu)
-				{
-					aMenuItem.EnabledChanged -= _ModelItem_EnabledChanged;
-					aMenuItem.NameChanged -= _ModelItem_NameChanged;
-					aMenuItem.IconChanged -= _ModelItem_IconChanged;
-				}
+				_RemoveModelHandlers(m_aModelMenu);
 
 				m_aModelMenu = null;
 			}
@@ -110,6 +105,26 @@ namespace Galvira.MacBackingShared
 		/*
 		 * Private methods
 		 */
+
+		private void _RemoveModelHandlers(CommandStrip aModelMenu)
+		{
+			foreach (CommandInfo aMenuItem in aModelMenu)
+			{
+				aMenuItem.NameChanged -= _ModelItem_NameChanged;
+
+				var aMenuitemModel = aMenuItem as CommandMain;
+				if (aMenuitemModel != null)
+					aMenuitemModel.EnabledChanged -= _ModelItem_EnabledChanged;
+
+				var aContextItem = aMenuItem as ContextMenuItem;
+				if (aContextItem != null)
+					aContextItem.IconChanged -= _ModelItem_IconChanged;
+
+				var aSubmenu = aMenuItem as CommandStrip;
+				if (aSubmenu != null)
+					_RemoveModelHandlers(aSubmenu);
+			}
+		}
 
 		private void _CreateMenu(NSMenu aMenu, CommandStrip aModelMenu)
 		{
