@@ -341,7 +341,7 @@ public class SideExpander : NSView
 		}
 		else
 		{
-			m_aExpandCollapseButton.Frame = new CGRect(0, 0 ,HeaderHeight, this.Frame.Height); 
+			m_aExpandCollapseButton.Frame = new CGRect(0, 0 ,ThinWidth, this.Frame.Height); 
 			m_aExpandedContainerView.Frame = new CGRect(ThinWidth, 4, ExpandedWidth, ExpandedViewHeight);
 		}
 
