@@ -319,8 +319,15 @@ namespace Galvira.MacBackingShared
 
             m_aRangeDateSelector.SetContent(m_vCollectionViews);
 
-            DateTime nStartDate = CategoryTotalsView.CurrentSelection.StartDate;
-            DateTime nEndDate = CategoryTotalsView.CurrentSelection.EndDate;
+            CategoryTotalsSelection aSelection = CategoryTotalsView.CurrentSelection;
+
+            if (aSelection == null) {
+                m_fSettingMonthRange = false;
+                return;
+            }
+
+            DateTime nStartDate = aSelection.StartDate;
+            DateTime nEndDate = aSelection.EndDate;
             
             bool IsInCurrentSelection(BankingChartsBarChart aChart)
             {
