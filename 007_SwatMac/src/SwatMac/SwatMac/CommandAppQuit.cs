@@ -28,7 +28,7 @@ namespace Galvira.SuperWallet
 
         public override void Execute(object aContext)
         {
-            AppKit.NSApplication.SharedApplication.KeyWindow.PerformClose(AppKit.NSApplication.SharedApplication.KeyWindow);
+            AppKit.NSApplication.SharedApplication.Terminate(AppKit.NSApplication.SharedApplication);
         }
     }
 	/// @}
