@@ -169,7 +169,7 @@ namespace Galvira.BankingForms
 
 		private static bool _SamePosition(AcctPortfTxn aTxn, AcctPortfItem aItem)
 		{
-			return !String.IsNullOrEmpty(aItem.ISIN) ? aTxn.ISIN == aItem.ISIN : aTxn.Name == aItem.Name;
+			return aTxn.Acct == aItem.Acct && (!String.IsNullOrEmpty(aItem.ISIN) ? aTxn.ISIN == aItem.ISIN : aTxn.Name == aItem.Name);
 		}
 	}
 }
