@@ -1,7 +1,6 @@
 using AppKit;
 using CoreGraphics;
 using Galvira.FinModel;
-using Galvira.Mac;
 
 namespace Galvira.BankingForms
 {
@@ -41,7 +40,12 @@ namespace Galvira.BankingForms
 				return null;
 			}
 			int nSize = fSmall ? 10 : 14;
-			return Image.TintImage(new NSImage(new CGSize(nSize, nSize)), aColor);
+			NSImage aImage = new NSImage(new CGSize(nSize, nSize));
+			aImage.LockFocus();
+			aColor.SetFill();
+			NSGraphics.RectFill(new CGRect(0, 0, nSize, nSize));
+			aImage.UnlockFocus();
+			return aImage;
 		}
 	}
 }
