@@ -120,7 +120,10 @@ namespace Galvira.BankingForms
 				}
 				if (aPaymt is AcctStmtEntry aEntry)
 				{
-					aEntry.m_ValueDate = tDate;
+					if (fNew || !(aPaymt.Acct?.IsOnlineAccount ?? false))
+					{
+						aEntry.m_ValueDate = tDate;
+					}
 					aEntry.m_Flag = g_vFlags[Math.Max(0, m_aFlagComp.SelectedIndex)];
 				}
 				aPaymt.EndUpdate();

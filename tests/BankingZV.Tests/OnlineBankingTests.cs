@@ -123,6 +123,12 @@ namespace BankingZV.Tests
 			// exchange rates came with it, and the USD account counts in the total
 			Assert.Equal(3, ModelViewFactory.CreateModelView<ExchangeRatesView>(ViewID.NavExchangeRates_V0, null, aHost.Model).GetObjects().Length);
 			Assert.Contains("< 1 EUR = 1.0832 USD", new OnlineTracesView(aHost.Model).GetObjects().First().LoadTraceData().TraceText);	// in the send and receive's trace
+
+			// a category given to a booked entry keeps the bank's value date
+			aHost.Answer("pick Edit…", "type \"Category:\" Housing", "click OK");
+			aHost.Run("select ModelTableView 0", "click \"More actions\"");
+			AcctStmtEntry aRent = _Entries(aGiro).First();
+			Assert.Equal(("Housing", new DateTime(2026, 11, 1)), (aRent.UserCategory, aRent.ValueDate));
 		}
 
 		[Fact]
