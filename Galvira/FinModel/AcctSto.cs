@@ -45,9 +45,9 @@ namespace Galvira.FinModel
 			{
 				int nMonths = Math.Max(1, m_IntervalMonths);
 				DateTime tNext = m_Date;
-				while (tNext < DateTime.Today)
+				for (int i = 1; tNext < DateTime.Today; i++)
 				{
-					tNext = tNext.AddMonths(nMonths);
+					tNext = m_Date.AddMonths(nMonths * i);
 				}
 				return (m_LastDate.HasValue && tNext > m_LastDate.Value) ? (DateTime?)null : tNext;
 			}

@@ -110,6 +110,11 @@ namespace BankingZV.Tests
 			AcctSto aSto = new AcctStosView(aAcct).GetObjects().Single();
 			Assert.True(aSto.IsInOutbox);
 			Assert.Equal(OutboxOrderType.Sto, ModelViewFactory.CreateModelView<OutboxView>(ViewID.Outbox, null, aHost.Model).GetObjects().Single().OrderType);
+
+			// one on the 31st runs on each month's last day
+			aSto.Date = new DateTime(DateTime.Today.Year - 1, 1, 31);
+			DateTime tNext = aSto.NextDate.Value;
+			Assert.Equal(DateTime.DaysInMonth(tNext.Year, tNext.Month), tNext.Day);
 		}
 
 		/// <summary>The console's output; when a file is printed (`print &lt;path&gt;`), it keeps the file's text (the viewer deletes its file when it closes).</summary>
