@@ -43,7 +43,7 @@ namespace Galvira.FinModel
 			}
 			foreach (ViewID nFlag in Enum.GetValues(typeof(ViewID)))
 			{
-				if (nFlag != ViewID.None && (nViewID & nFlag) == nFlag && ((int)nFlag & ((int)nFlag - 1)) == 0)
+				if (nFlag != ViewID.None && nFlag != nViewID && (nViewID & nFlag) == nFlag && ((int)nFlag & ((int)nFlag - 1)) == 0)
 				{
 					return GetViewName(nFlag);
 				}
