@@ -87,9 +87,15 @@ namespace Galvira.Mac
 			if (m_aBackgroundFillColor == null)
 				return;
 			CGRect aRect = new CGRect(Bounds.X, Bounds.Y + BackgroundColorPaddingBottom, Bounds.Width, Bounds.Height - BackgroundColorPaddingTop - BackgroundColorPaddingBottom);
-			nfloat nRadius = (nfloat)Math.Max(Math.Max((double)TopLeftRadius, (double)TopRightRadius), Math.Max((double)BottomLeftRadius, (double)BottomRightRadius));
+			NSBezierPath aPath = new NSBezierPath();
+			aPath.MoveTo(new CGPoint(aRect.GetMidX(), aRect.GetMinY()));
+			aPath.AppendPathWithArc(new CGPoint(aRect.GetMaxX(), aRect.GetMinY()), new CGPoint(aRect.GetMaxX(), aRect.GetMaxY()), BottomRightRadius);
+			aPath.AppendPathWithArc(new CGPoint(aRect.GetMaxX(), aRect.GetMaxY()), new CGPoint(aRect.GetMinX(), aRect.GetMaxY()), TopRightRadius);
+			aPath.AppendPathWithArc(new CGPoint(aRect.GetMinX(), aRect.GetMaxY()), new CGPoint(aRect.GetMinX(), aRect.GetMinY()), TopLeftRadius);
+			aPath.AppendPathWithArc(new CGPoint(aRect.GetMinX(), aRect.GetMinY()), new CGPoint(aRect.GetMaxX(), aRect.GetMinY()), BottomLeftRadius);
+			aPath.ClosePath();
 			m_aBackgroundFillColor.SetFill();
-			NSBezierPath.FromRoundedRect(aRect, nRadius, nRadius).Fill();
+			aPath.Fill();
 			}
 		}
 	}

@@ -52,6 +52,7 @@ namespace AppKit
 
 		public void MoveTo(CGPoint point) { }
 		public void LineTo(CGPoint point) { }
+		public void AppendPathWithArc(CGPoint point1, CGPoint point2, nfloat radius) { }
 		public void ClosePath() { }
 		public void AppendPathWithRect(CGRect rect) => Bounds = Bounds.IsEmpty ? rect : CGRect.Union(Bounds, rect);
 		public void Fill() { }
