@@ -158,7 +158,7 @@ namespace Galvira.Mac
 		/// </summary>
 		public NSPopUpButton CreatePopupButton(NSMenu aMenu, string sTitle, NSImage aImage)
 			{
-			var aButton = new NSPopUpButton(new CGRect(0, 0, DefaultTextButtonWidth, DEFAULITEMHEIGHT), false);
+			var aButton = new NSPopUpButton(new CGRect(0, 0, DefaultTextButtonWidth, DEFAULITEMHEIGHT), true);
 			aButton.Menu = aMenu ?? new NSMenu();
 			aButton.Title = sTitle ?? string.Empty;
 			if (aImage != null)
