@@ -117,8 +117,8 @@ namespace Galvira.Mac
 			nfloat nInset = m_nBorderLineWidth / 2;
 			nfloat nLeft = Bounds.Left + nInset;
 			nfloat nRight = Bounds.Right - nInset;
-			nfloat nBottom = Bounds.Bottom - nInset;
-			nfloat nTop = Bounds.Top + nInset;
+			nfloat nBottom = IsFlipped ? Bounds.Bottom - nInset : Bounds.Top + nInset;
+			nfloat nTop = IsFlipped ? Bounds.Top + nInset : Bounds.Bottom - nInset;
 			if ((m_nDrawBorders & BorderSides.Left) != 0)
 				{
 				NSBezierPath.StrokeLine(new CGPoint(nLeft, nTop), new CGPoint(nLeft, nBottom));
