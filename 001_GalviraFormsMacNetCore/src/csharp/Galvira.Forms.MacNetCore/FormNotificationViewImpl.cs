@@ -27,6 +27,7 @@ public class FormNotificationView : NSView
 		set
         {
             m_aImageSource = value;
+            m_aTintedImage = null;
 			SetNeedsDisplayInRect(Bounds);
 		}
     }
