@@ -295,7 +295,7 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>
-		/// A payee from a scanned payment code: its data shown read-only (the payee editor comes with the lists issue).
+		/// A payee from a scanned payment code: its data shown read-only.
 		/// </summary>
 		public void NewGrabbedPayee(PaymtGrab aGrab)
 		{
@@ -303,7 +303,7 @@ namespace Galvira.BankingForms
 		}
 
 		/// <summary>
-		/// A transfer from a scanned payment QR code: its data shown read-only (the payment editor comes with the payments issue).
+		/// A transfer from a scanned payment QR code: its data shown read-only.
 		/// </summary>
 		public void NewShinyRemittFromQRCode(string sQRCode)
 		{

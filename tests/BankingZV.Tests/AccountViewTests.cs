@@ -10,7 +10,7 @@ using Xunit.Abstractions;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 7: the account tabs of the banking window, driven through the window (BankingHost) and the console's
+	/// The account tabs of the banking window, driven through the window (BankingHost) and the console's
 	/// commands as a user would; then the rules the views rest on (balances, filters, quick search).
 	/// </summary>
 	public class AccountViewTests

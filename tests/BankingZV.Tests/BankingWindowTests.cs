@@ -16,7 +16,7 @@ using Xunit;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 6: the program's start chain into the banking window (part 003) and the banking model's core.
+	/// The program's start chain into the banking window (part 003) and the banking model's core.
 	/// </summary>
 	public class BankingWindowTests
 	{

@@ -9,7 +9,7 @@ using Xunit.Abstractions;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 10: the Bluetooth TAN reader host of part 004 (HHDHost) on the CoreBluetooth stand-in, whose radio finds one
+	/// The Bluetooth TAN reader host of part 004 (HHDHost) on the CoreBluetooth stand-in, whose radio finds one
 	/// chipTAN reader that echoes what it is sent. CoreBluetooth answers on the main queue, so the tests run that queue.
 	/// </summary>
 	[Collection("MainQueue")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 2: the rules the forms rest on: component validation, amounts, date ranges.
+	/// The rules the forms rest on: component validation, amounts, date ranges.
 	/// </summary>
 	public class FormRulesTests
 	{

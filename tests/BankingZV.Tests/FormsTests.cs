@@ -6,7 +6,7 @@ using Xunit;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 2: the forms library (part 001) as a program uses it, answered on the console.
+	/// The forms library (part 001) as a program uses it, answered on the console.
 	/// </summary>
 	public class FormsTests
 	{

@@ -10,7 +10,7 @@ using Xunit.Abstractions;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 8: the list views of the banking window (payees, payers, invoices, mandates, categories, category totals,
+	/// The list views of the banking window (payees, payers, invoices, mandates, categories, category totals,
 	/// search, outbox, accounts, online traces), driven through the window (BankingHost) and the console as a user would;
 	/// then the rules the lists rest on (category totals and budget ratings, search matching, mandate options).
 	/// </summary>

@@ -13,7 +13,7 @@ using Xunit.Abstractions;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 9: online banking through the banking window and the console, on a copy of the sample bank (the setting
+	/// Online banking through the banking window and the console, on a copy of the sample bank (the setting
 	/// BankFolder points at it): a bank contact brings its accounts, send and receive merges the entries once, an order
 	/// from the outbox is booked and comes back, a wrong PIN is refused with a trace, and -Cmd does the same without the window.
 	/// </summary>

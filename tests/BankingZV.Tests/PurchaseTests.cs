@@ -15,7 +15,7 @@ using Xunit;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 5: the App Store purchase (part 005) when the app is the sandboxed App Store build, the licence panel (part 006)
+	/// The App Store purchase (part 005) when the app is the sandboxed App Store build, the licence panel (part 006)
 	/// when it is not, and the receipt parser on receipts that the tests build.
 	/// </summary>
 	public class PurchaseTests

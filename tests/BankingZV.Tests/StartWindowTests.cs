@@ -16,7 +16,7 @@ using Xunit.Abstractions;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 4: the start window (part 007), shown by SwatAppDelegate's DidFinishLaunching on the console host and
+	/// The start window (part 007), shown by SwatAppDelegate's DidFinishLaunching on the console host and
 	/// driven by console commands, over empty wallet folders.
 	/// </summary>
 	public class StartWindowTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 16: Update Now runs the package update (download, signature check, which fails here), and opening a wallet
+	/// Update Now runs the package update (download, signature check, which fails here), and opening a wallet
 	/// checks for updates in the background unless the box is off; an update description is served on a free local port.
 	/// </summary>
 	public class UpdateTests

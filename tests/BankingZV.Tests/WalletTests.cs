@@ -13,7 +13,7 @@ using Xunit;
 namespace BankingZV.Tests
 {
 	/// <summary>
-	/// Issue 3: the wallet jobs of the start forms (part 006) on the wallet model, on real wallet files in a temporary folder.
+	/// The wallet jobs of the start forms (part 006) on the wallet model, on real wallet files in a temporary folder.
 	/// </summary>
 	public class WalletTests
 	{
