@@ -12,8 +12,8 @@ namespace Galvira.BankingForms
 {
 	/// <summary>
 	/// The forms of the model's objects, shown through a host: accounts, groups, payments, entries and the other list
-	/// objects. The account editor's jobs (account details, groups, deleting) are full forms; the other objects are
-	/// shown read-only in a plain form until their own issues bring their editors.
+	/// objects. Exchange rates, outbox orders and grabbed payees are shown read-only in a plain form; the others have
+	/// forms of their own.
 	/// </summary>
 	public class Payments
 	{
@@ -96,7 +96,7 @@ namespace Galvira.BankingForms
 				() => fnCompletion?.Invoke());
 		}
 
-		// ---- objects shown read-only until their issues (payments, lists) ----
+		// ---- payments, standing orders and entries, and the list objects ----
 
 		/// <summary>Shows a payment, a standing order or an entry (read-only).</summary>
 		public void ShowPaymt(Paymt aPaymt)

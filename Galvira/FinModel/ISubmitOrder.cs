@@ -2,7 +2,7 @@ namespace Galvira.FinModel
 {
 	/// <summary>
 	/// An order that an order form submits (a payment, a standing order): it goes to the outbox and is sent with send and receive.
-	/// The orders and their forms come with the payments issue; the banking window passes them on to the form.
+	/// The banking window passes them on to the order form.
 	/// </summary>
 	public interface ISubmitOrder
 	{

@@ -13,7 +13,7 @@ internal class FormSelectorComponentImpl : FormSelectorComponent
 	{
 		m_aCombo = ElementFactory.CreateNSPopUpButton();
 		m_aCombo.WantsLayer                     = true;
-		m_aCombo.AutoresizingMask               = 0;                                //WOR-15525
+		m_aCombo.AutoresizingMask               = 0;
 
 		m_aMandatoryButton = CreateMandatoryButton();
 
