@@ -63,7 +63,7 @@ namespace Galvira.MacBackingShared
 
 			this.AddSubview(aShinyToolbar);
 
-			var aTabView = new NSTabView(new CGRect((float)LEFTVIEWWIDTH, 8, Frame.Width - HMARGIN - LEFTVIEWWIDTH, Frame.Height - ShinyToolbar.DEFAULTHEIGHT + 2));
+			var aTabView = new NSTabView(new CGRect(LEFTVIEWWIDTH, 8, Frame.Width - HMARGIN - LEFTVIEWWIDTH, Frame.Height - ShinyToolbar.DEFAULTHEIGHT + 2));
 			aTabView.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
 			aTabView.BorderType = NSTabViewBorderType.None;
 			this.AddSubview(aTabView);

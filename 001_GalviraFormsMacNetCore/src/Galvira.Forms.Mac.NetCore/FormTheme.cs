@@ -49,7 +49,7 @@ namespace Galvira.Forms
         {
             get
             {
-                return ((AppThemeImplBase<NSColor>)AppThemeImplBase<NSColor>.Singleton).ShinyColorBackground;
+                return AppThemeImplBase<NSColor>.Singleton.ShinyColorBackground;
             }
         }
 
@@ -57,7 +57,7 @@ namespace Galvira.Forms
         {
             get
             {
-                return ((AppThemeImplBase<NSColor>)AppThemeImplBase<NSColor>.Singleton).GetColorByName("ShinyColorBackgroundControl");
+                return AppThemeImplBase<NSColor>.Singleton.GetColorByName("ShinyColorBackgroundControl");
             }
         }
 
@@ -65,7 +65,7 @@ namespace Galvira.Forms
         {
             get
             {
-                return ((AppThemeImplBase<NSColor>)AppThemeImplBase<NSColor>.Singleton).ShinyColorBackground;
+                return AppThemeImplBase<NSColor>.Singleton.ShinyColorBackground;
             }
         }
     }

@@ -104,7 +104,7 @@ namespace Galvira.Forms
 				if (g_aStatusFailIcon == null)
 				{
           var aTint = AppTheme.Singleton.ShinyColorIconError;
-          var aRedIcon = GetImage(Keys.StatusFail, (NSColor)aTint);
+          var aRedIcon = GetImage(Keys.StatusFail, aTint);
           g_aStatusFailIcon = Image.CombineImages(GetImage(Keys.StatusMask), aRedIcon, null);
         }
 
@@ -120,7 +120,7 @@ namespace Galvira.Forms
         if (g_aStatusInfoIcon == null)
         {
           var aTint = AppTheme.Singleton.ShinyColorIconInfo;
-          var aBlueIcon = GetImage(Keys.StatusInfo, (NSColor)aTint);
+          var aBlueIcon = GetImage(Keys.StatusInfo, aTint);
           g_aStatusInfoIcon = Image.CombineImages(GetImage(Keys.StatusMask), aBlueIcon, null);
         }
 
@@ -136,7 +136,7 @@ namespace Galvira.Forms
 				if (g_aStatusSuccessIcon == null)
         {
           var aTint = AppTheme.Singleton.ShinyColorIconSuccess;
-          var aGreenIcon = GetImage(Keys.StatusSuccess, (NSColor)aTint);
+          var aGreenIcon = GetImage(Keys.StatusSuccess, aTint);
           g_aStatusSuccessIcon = Image.CombineImages(GetImage(Keys.StatusMask), aGreenIcon, null);
         }
 
@@ -152,7 +152,7 @@ namespace Galvira.Forms
 				if (g_aStatusSyncIcon == null)
         {
           var aTint = AppTheme.Singleton.ShinyColorIconInfo;
-          var aBlueIcon = GetImage(Keys.StatusSync, (NSColor)aTint);
+          var aBlueIcon = GetImage(Keys.StatusSync, aTint);
           g_aStatusSyncIcon = Image.CombineImages(GetImage(Keys.StatusMask), aBlueIcon, null);
         }
 
@@ -168,7 +168,7 @@ namespace Galvira.Forms
 				if (g_aStatusWarnIcon == null)
         {
           var aTint = AppTheme.Singleton.ShinyColorIconWarn;
-          var aYellowIcon = GetImage(Keys.StatusWarn, (NSColor)aTint);
+          var aYellowIcon = GetImage(Keys.StatusWarn, aTint);
           g_aStatusWarnIcon = Image.CombineImages(GetImage(Keys.StatusMask), aYellowIcon, null);
         }
 

@@ -182,7 +182,7 @@ namespace Galvira.MacBackingShared
 
 		protected override bool IndentedDivider()
 		{
-			return (LocalAcct.Group != null && ((AcctChoice)LocalAcct).IndentedDivider);
+			return (LocalAcct.Group != null && LocalAcct.IndentedDivider);
 		}
 
 		protected override string GetPrimaryString()

@@ -102,7 +102,7 @@ namespace Galvira.Forms
 				
 				var aImageSize = CGSize.Empty;
 				var aImage = Image;
-				var nPadding = Enabled != false ? (nfloat) PADDING : 0;
+				var nPadding = Enabled != false ? PADDING : 0;
 
 				if ( aImage != null )
 				{

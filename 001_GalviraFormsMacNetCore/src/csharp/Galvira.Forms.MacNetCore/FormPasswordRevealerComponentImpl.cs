@@ -240,7 +240,7 @@ namespace Galvira.Forms
 		// ---------------------------------------------------------------------------
 		private NSTextField _VisibleField
 			{
-			get { return m_fRevealed ? m_aPlainField : (NSTextField)m_aSecureField; }
+			get { return m_fRevealed ? m_aPlainField : m_aSecureField; }
 			}
 
 		private void _SetRevealed(bool fRevealed)

@@ -82,7 +82,7 @@ namespace Galvira.MacBackingShared
 
 			AddLeftCommandButton(aSendReceiveCommand);
 
-			NSButton aContextMenuButton = (NSButton)aToolBar.AddRightImageToolBarButton(Txt.Get("View_ContextMenu"), FinModelImages.GetToolTemplate(FormIconsSourceCollection.Singleton, "ToolContextMenu"), null);
+			NSButton aContextMenuButton = aToolBar.AddRightImageToolBarButton(Txt.Get("View_ContextMenu"), FinModelImages.GetToolTemplate(FormIconsSourceCollection.Singleton, "ToolContextMenu"), null);
 
 			aContextMenuButton.Activated += (sender, e) =>
 			{

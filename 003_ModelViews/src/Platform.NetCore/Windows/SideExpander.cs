@@ -46,9 +46,9 @@ public class SideExpander : NSView
 
 	public SideExpander()
 	{
-		m_aIconColor = ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).GetColorByName("ShinyColorTextPanelFrame");
-		m_aTextColor = ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).GetColorByName("ShinyColorTextPanelFrame");
-		m_aBackgroundColor = ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).GetColorByName("ShinyColorBackgroundPanelFrame");
+		m_aIconColor = Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.GetColorByName("ShinyColorTextPanelFrame");
+		m_aTextColor = Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.GetColorByName("ShinyColorTextPanelFrame");
+		m_aBackgroundColor = Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.GetColorByName("ShinyColorBackgroundPanelFrame");
 
 		m_aExpandedContainerView = new NSView();
 		m_aExpandedContainerView.WantsLayer = true;

@@ -49,7 +49,7 @@ namespace Galvira.StartForms
         {
             StartSetupWizard aSetup = (StartSetupWizard)aObject;
 
-            aSetup.BiometricLogin = (Boolean)m_aTouchIDSwitch.Checked;
+            aSetup.BiometricLogin = m_aTouchIDSwitch.Checked;
         }
     }
 }

@@ -268,7 +268,7 @@ namespace Galvira.Forms
                 {                           
                     if (aRowView.Selected)
                     {
-                        aRowView.BackgroundColor = ((AppBase.AppThemeImplBase<NSColor>)AppBase.AppThemeImplBase<NSColor>.Singleton).ShinyColorBackgroundSelected;
+                        aRowView.BackgroundColor = AppBase.AppThemeImplBase<NSColor>.Singleton.ShinyColorBackgroundSelected;
                     }
                     else
                     {

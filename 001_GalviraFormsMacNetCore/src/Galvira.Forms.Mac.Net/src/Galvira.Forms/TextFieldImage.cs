@@ -15,7 +15,7 @@ namespace Galvira.Forms
             this.Cell = new TextFieldImageCell("str");  // Default Orientation: Horizontal
             this.Cell.BezelStyle = NSTextFieldBezelStyle.Square;  // line border
 
-            ((NSTextFieldCell)this.Cell).Bezeled = true;
+            this.Cell.Bezeled = true;
             this.StringValue = string.Empty;
         }
         

@@ -58,7 +58,7 @@ public class OnlineTracesHeadingTable : NSTableView
 		this.GridStyleMask = NSTableViewGridStyle.DashedHorizontalGridLine;
 
 		m_aSource = new TableHeadingViewSource();
-		this.Source = (NSTableViewSource) m_aSource;
+		this.Source = m_aSource;
 	}
 
 	public void SetTrace(OnlineTrace aTrace)

@@ -93,7 +93,7 @@ public sealed class OnlineTracesTable : NSTableView
 				NSTableRowView t = atableView.Subviews[i] as NSTableRowView;
 				if (t != null)
 				{
-					t.BackgroundColor = t.Selected ? ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).ShinyColorBackgroundSelected : NSColor.Clear;
+					t.BackgroundColor = t.Selected ? Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.ShinyColorBackgroundSelected : NSColor.Clear;
 				}
 			}
 			atableView.SetNeedsDisplayInRect(atableView.VisibleRect());

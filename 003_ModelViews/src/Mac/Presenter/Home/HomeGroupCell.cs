@@ -125,13 +125,13 @@ namespace Galvira.MacBackingShared {
             m_aBalanceField.SizeToFit();
             NFloat fWidth = m_aBalanceField.Frame.Width;
             m_aBalanceField.SetFrameSize(new CGSize(fWidth, m_aBalanceField.Frame.Height));
-            m_aBalanceField.SetFrameOrigin(new CGPoint(Frame.Width -fWidth - 12 , fPositionYOffset + (((float)HEADERHEIGHT - m_aBalanceField.Frame.Height)/2)));
+            m_aBalanceField.SetFrameOrigin(new CGPoint(Frame.Width -fWidth - 12 , fPositionYOffset + ((HEADERHEIGHT - m_aBalanceField.Frame.Height)/2)));
 
             NFloat fXpos = m_aImageView != null?96:38;
 
             m_aTotalLabel.SizeToFit();
             m_aTotalLabel.SetFrameSize(new CGSize(Frame.Width - fXpos - 12 - fWidth, m_aTotalLabel.Frame.Height));
-            m_aTotalLabel.SetFrameOrigin(new CGPoint(fXpos, fPositionYOffset + (((float)HEADERHEIGHT - m_aTotalLabel.Frame.Height)/2)));
+            m_aTotalLabel.SetFrameOrigin(new CGPoint(fXpos, fPositionYOffset + ((HEADERHEIGHT - m_aTotalLabel.Frame.Height)/2)));
 
             //EVENT
             if (m_aExpandCollapseButton != null) {

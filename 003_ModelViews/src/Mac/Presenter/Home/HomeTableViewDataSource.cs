@@ -117,12 +117,12 @@ namespace Galvira.MacBackingShared {
             if(aToChoice is not AcctChoice)
                 return NSDragOperation.None;
 
-            var aFromChoice = ModelViewObjects.Values.ElementAt((int)nTableRowIndexFrom);
+            var aFromChoice = ModelViewObjects.Values.ElementAt(nTableRowIndexFrom);
             if(aFromChoice is not Acct and not AcctGroup)
                 return NSDragOperation.None;
 
             if(aFromChoice is AcctGroup) {
-                if(!_CanMoveGroup((int)nTableRowIndexFrom,(int)nTableRowIndexTo)  )
+                if(!_CanMoveGroup(nTableRowIndexFrom,(int)nTableRowIndexTo)  )
                     return NSDragOperation.None;
             }
             else if(aFromChoice is Acct) {

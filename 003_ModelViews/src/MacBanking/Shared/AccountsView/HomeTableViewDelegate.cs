@@ -48,9 +48,9 @@ namespace Galvira.MacBackingShared {
 					default:
 						return 1;
 					case AcctChoiceType.Acct:
-						return HomeAcctCell.CalculateHeight ((int)itemsCount, (float)tableView.Frame.Width);
+						return HomeAcctCell.CalculateHeight (itemsCount, (float)tableView.Frame.Width);
 					case AcctChoiceType.Group:
-						return HomeGroupCell.CalculateHeight ((int)itemsCount);
+						return HomeGroupCell.CalculateHeight (itemsCount);
 					case AcctChoiceType.All:
 						return HomeGroupCell.CalculateHeight (0);
 				}

@@ -65,7 +65,7 @@ namespace Galvira.SuperWallet
 
         private static AppThemeImplBase<NSColor> Theme
         {
-            get { return (AppThemeImplBase<NSColor>)AppThemeImplBase<NSColor>.Singleton; }
+            get { return AppThemeImplBase<NSColor>.Singleton; }
         }
 
 

@@ -88,11 +88,11 @@ public class ToolBarCommandButton : NSToolbarItem {
 	}
 	private void _UpdateButton() {
 		// Enable/dissable underlying NSButton
-		((NSControl)m_aButton).Enabled = Enabled;
+		m_aButton.Enabled = Enabled;
 
 		// Style the button (for the toolbar)
 		if (m_aEnabledHighlightColor != null) {
-			if (((NSControl)m_aButton).Enabled) {
+			if (m_aButton.Enabled) {
 				m_aButton.BackgroundColor = m_aEnabledHighlightColor;
 				m_aButton.Tint = AppThemeImplBase<NSColor>.Singleton.ShinyColorBrandingText;
 				m_aButton.OnTint = AppThemeImplBase<NSColor>.Singleton.ShinyColorBrandingText;
@@ -104,7 +104,7 @@ public class ToolBarCommandButton : NSToolbarItem {
 
 			View.SetFrameSize(new CGSize(TOOLBARBUTTONWIDTH, TOOLBARBUTTONHEIGHT));
 			m_aButton.NeedsToDraw(m_aButton.Frame);
-			((NSControl)m_aButton).SetNeedsDisplay();
+			m_aButton.SetNeedsDisplay();
 		}
 	}
 }

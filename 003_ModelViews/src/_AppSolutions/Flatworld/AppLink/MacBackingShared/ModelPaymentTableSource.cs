@@ -66,7 +66,7 @@ namespace Galvira.MacBackingShared {
             }
 
             if (sColumnIdentifier == "Category") {
-                var sCategoryName = Categories.FormatCategoryForGrid((string)((ModelObject)aPaymt).GetTableValue(sColumnIdentifier));
+                var sCategoryName = Categories.FormatCategoryForGrid((string)aPaymt.GetTableValue(sColumnIdentifier));
                 var  aButton = TableCellHelpers.GetTableCategoryButton(sCategoryName);
                 aButton.Clicked += (sender, e) => {
                     aTableView.SelectRow(fRow, false);

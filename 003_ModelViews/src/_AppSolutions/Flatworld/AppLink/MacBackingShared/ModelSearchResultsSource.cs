@@ -39,7 +39,7 @@ namespace Galvira.MacBackingShared {
             Paymt aPaymt = m_vSearchResult[fRow];
 
             if (sIdentifer == "Category") {
-                var sCategoryName = Categories.FormatCategoryForGrid((string)((ModelObject)aPaymt).GetTableValue(sIdentifer));
+                var sCategoryName = Categories.FormatCategoryForGrid((string)aPaymt.GetTableValue(sIdentifer));
                 var aButton = TableCellHelpers.GetTableCategoryButton(sCategoryName);
                 aButton.Clicked += (sender, e) => {
                     tableView.SelectRow(fRow, false);

@@ -63,7 +63,7 @@ namespace Galvira.MacBackingShared {
             AcctSto aAcctSto = m_vStos[fRow];
 
             if (sColumnIdentifier == "Category") {
-                var sCategoryName = Categories.FormatCategoryForGrid((string)((ModelObject)aAcctSto).GetTableValue(sColumnIdentifier));
+                var sCategoryName = Categories.FormatCategoryForGrid((string)aAcctSto.GetTableValue(sColumnIdentifier));
                 var aButton = TableCellHelpers.GetTableCategoryButton(sCategoryName);
                 aButton.Clicked += (sender, e) => {
                     tableView.SelectRow(fRow, false);

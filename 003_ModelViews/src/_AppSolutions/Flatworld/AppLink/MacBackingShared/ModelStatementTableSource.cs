@@ -74,7 +74,7 @@ namespace Galvira.MacBackingShared {
             }
 
             if (sColumnIdentifier == "Category") {
-                var sCategoryName = Categories.FormatCategoryForGrid((string)((ModelObject)aStmtEntry).GetTableValue(sColumnIdentifier));
+                var sCategoryName = Categories.FormatCategoryForGrid((string)aStmtEntry.GetTableValue(sColumnIdentifier));
                 var aButton = TableCellHelpers.GetTableCategoryButton(sCategoryName);
                 aButton.ToolTip = aStmtEntry.UserCategory;
                 aButton.Clicked += (sender, e) => {
@@ -88,7 +88,7 @@ namespace Galvira.MacBackingShared {
             if (sColumnIdentifier == "Chevron") {
                 // Don't know why, but unboxing there seems to be a delay till the grid properly refreshes, so going for this approach
                 ModelChevronType aChevronType = default;
-                object oTableValue = ((ModelObject)aStmtEntry).GetTableValue(sColumnIdentifier);
+                object oTableValue = aStmtEntry.GetTableValue(sColumnIdentifier);
                 if (oTableValue != null) {
                     aChevronType = (ModelChevronType)oTableValue;
                 }
@@ -122,9 +122,9 @@ namespace Galvira.MacBackingShared {
                 AcctStmtEntrySplit nSplitFlags = m_aAcctStmtView.GetSplitRenderingFlags(aStmtEntry);
                 NSView aDashView = TableCellHelpers.GetSplitDashView(aStmtEntry, nSplitFlags);
 
-                object oValue = ((ModelObject)aStmtEntry).GetTableValue(sColumnIdentifier);
+                object oValue = aStmtEntry.GetTableValue(sColumnIdentifier);
                 TableColumnInfo aColumnInfo = TableView.TableLayout.FindColumn(sColumnIdentifier).ColumnInfo;
-                var sToolTip = oValue != null ? ((ModelObject)aStmtEntry).FormatTableValue(aColumnInfo, oValue) : null;
+                var sToolTip = oValue != null ? aStmtEntry.FormatTableValue(aColumnInfo, oValue) : null;
                 aDashView.ToolTip = sToolTip ?? string.Empty;
                 return aDashView;
             }

@@ -13,8 +13,8 @@ namespace Galvira.Forms
     {
         public const float g_nDEFAULTHEIGHT_LARGE_TEXTBOX = 210;
         public const float g_nDEFAULTHEIGHT_MULTILINE_TEXTBOX = 55;
-        public static float MandatoryHeight_Button { get { return (float)AppThemeImpl.Singleton.ScaleToFontScale((float)g_nMANDATORYHEIGHT_BUTTON); } }
-        public static float DefaultHeight_Textbox { get { return (float)AppThemeImpl.Singleton.ScaleToFontScale((float)g_nDEFAULTHEIGHT_TEXTBOX); } }
+        public static float MandatoryHeight_Button { get { return (float)AppThemeImpl.Singleton.ScaleToFontScale(g_nMANDATORYHEIGHT_BUTTON); } }
+        public static float DefaultHeight_Textbox { get { return (float)AppThemeImpl.Singleton.ScaleToFontScale(g_nDEFAULTHEIGHT_TEXTBOX); } }
         public static float DefaultHeight_LargeTextbox { get { return (float)AppThemeImpl.Singleton.ScaleToFontScale(g_nDEFAULTHEIGHT_LARGE_TEXTBOX); } }
         public static float Default_Multiline_Textbox { get { return (float)AppThemeImpl.Singleton.ScaleToFontScale(g_nDEFAULTHEIGHT_MULTILINE_TEXTBOX); } }
         public const float g_nDEFAULTHEIGHT_BUTTON = 24;
@@ -206,7 +206,7 @@ namespace Galvira.Forms
             oMandatoryButton.BezelStyle = NSBezelStyle.Rounded;
             oMandatoryButton.Image = FormIconsSourceCollection.Singleton.GetImage("FormImages.bin", "AlertInvalid");
             oMandatoryButton.AutoresizingMask = NSViewResizingMask.MinXMargin;
-            oMandatoryButton.Font = ((AppThemeImplBase<NSColor>)AppThemeImpl.Singleton).GetFont(AppThemeFonts.BasicText);
+            oMandatoryButton.Font = AppThemeImpl.Singleton.GetFont(AppThemeFonts.BasicText);
             oMandatoryButton.Bordered = false;
             oMandatoryButton.Hidden = true;
             return oMandatoryButton;

@@ -27,7 +27,7 @@ namespace Galvira.Forms
             m_aCollectionView = new NSView();
 
             m_aCollectionView.WantsLayer = true;
-            m_aCollectionView.Layer.BackgroundColor = ((AppThemeImplBase<NSColor>)AppThemeImplBase<NSColor>.Singleton).ShinyColorBackgroundPanel.CGColor;
+            m_aCollectionView.Layer.BackgroundColor = AppThemeImplBase<NSColor>.Singleton.ShinyColorBackgroundPanel.CGColor;
 
             if (MacVersion.IsBigSurOrHigher())
             {

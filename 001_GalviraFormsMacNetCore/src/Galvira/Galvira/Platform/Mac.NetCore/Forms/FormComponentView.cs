@@ -225,7 +225,7 @@ namespace Galvira.Forms
             NFloat nTotalHeight = Bounds.Height - m_nTopMargin - m_nBottomMargin;
 
             NFloat nXPos = m_nLeftHMargin;
-            NFloat nXPosRight = (NFloat)nWidth - m_nRightHMargin;
+            NFloat nXPosRight = nWidth - m_nRightHMargin;
 
 
             NFloat Nt_Height = (FormComponentFactoryImpl.DefaultHeight_Textbox);

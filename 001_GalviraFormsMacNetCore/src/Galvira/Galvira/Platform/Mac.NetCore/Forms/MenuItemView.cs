@@ -108,7 +108,7 @@ namespace Galvira.Forms
         {
             if (m_aMenuItem.Highlighted)
             {
-                ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).ShinyColorBackgroundSelected.SetFill();
+                Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.ShinyColorBackgroundSelected.SetFill();
                 NSGraphics.RectFill(this.Bounds);
             }
             
@@ -123,15 +123,15 @@ namespace Galvira.Forms
             
             if (String.IsNullOrWhiteSpace(m_sSecondary))
             {
-                _DrawString(m_sPrimary, g_aPrimaryFont, ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).ShinyColorTextPrimary, new CGRect(nMargin, Frame.Height / 2 - PrimaryFontHeight / 2, Frame.Width, PrimaryFontHeight));
+                _DrawString(m_sPrimary, g_aPrimaryFont, Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.ShinyColorTextPrimary, new CGRect(nMargin, Frame.Height / 2 - PrimaryFontHeight / 2, Frame.Width, PrimaryFontHeight));
             }
             else
             {
                 NFloat nTotalHeight = PrimaryFontHeight + (NFloat)PADDING + SecondaryFontHeight;
 
-                _DrawString(m_sPrimary, g_aPrimaryFont, ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).ShinyColorTextPrimary, new CGRect(nMargin, Frame.Height / 2 - nTotalHeight / 2 + (NFloat)PADDING + SecondaryFontHeight, Frame.Width, PrimaryFontHeight));
+                _DrawString(m_sPrimary, g_aPrimaryFont, Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.ShinyColorTextPrimary, new CGRect(nMargin, Frame.Height / 2 - nTotalHeight / 2 + (NFloat)PADDING + SecondaryFontHeight, Frame.Width, PrimaryFontHeight));
 
-                _DrawString(m_sSecondary, g_aSecondaryFont, ((Galvira.AppBase.AppThemeImplBase<NSColor>)Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton).ShinyColorTextSecondary, new CGRect(nMargin, Frame.Height / 2 - nTotalHeight / 2, Frame.Width, SecondaryFontHeight));
+                _DrawString(m_sSecondary, g_aSecondaryFont, Galvira.AppBase.AppThemeImplBase<NSColor>.Singleton.ShinyColorTextSecondary, new CGRect(nMargin, Frame.Height / 2 - nTotalHeight / 2, Frame.Width, SecondaryFontHeight));
             }
             
             base.DrawRect(dirtyRect);

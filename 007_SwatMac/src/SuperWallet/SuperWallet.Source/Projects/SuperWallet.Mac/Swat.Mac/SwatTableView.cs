@@ -171,7 +171,7 @@ namespace Galvira.SuperWallet
 
 			_Layout ();
 			
-			ScrollRowToVisible ((int)m_nSelectedRow);
+			ScrollRowToVisible (m_nSelectedRow);
 		}
 		
 		public void SelectView (SwatWalletCell aSwatWalletCell)
