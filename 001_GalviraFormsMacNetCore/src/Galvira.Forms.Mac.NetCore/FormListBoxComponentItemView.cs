@@ -185,8 +185,7 @@ namespace Galvira.Forms {
 					NSStringAttributeKey.Font
 				});
 			NSString aString= new NSString(sMessage);
-			CGRect aDim= aString.BoundingRectWithSize(new CGSize(9999,9999),NSStringDrawingOptions.UsesLineFragmentOrigin, aAttributes);
-			return aDim;
+			return aString.BoundingRectWithSize(new CGSize(9999,9999),NSStringDrawingOptions.UsesLineFragmentOrigin, aAttributes);
 		}
 
 		//=============================================================================================

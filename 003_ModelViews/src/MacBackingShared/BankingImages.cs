@@ -117,8 +117,7 @@ namespace Galvira.MacBackingShared
 		{
 			NSImage imageMask = BankingImages._GetImage("OverlayMask");
 			NSImage imageOverlay = BankingImages._GetImage("OverlayWarn");
-			NSImage imageCombined = Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
-			return imageCombined;
+			return Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
 		}
 
 		public static NSImage CreateDarkOverlayInfoImage(NSImage aUIImage, NSColor aIconColor)
@@ -126,8 +125,7 @@ namespace Galvira.MacBackingShared
 			NSImage imageMask = BankingImages._GetImage("OverlayMask");
 			NSImage imageOverlay = BankingImages._GetImage("OverlayInfo");
 			imageOverlay = Image.TintImage(imageOverlay, AppTheme.Singleton.ShinyColorIconInfo);
-			NSImage imageCombined = Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
-			return imageCombined;
+			return Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
 		}
 
 		public static NSImage CreateDarkOverlayCancelImage(NSImage aUIImage, NSColor aIconColor, NSColor aCancelColor)
@@ -136,8 +134,7 @@ namespace Galvira.MacBackingShared
 			NSImage imageOverlay = BankingImages._GetImage("OverlayCancel");
 			NSImage imageIcon = Image.TintImage(aUIImage, aIconColor);
 			NSImage imageOverlayColored = Image.TintImage(imageOverlay, aCancelColor);
-			NSImage imageCombined = Image.CombineImages(imageIcon, imageMask, imageOverlayColored);
-			return imageCombined;
+			return Image.CombineImages(imageIcon, imageMask, imageOverlayColored);
 		}
 
 		public static NSImage CreateDarkOverlaySuccessImage(NSImage aUIImage, NSColor aIconColor, NSColor aSuccessColor)
@@ -146,24 +143,21 @@ namespace Galvira.MacBackingShared
 			NSImage imageOverlay = BankingImages._GetImage("OverlaySuccess");
 			NSImage imageIcon = Image.TintImage(aUIImage, aIconColor);
 			NSImage imageOverlayColored = Image.TintImage(imageOverlay, aSuccessColor);
-			NSImage imageCombined = Image.CombineImages(imageIcon, imageMask, imageOverlayColored);
-			return imageCombined;
+			return Image.CombineImages(imageIcon, imageMask, imageOverlayColored);
 		}
 
 		public static NSImage CreateDarkOverlaySyncImage(NSImage aUIImage, NSColor aIconColor)
 		{
 			NSImage imageMask = BankingImages._GetImage("OverlayMask");
 			NSImage imageOverlay = BankingImages._GetImage("OverlaySync");
-			NSImage imageCombined = Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
-			return imageCombined;
+			return Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
 		}
 
 		public static NSImage CreateDarkOverlayFailImage(NSImage aUIImage, NSColor aIconColor)
 		{
 			NSImage imageMask = BankingImages._GetImage("OverlayMask");
 			NSImage imageOverlay = BankingImages._GetImage("OverlayFail");
-			NSImage imageCombined = Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
-			return imageCombined;
+			return Image.CombineImages(Image.TintImage(aUIImage, aIconColor), imageMask, imageOverlay);
 		}
 
 		//=================================================================================

@@ -279,8 +279,7 @@ namespace Galvira.MacBackingShared
 			if (aChart == null)
 				return null;
 
-			ChartLineRenderer aRender = new ChartLineRenderer(aChart);
-			return aRender;
+			return new ChartLineRenderer(aChart);
 		}
 
 		private void ShowChartButton_Click(object sender, EventArgs e)

@@ -31,8 +31,7 @@ namespace Galvira.Forms
 		public FormToolbarComponent AddToolbarComponent(FormPanelImpl aPanel, FormButtonKind nKind)
 		{
 			ShinyButton aShinyButton = m_aGetButton();
-			FormToolbarComponent aFormToolbarComponent = new FormToolbarComponentImpl(aPanel, aShinyButton,nKind);
-			return aFormToolbarComponent;
+			return new FormToolbarComponentImpl(aPanel, aShinyButton,nKind);
 		}
 	}
 
@@ -65,8 +64,7 @@ namespace Galvira.Forms
             {
                 aInvokerButton = aPanel.FormPanelToolBar.AddLeftTextToolBarButton(string.Empty, null);
             }
-            FormToolbarComponent aFormToolbarComponent = new FormToolbarComponentImpl(aPanel, aInvokerButton, nKind);
-            return aFormToolbarComponent;
+            return new FormToolbarComponentImpl(aPanel, aInvokerButton, nKind);
         }
     }
 }

@@ -267,8 +267,7 @@ namespace Galvira.MacBackingShared
 			{
 				if (SelectedRowCount != 1) return null;
 				var nRow = (int)SelectedRow;
-				var aRet = DataSource.GetAcctChoice(nRow);
-				return aRet;
+				return DataSource.GetAcctChoice(nRow);
 			}
 
 			public void MoveSelectedUp()

@@ -266,8 +266,7 @@ namespace Galvira.Forms {
 
         NSColor _ThemeIconColor {
             get {
-                var aTintColor = m_aConvertor.TextColor ?? NSColor.Clear;
-                return aTintColor;
+                return m_aConvertor.TextColor ?? NSColor.Clear;
             }
         }
 

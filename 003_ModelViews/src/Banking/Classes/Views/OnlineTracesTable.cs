@@ -44,8 +44,7 @@ public sealed class OnlineTracesTable : NSTableView
 
 		public OnlineTrace GetTracesValue(int row)
 		{
-			OnlineTrace aTraces = m_vTraces[row];
-			return aTraces;
+			return m_vTraces[row];
 		}
 	}
 

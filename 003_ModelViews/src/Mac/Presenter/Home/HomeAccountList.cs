@@ -219,8 +219,7 @@ namespace Galvira.MacBackingShared {
         }
 
         public override NSMenu MenuForEvent(NSEvent aEvent) {
-            NSMenu aMenu = null;
-            aMenu = base.MenuForEvent(aEvent);
+            NSMenu aMenu = base.MenuForEvent(aEvent);
             if(m_aMenuForEventProvider != null) {
                 aMenu = m_aMenuForEventProvider(aEvent);
             }

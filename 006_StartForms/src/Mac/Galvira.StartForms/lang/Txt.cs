@@ -94,9 +94,7 @@ namespace Galvira
             {
                 return null;
             }
-            string sText = null;
-
-            sText = g_aAppTextResource?.GetString(sResName, aLanguageInfo);
+            string sText = g_aAppTextResource?.GetString(sResName, aLanguageInfo);
 
             if (sText == null)
             {

@@ -414,9 +414,7 @@ namespace Galvira.Forms.Elements
             if (date == NSDate.DistantFuture) return DateTime.MaxValue;
             if (date == NSDate.DistantPast) return DateTime.MinValue;
 
-            DateTime nsDateUTC = (DateTime)date;
-            
-            return nsDateUTC;
+            return (DateTime)date;
         }
 
         public static NSDate DateTimeToNSDate(DateTime date)

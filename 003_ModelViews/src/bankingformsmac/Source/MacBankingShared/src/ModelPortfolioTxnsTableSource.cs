@@ -38,8 +38,7 @@ namespace Galvira.MacBackingShared
 
 		public override ModelObject[] GetAllObjects()
 		{
-			var vPortfTxn = m_vPortfTxn;
-			return vPortfTxn;
+			return m_vPortfTxn;
 		}
 
 		public override object GetValue(ModelTableView tableView, string sColumnIdentifier, int fRow)
