@@ -140,7 +140,7 @@ namespace Galvira.Forms {
 
 			// title lines
 			nfloat nY= 0;
-			nfloat nHeight= string.IsNullOrWhiteSpace(m_sSecondary) ? TITLEHEIGHT : TITLEHEIGHT + PADDING + 14;
+			nfloat nHeight= string.IsNullOrWhiteSpace(m_sSecondary) ? TITLEHEIGHT : TITLEHEIGHT + PADDING + SUBTITLEHEIGHT;
 			nY= Frame.Height - (Frame.Height - nHeight) / 2;						
 
 			// primary

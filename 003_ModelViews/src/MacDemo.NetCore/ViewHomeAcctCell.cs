@@ -37,7 +37,7 @@ namespace Galvira.MacBackingShared
 
 		protected override void AddHeaderItem(float fPositionYOffset)
 		{
-			var headerWidth = Bounds.Width - MARGIN2x2 - 96;
+			var headerWidth = Bounds.Width - MARGIN2x2 - MARGIN2x4;
 			var balance = GetBalanceStrings();
 			var balanceColor = GetBalanceColor();
 
@@ -101,7 +101,7 @@ namespace Galvira.MacBackingShared
 			m_aAcctNameLabel.SizeToFit();
 			m_aAcctInfoLabel.SizeToFit();
 
-			nfloat imageX = UseExpanderIndention ? 38 : MARGIN2x2;
+			nfloat imageX = UseExpanderIndention ? BANKIMAGEINDENT_EXPAND : MARGIN2x2;
 			nfloat textX = UseExpanderIndention ? MARGIN2x4 : MARGIN2x3;
 			m_aImageView.Frame = new CGRect(imageX, m_aHeaderView.Frame.Height - IMAGESIZEACCT, IMAGESIZEACCT + 14, IMAGESIZEACCT);
 			m_aBalanceValueLabel.SetFrameOrigin(new CGPoint(Bounds.Width - m_aBalanceValueLabel.Frame.Width, m_aHeaderView.Frame.Height - m_aBalanceValueLabel.Frame.Height + 2));
@@ -124,7 +124,7 @@ namespace Galvira.MacBackingShared
 
 			int PADDING = 32;
 			var balanceWidth = m_aBalanceValueLabel.Frame.Width;
-			var imageWidth = UseExpanderIndention ? 38 : MARGIN2x2;
+			var imageWidth = UseExpanderIndention ? BANKIMAGEINDENT_EXPAND : MARGIN2x2;
 			m_aHeaderView.Frame = new CGRect(m_aHeaderView.Frame.X, m_aHeaderView.Frame.Y, Bounds.Width, m_aHeaderView.Frame.Height);
 			m_aImageView.Frame = new CGRect((float)imageWidth, m_aHeaderView.Frame.Height - IMAGESIZEACCT, IMAGESIZEACCT + 14, IMAGESIZEACCT);
 			m_aBalanceValueLabel.SetFrameOrigin(new CGPoint(Bounds.Width - MARGIN2x2 - m_aBalanceValueLabel.Frame.Width, m_aHeaderView.Frame.Height - m_aBalanceValueLabel.Frame.Height + 2));

@@ -227,7 +227,7 @@ namespace Galvira.MacBackingShared
 			m_aTableToolBar.SetFrameOrigin(new CGPoint(MARGINX, h));
 			h += m_aTableToolBar.Frame.Height - 1;
 
-			m_aScrollView.Frame = new CGRect(24, h, Frame.Width - MARGINX * 2, Frame.Height - (MARGINY + m_aLabelDesc.Frame.Height) - PADDING - PADDING - h);
+			m_aScrollView.Frame = new CGRect(MARGINX, h, Frame.Width - MARGINX * 2, Frame.Height - (MARGINY + m_aLabelDesc.Frame.Height) - PADDING - PADDING - h);
 
 			// compensate for width of scroller => align w toolbar buttons
 			nfloat f = m_aScrollView.Frame.Width - m_aScrollView.ContentSize.Width - m_aScrollView.ContentView.Frame.X;

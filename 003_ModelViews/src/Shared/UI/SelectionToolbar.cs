@@ -152,7 +152,7 @@ namespace Galvira.MacBackingShared
 				remove	{ m_aButton.Activated -= value; }
 			}
 
-			public HSelectionToolBarItem(NSImage buttonImage,  string sTitle,  string sBadgeText) : base( new CGRect(0, 0, WIDTHITEM, 48))
+			public HSelectionToolBarItem(NSImage buttonImage,  string sTitle,  string sBadgeText) : base( new CGRect(0, 0, WIDTHITEM, HEIGHT))
 			{
 				m_aButton				= _CreateButton(buttonImage, sTitle);
 				m_aButton.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.MaxXMargin;

@@ -61,7 +61,7 @@ namespace Galvira.Forms
       var nHeight = m_aTitleHeight + 8; // We add 4 from above and 4 from below
 
       if (!string.IsNullOrEmpty(sSecondary))
-        nHeight += m_aSubTitleHeight + 2; // We add 2 between title and secondary
+        nHeight += m_aSubTitleHeight + VPADDING; // We add 2 between title and secondary
 
       if (aImage!=null)
       {
@@ -247,14 +247,14 @@ namespace Galvira.Forms
 
         var aPrimarySize = _FittedString((sPrimary == null ? string.Empty : sPrimary), g_aFont);
         var aSecondarySize = _FittedString((sSecondary == null ? string.Empty : sSecondary), g_aSubTitleFont);
-        var nTotalHeight = !string.IsNullOrWhiteSpace(sSecondary) ? aPrimarySize.Height + 2 + aSecondarySize.Height : aPrimarySize.Height;
+        var nTotalHeight = !string.IsNullOrWhiteSpace(sSecondary) ? aPrimarySize.Height + VPADDING + aSecondarySize.Height : aPrimarySize.Height;
 
         var nTextY = (inView.Frame.Height - nTotalHeight) / 2;
 
         if (!string.IsNullOrWhiteSpace(sSecondary))
         {
           _DrawString(sPrimary, g_aFont, AppThemeImplBase<NSColor>.Singleton.ShinyColorTextPrimary, new CGRect(nTextX, nTextY, nMaxTextWidth, aPrimarySize.Height));
-          _DrawString((sSecondary == null ? string.Empty : sSecondary), g_aSubTitleFont, AppThemeImplBase<NSColor>.Singleton.ShinyColorTextSecondary, new CGRect(nTextX, nTextY + 2 + aPrimarySize.Height, nMaxTextWidth, aSecondarySize.Height));
+          _DrawString((sSecondary == null ? string.Empty : sSecondary), g_aSubTitleFont, AppThemeImplBase<NSColor>.Singleton.ShinyColorTextSecondary, new CGRect(nTextX, nTextY + VPADDING + aPrimarySize.Height, nMaxTextWidth, aSecondarySize.Height));
         }
         else
         {

@@ -90,7 +90,7 @@ namespace Galvira.MacBackingShared {
             if (aImage != null) {
                 m_aImageView = new NSImageView();
                 m_aImageView.ImageScaling = NSImageScale.None;
-                m_aImageView.Frame = new CGRect(38, fPositionYOffset, 44, 30);
+                m_aImageView.Frame = new CGRect(BANKIMAGEINDENT_EXPAND, fPositionYOffset, 44, 30);
                 m_aImageView.Image = aImage;
                 m_aImageView.WantsLayer = true;
                 AddSubview(m_aImageView);
@@ -127,7 +127,7 @@ namespace Galvira.MacBackingShared {
             m_aBalanceField.SetFrameSize(new CGSize(fWidth, m_aBalanceField.Frame.Height));
             m_aBalanceField.SetFrameOrigin(new CGPoint(Frame.Width -fWidth - 12 , fPositionYOffset + ((HEADERHEIGHT - m_aBalanceField.Frame.Height)/2)));
 
-            NFloat fXpos = m_aImageView != null?96:38;
+            NFloat fXpos = m_aImageView != null?TEXTINDENT_EXPAND:BANKIMAGEINDENT_EXPAND;
 
             m_aTotalLabel.SizeToFit();
             m_aTotalLabel.SetFrameSize(new CGSize(Frame.Width - fXpos - 12 - fWidth, m_aTotalLabel.Frame.Height));
