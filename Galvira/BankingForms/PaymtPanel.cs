@@ -52,8 +52,7 @@ namespace Galvira.BankingForms
 		{
 			m_aPaymt = (Paymt)aObject;
 			FormTitle = Txt.Get(m_aPaymt is AcctStmtEntry ? "Payments_StmtEntryTitle" : m_aPaymt is AcctSto ? "PaymtPanel_StoTitle" : "Payments_PaymtTitle");
-			bool fBooked = m_aPaymt is AcctStmtEntry && m_aPaymt.Parent != null && (m_aPaymt.Acct?.IsOnlineAccount ?? false);
-			if (fBooked)
+			if (_IsBooked)
 			{
 				// an online account's entries come from the bank: only their category and flag are the user's
 				m_aDateComp.Enabled = m_aNameComp.Enabled = m_aIBANComp.Enabled = m_aPurposeComp.Enabled = m_aAmountComp.Enabled = false;
@@ -120,7 +119,7 @@ namespace Galvira.BankingForms
 				}
 				if (aPaymt is AcctStmtEntry aEntry)
 				{
-					if (fNew || !(aPaymt.Acct?.IsOnlineAccount ?? false))
+					if (!_IsBooked)
 					{
 						aEntry.m_ValueDate = tDate;
 					}
@@ -138,6 +137,12 @@ namespace Galvira.BankingForms
 		private decimal _Amount
 		{
 			get { return ModelAmount.ParseAmount(m_aAmountComp.Text ?? string.Empty); }
+		}
+
+		/// <summary>An online account's entry that the bank booked: only its category and flag are the user's.</summary>
+		private bool _IsBooked
+		{
+			get { return m_aPaymt is AcctStmtEntry && m_aPaymt.Parent != null && (m_aPaymt.Acct?.IsOnlineAccount ?? false); }
 		}
 
 		private bool _IsOrder
