@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.IO;
+using AppKit;
 using CoreGraphics;
 using Galvira.Forms;
 using Xunit;
@@ -105,6 +107,19 @@ namespace BankingZV.Tests
 
 			aDate.Date = new DateTime(2026, 6, 15);
 			Assert.True(aDate.Validate());
+
+			// the calendar popover opens on the component's date each time, not on that of its first opening
+			var aConsole = new StringWriter();
+			NSApplication.ConsoleOutput = aConsole;
+			var aWindow = new NSWindow();
+			aWindow.ContentView.AddSubview(aDate.GetControl());
+			aWindow.MakeKeyAndOrderFront(null);
+			NSApplication.ConsoleCommand("click Calendar");
+			NSApplication.ConsoleCommand("key #1 escape");
+			aDate.Date = new DateTime(2026, 3, 2);
+			NSApplication.ConsoleCommand("click Calendar");
+			NSApplication.ConsoleCommand("show");
+			Assert.Contains("NSDatePicker \"03/02/2026\"", aConsole.ToString());
 		}
 	}
 }

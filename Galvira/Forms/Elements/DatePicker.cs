@@ -214,16 +214,16 @@ namespace Galvira.Forms.Elements
                 {
                     m_aSelectDatePopoverController.Date = m_aDatePicker.DateValue;
                 };
+            }
 
-                m_aSelectDatePopoverController.Date = m_aDatePicker.DateValue;
-                if (m_aDatePicker.MinDate != null)
-                {
-                    m_aSelectDatePopoverController.MinDate = m_aDatePicker.MinDate;
-                }
-                if (m_aDatePicker.MaxDate != null)
-                {
-                    m_aSelectDatePopoverController.MaxDate = m_aDatePicker.MaxDate;
-                }
+            m_aSelectDatePopoverController.Date = m_aDatePicker.DateValue;
+            if (m_aDatePicker.MinDate != null)
+            {
+                m_aSelectDatePopoverController.MinDate = m_aDatePicker.MinDate;
+            }
+            if (m_aDatePicker.MaxDate != null)
+            {
+                m_aSelectDatePopoverController.MaxDate = m_aDatePicker.MaxDate;
             }
 
             if (m_aPopOver.Shown == false)
