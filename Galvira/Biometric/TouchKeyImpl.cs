@@ -8,8 +8,8 @@ namespace Galvira.Biometric
 {
 	/// <summary>
 	/// The Mac's <see cref="TouchKey"/>: the sensor through LocalAuthentication, the passwords as generic passwords
-	/// in the keychain (service <see cref="KEYCHAINSERVICE"/>, account = the key). Giving a password back asks the
-	/// sensor first.
+	/// in the keychain (service <see cref="KEYCHAINSERVICE"/>, account = the key), kept behind the sensor by their access
+	/// control. Giving a password back asks the sensor first, and the keychain reads it with that answer.
 	/// </summary>
 	public class TouchKeyImpl
 	{
@@ -83,8 +83,11 @@ namespace Galvira.Biometric
 		/// <param name="sKey">Key of the password</param>
 		public bool HasPassword(string sKey)
 		{
-			SecKeyChain.QueryAsRecord(_Query(sKey), out SecStatusCode nStatus);
-			return nStatus == SecStatusCode.Success;
+			SecRecord aQuery = _Query(sKey);
+			aQuery.AuthenticationUI = SecAuthenticationUI.Fail;
+			SecKeyChain.QueryAsRecord(aQuery, out SecStatusCode nStatus);
+			// a password kept behind the sensor is there, but not given without it
+			return nStatus == SecStatusCode.Success || nStatus == SecStatusCode.InteractionNotAllowed;
 		}
 
 
@@ -97,6 +100,7 @@ namespace Galvira.Biometric
 			SecKeyChain.Remove(_Query(sKey));
 			SecRecord aRecord = _Query(sKey);
 			aRecord.ValueData = NSData.FromArray(Encoding.UTF8.GetBytes(sPassword));
+			aRecord.AccessControl = new SecAccessControl(SecAccessible.WhenPasscodeSetThisDeviceOnly, SecAccessControlCreateFlags.BiometryAny);
 			return SecKeyChain.Add(aRecord) == SecStatusCode.Success;
 		}
 
@@ -124,7 +128,9 @@ namespace Galvira.Biometric
 					string sError = null;
 					if (fSuccess)
 					{
-						SecRecord aRecord = SecKeyChain.QueryAsRecord(_Query(sKey), out SecStatusCode nStatus);
+						SecRecord aQuery = _Query(sKey);
+						aQuery.AuthenticationContext = aContext;
+						SecRecord aRecord = SecKeyChain.QueryAsRecord(aQuery, out SecStatusCode nStatus);
 						if (nStatus == SecStatusCode.Success && aRecord.ValueData != null)
 						{
 							sPassword = Encoding.UTF8.GetString(aRecord.ValueData.ToArray());

@@ -8,6 +8,7 @@ using Galvira.StartForms;
 using Galvira.SubFileSystem;
 using Galvira.Swat;
 using LocalAuthentication;
+using Security;
 using Xunit;
 
 namespace BankingZV.Tests
@@ -205,6 +206,8 @@ namespace BankingZV.Tests
 
 			new CommandWalletManageBiometry(aManager).Execute(aWallet);
 			Assert.True(aWallet.CanOpenTouchID());
+			Assert.Null(SecKeyChain.QueryAsRecord(new SecRecord(SecKind.GenericPassword) { Service = TouchKeyImpl.KEYCHAINSERVICE }, out SecStatusCode nStatus));	// the keychain keeps it behind the sensor
+			Assert.Equal(SecStatusCode.InteractionNotAllowed, nStatus);
 
 			WalletInfo aOpened = null;
 			aWallet.OpenWithTouchID(aInfo => aOpened = aInfo, sError => Assert.Fail(sError));

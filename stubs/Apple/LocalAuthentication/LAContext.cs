@@ -30,6 +30,9 @@ namespace LocalAuthentication
 		/// <summary>Makes a context.</summary>
 		public LAContext() { }
 
+		/// <summary>Stand-in only: true once EvaluatePolicy has succeeded (the keychain then gives this context's query a protected item).</summary>
+		internal bool StandInEvaluated { get; private set; }
+
 		/// <summary>The sensor's kind; None until CanEvaluatePolicy has run.</summary>
 		public virtual LABiometryType BiometryType => m_nBiometryType;
 
@@ -58,6 +61,8 @@ namespace LocalAuthentication
 			if (string.IsNullOrEmpty(localizedReason)) {
 				throw new ArgumentException("The localized reason must not be empty.", nameof(localizedReason));
 			}
+			LAContextReplyHandler fnReply = reply;
+			reply = (fSuccess, aReplyError) => { StandInEvaluated = fSuccess; fnReply(fSuccess, aReplyError); };
 			if (!CanEvaluatePolicy(policy, out NSError aError)) {
 				_Reply(reply, false, aError);
 				return;

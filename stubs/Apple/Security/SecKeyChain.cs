@@ -1,6 +1,8 @@
 // Stand-in for Apple's Security framework (BankingZV runs on Linux): the keychain, kept in a file:
 // Environment.SpecialFolder.ApplicationData ($XDG_CONFIG_HOME, else ~/.config) / Apple.StandIn / Keychain.json,
-// readable by the user only. A generic password is keyed by its service and account.
+// readable by the user only. A generic password is keyed by its service and account. An item kept with an access
+// control is given only to a query whose AuthenticationContext has evaluated its policy: the stand-in prompts no one
+// itself, and answers InteractionNotAllowed instead.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +50,10 @@ namespace Security
 					return null;
 				}
 				KeychainItem aItem = vItems.Find(i => i.Matches(query));
+				if (aItem != null && aItem.Protected && query.AuthenticationContext?.StandInEvaluated != true) {
+					result = SecStatusCode.InteractionNotAllowed;
+					return null;
+				}
 				result = aItem == null ? SecStatusCode.ItemNotFound : SecStatusCode.Success;
 				return aItem?.ToRecord();
 			}
@@ -124,12 +130,14 @@ namespace Security
 			public string Service { get; set; }
 			public string Account { get; set; }
 			public string Data { get; set; }
+			public bool Protected { get; set; }
 
 			public static KeychainItem From(SecRecord aRecord) => new KeychainItem {
 				Class = aRecord.Kind.ToString(),
 				Service = aRecord.Service,
 				Account = aRecord.Account,
-				Data = aRecord.ValueData == null ? null : Convert.ToBase64String(aRecord.ValueData.ToArray())
+				Data = aRecord.ValueData == null ? null : Convert.ToBase64String(aRecord.ValueData.ToArray()),
+				Protected = aRecord.AccessControl != null
 			};
 
 			public bool Matches(SecRecord aQuery) =>

@@ -1,6 +1,7 @@
 // Stand-in for Apple's Security framework (BankingZV runs on Linux): a keychain item, or a query for items.
 using System;
 using Foundation;
+using LocalAuthentication;
 
 namespace Security
 {
@@ -24,6 +25,15 @@ namespace Security
 
 		/// <summary>The item's secret data.</summary>
 		public NSData ValueData { get; set; }
+
+		/// <summary>The item's access control (null: none).</summary>
+		public SecAccessControl AccessControl { get; set; }
+
+		/// <summary>A query's context that has already asked the user.</summary>
+		public LAContext AuthenticationContext { get; set; }
+
+		/// <summary>Whether a query may prompt the user.</summary>
+		public SecAuthenticationUI AuthenticationUI { get; set; }
 
 		/// <summary>Nothing to release.</summary>
 		public void Dispose() { }
