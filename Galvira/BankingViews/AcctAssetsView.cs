@@ -46,7 +46,7 @@ namespace Galvira.BankingViews
 		/// <summary>AcctAssetsView_Total: computed from the rows.</summary>
 		public override decimal StatusValue
 		{
-			get { return GetObjects().Sum(a => a.Value); }
+			get { return GetObjects().Sum(a => ToChosenCurrency(a.Value, a.Currency ?? a.Acct?.CurrencyCode)); }
 		}
 
 

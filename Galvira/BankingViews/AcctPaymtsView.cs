@@ -50,7 +50,7 @@ namespace Galvira.BankingViews
 			{
 				AcctPaymt[] vRows = GetObjects();
 				var vInBatch = new HashSet<AcctPaymt>(vRows.Where(p => p.IsBatchMaster).SelectMany(p => p.m_vBatchParts));
-				return vRows.Where(p => !vInBatch.Contains(p)).Sum(p => p.Amount);
+				return vRows.Where(p => !vInBatch.Contains(p)).Sum(p => ToChosenCurrency(p.Amount, p.CurrencyCode));
 			}
 		}
 

@@ -46,7 +46,7 @@ namespace Galvira.BankingViews
 		/// <summary>AcctStosView_PerMonth: computed from the rows.</summary>
 		public override decimal StatusValue
 		{
-			get { return GetObjects().Sum(s => s.Amount / Math.Max(1, s.IntervalMonths)); }
+			get { return GetObjects().Sum(s => ToChosenCurrency(s.Amount, s.CurrencyCode) / Math.Max(1, s.IntervalMonths)); }
 		}
 
 

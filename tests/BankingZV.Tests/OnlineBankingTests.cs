@@ -132,12 +132,23 @@ namespace BankingZV.Tests
 		}
 
 		[Fact]
-		public void AllAccounts_StatementSums_AreConvertedToTheChosenCurrency()
+		public void AllAccounts_StatementOrderAndPaymentSums_AreConvertedToTheChosenCurrency()
 		{
 			using BankingHost aHost = _WithAnna(out _);
 			string sShown = aHost.Run("menu View/Account", "show");
 			Assert.Contains("Balance 23,171.29 EUR", sShown);				// 2,480.35 + 5,200.00 USD / 1.0832 + 15,890.35 (the depot)
 			Assert.Contains("Opening balance 21,816.91 EUR", sShown);		// 1,137.42 + 5,187.60 USD / 1.0832 + 15,890.35 (the depot has no entries)
+
+			// a standing order and a payment of the USD account count converted in the sums of the standing orders and payments
+			string[] vsOrder = { "type \"Name:\" Landlord", "type \"IBAN:\" DE12500105170648489890", "type \"Purpose:\" Rent", "type \"Amount:\" 100", "click OK" };
+			aHost.OpenAcct(_Acct(aHost.Model, "DE46100200300001234568"), ViewID.StandingOrders);
+			aHost.Answer(vsOrder);
+			aHost.Run("click \"New Standing Order…\"");
+			Assert.Contains("Per month -942.32 EUR", aHost.Run("select HomeTableView 2", "click \"Standing orders\"", "show"));	// 850.00 + 100.00 USD / 1.0832
+			aHost.OpenAcct(_Acct(aHost.Model, "DE46100200300001234568"), ViewID.Payments);
+			aHost.Answer(vsOrder);
+			aHost.Run("click \"New Payment…\"");
+			Assert.Contains("Total -92.32 EUR", aHost.Run("select HomeTableView 2", "click Payments", "show"));
 		}
 
 		[Fact]
