@@ -141,11 +141,12 @@ namespace BankingZV.Tests
 
 			// a standing order and a payment of the USD account count converted in the sums of the standing orders and payments
 			string[] vsOrder = { "type \"Name:\" Landlord", "type \"IBAN:\" DE12500105170648489890", "type \"Purpose:\" Rent", "type \"Amount:\" 100", "click OK" };
-			aHost.OpenAcct(_Acct(aHost.Model, "DE46100200300001234568"), ViewID.StandingOrders);
+			Acct aDollars = _Acct(aHost.Model, "DE46100200300001234568");
+			aHost.OpenAcct(aDollars, ViewID.StandingOrders);
 			aHost.Answer(vsOrder);
 			aHost.Run("click \"New Standing Order…\"");
 			Assert.Contains("Per month -942.32 EUR", aHost.Run("select HomeTableView 2", "click \"Standing orders\"", "show"));	// 850.00 + 100.00 USD / 1.0832
-			aHost.OpenAcct(_Acct(aHost.Model, "DE46100200300001234568"), ViewID.Payments);
+			aHost.OpenAcct(aDollars, ViewID.Payments);
 			aHost.Answer(vsOrder);
 			aHost.Run("click \"New Payment…\"");
 			Assert.Contains("Total -92.32 EUR", aHost.Run("select HomeTableView 2", "click Payments", "show"));
